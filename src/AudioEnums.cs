@@ -1,0 +1,29 @@
+using UnityEngine;
+
+//Some snapshot transition profiles.
+[System.Serializable]
+public struct SnapshotTransitionProfile
+{
+	public UnityEngine.Audio.AudioMixerSnapshot Snapshot;
+	/// <summary>
+	/// The inspector limits Weight to 0..1.
+	/// </summary>
+	[Range(0.0f,1.0f)]
+	public float Weight;
+}
+
+//Groups of stinger sounds
+[System.Serializable]
+public struct StingerSoundGroup
+{
+	/// <summary>
+	/// The sound group name as it is set up in Master Audio.
+	/// </summary>
+	public string SoundGroupName;
+}
+
+//This is fired off when we have entered a state machine
+public delegate void StateMachineEnteredDelegate();
+
+//This is fired off when a state machine has exited
+public delegate void StateMachineExitedDelegate();

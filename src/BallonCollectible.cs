@@ -1,0 +1,31 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Balloons are remembered per scene and object name, so two balloons sharing a name in one scene
+/// share one saved state.
+/// </summary>
+public class BallonCollectible : MonoBehaviour
+{
+    /// <summary>
+    /// A balloon already recorded as destroyed hides itself as soon as it is enabled.
+    /// </summary>
+    private void OnEnable()
+    {
+        Scene scene = SceneManager.GetActiveScene();
+        if (Singleton<PeristantManager>.Instance.IsBallonDestroyed(scene.name + "_" + gameObject.transform.name))
+        {
+            gameObject.SetActive(false);
+        }
+    }
+
+    /// <summary>
+    /// Also runs on scene unload, so any balloon still alive when the scene closes gets recorded as
+    /// destroyed too.
+    /// </summary>
+    private void OnDestroy()
+    {
+        Scene scene = SceneManager.GetActiveScene();
+        Singleton<PeristantManager>.Instance.OnBallonDestroyed(scene.name + "_" + gameObject.transform.name);
+    }
+}

@@ -1,0 +1,4 @@
+using UnityEngine;
+
+//A delegate for process functions passed into the control handler
+public delegate void ButtonInteractDelegate();

@@ -1,0 +1,11 @@
+namespace ParticlePlayground {
+	/// <summary>
+	/// Saved as an int, so keep this order.
+	/// </summary>
+	public enum BRUSHDETAILC {
+		Perfect,
+		High,
+		Medium,
+		Low
+	}
+}

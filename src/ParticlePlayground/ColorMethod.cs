@@ -1,0 +1,9 @@
+namespace ParticlePlayground {
+	/// <summary>
+	/// Saved as an int, so keep this order.
+	/// </summary>
+	public enum COLORMETHOD {
+		Lifetime,
+		ParticleArray
+	}
+}

@@ -1,0 +1,10 @@
+namespace ParticlePlayground {
+	/// <summary>
+	/// Saved as an int, so keep this order.
+	/// </summary>
+	public enum EVENTINHERITANCEC {
+		User,
+		Particle,
+		Source
+	}
+}

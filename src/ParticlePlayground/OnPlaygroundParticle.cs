@@ -1,0 +1,6 @@
+namespace ParticlePlayground {
+	/// <summary>
+	/// Receives the particle that raised the event.
+	/// </summary>
+	public delegate void OnPlaygroundParticle(PlaygroundEventParticle particle);
+}

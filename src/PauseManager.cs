@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Singleton with no members of its own.
+/// </summary>
+public class PauseManager : Singleton<PauseManager> {
+
+
+
+}

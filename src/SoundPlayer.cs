@@ -1,0 +1,71 @@
+using UnityEngine;
+using System.Collections;
+using DarkTonic.MasterAudio;
+using System.Collections.Generic;
+using I2.Loc;
+
+public class SoundPlayer : MonoBehaviour
+{
+    public string soundGroupName = null;    
+    public Transform positionOverride = null;
+    public float delay = 0;
+    public bool AutoPlayOnStart = false;
+    public SoundPlayer FollowUpSound;
+
+    PlaySoundResult playSoundResult = null;
+    SoundGroupVariation soundGroupVariation = null;
+
+    // Use this for initialization
+    void Start()
+    {
+        if (AutoPlayOnStart)
+        {
+            Play();
+        }
+    }
+
+    public void Play()
+    {
+        StartCoroutine(PlayRoutine());
+    }
+
+    public void PlayAnimEvent(string str)
+    {
+        AudioManager.PlaySound(str, transform);
+    }
+
+    IEnumerator PlayRoutine()
+    {
+		// The delay is applied on every Play, including plays started as a follow-up.
+		yield return new WaitForSeconds(delay);
+
+        Transform trans = transform;
+
+        if (positionOverride != null)
+        {
+            trans = positionOverride;
+        }
+
+        if (soundGroupName != null)
+        {
+            playSoundResult = AudioManager.PlaySound(soundGroupName, trans);
+        }
+
+        // playSoundResult is null if no sound was played, so a follow-up needs soundGroupName set.
+        if (FollowUpSound != null)
+        {
+            soundGroupVariation = playSoundResult.ActingVariation;
+            soundGroupVariation.SoundFinished += SoundFinishedListener;
+        }
+
+
+        yield break;
+    }
+
+    void SoundFinishedListener()
+    {
+        FollowUpSound.Play();
+        // Unhooks after one callback, so each Play chains the follow-up once.
+        soundGroupVariation.SoundFinished -= SoundFinishedListener;
+    }
+}
