@@ -67,4 +67,8 @@ public enum HitDirection
 	back = -1,
 	right = 2,
 	left = -2,
+	FacingRight = 3,
+	FacingLeft = -3,
+	FacingUp = 4,
+	FacingDown = -4,
 }

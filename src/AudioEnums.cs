@@ -22,8 +22,3 @@ public struct StingerSoundGroup
 	public string SoundGroupName;
 }
 
-//This is fired off when we have entered a state machine
-public delegate void StateMachineEnteredDelegate();
-
-//This is fired off when a state machine has exited
-public delegate void StateMachineExitedDelegate();

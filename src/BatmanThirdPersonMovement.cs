@@ -249,7 +249,7 @@ public class BatmanThirdPersonMovement : MonoBehaviour
         RaycastHit outHitInfo;
         int maskValue;
         // The player's own layer is left out so the cast does not hit the character.
-        maskValue = CymefenGameplayUtilities.OmitLayerForMask("Audio", "Ignore Raycast", "Batman");
+        maskValue = PhoGameplayUtilities.OmitLayerForMask("Audio", "Ignore Raycast", "Batman");
         if (Physics.BoxCast(Singleton<GameController>.Instance.gameCameraTransform.transform.position, new Vector3(0.3f, 0.3f, 0.3f), Singleton<GameController>.Instance.GetLeadCamera().transform.forward, out outHitInfo, Quaternion.identity, float.PositiveInfinity, maskValue))
         {
             if (outHitInfo.transform.gameObject.GetComponent<PlayerCamera>() != null)

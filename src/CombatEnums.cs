@@ -1,19 +1,5 @@
 using UnityEngine;
 
-public enum ECombatState
-{
-	/// <summary>
-	/// Starts at 0, and the later states follow in declaration order.
-	/// </summary>
-	ECS_Combat = 0,
-	ECS_QTECombat,
-	ECS_PlayerFinishCombat,
-	ECS_EnemyFinishCombat,
-	ECS_EndCombat,
-	ECS_EnemyRaged,
-	ECS_QTECombatCounter,
-}
-
 public enum EEnemyStateCombat
 {
 	EESC_Patrol,
@@ -30,4 +16,12 @@ public enum EAttackDirection
 	EAD_UpLeft,
 	EAD_DownLeft,
 	EAD_DownRight,
+}
+
+/// <summary>
+/// First melee slot of each enemy type; slot 0 is the focus enemy's.
+/// </summary>
+public static class EnemyTypes
+{
+	public const int E_Light = 1;
 }

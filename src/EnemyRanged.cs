@@ -242,7 +242,7 @@ public class EnemyRanged : CombatActor
 	{
 		Vector3 LaserEnd = LaserLineStartGO.transform.position + (SpineBone.transform.forward * SightComp.SightDistanceMax);
 		RaycastHit Hit;
-		int Layermask = CymefenGameplayUtilities.OmitLayerForMask(new string[] { "Audio", "Ignore Raycast" });
+		int Layermask = PhoGameplayUtilities.OmitLayerForMask(new string[] { "Audio", "Ignore Raycast" });
 		if (Physics.Raycast(SightComp.gameObject.transform.position, SightComp.gameObject.transform.forward, out Hit, SightComp.SightDistanceMax, Layermask)){
 			LaserEnd = Hit.point;
 		}
@@ -326,7 +326,7 @@ public class EnemyRanged : CombatActor
 			yield return null;
 		}
 
-		int Layermask = CymefenGameplayUtilities.OmitLayerForMask(new string[] { "Audio", "Ignore Raycast" });
+		int Layermask = PhoGameplayUtilities.OmitLayerForMask(new string[] { "Audio", "Ignore Raycast" });
 		RaycastHit Hit;
 		// A 0.1 box cast that reaches the hero's child collider moves the sniper into Firing.
 		// Otherwise the Targeting loop pauses 0.2 seconds and then aims again.

@@ -170,9 +170,9 @@ public class EnemySight : MonoBehaviour
 
 	void DrawCone(Vector3 PrevRightEnd, Vector3 PrevLeftEnd, Vector3 PrevUpEnd, Vector3 PrevDownEnd, Vector3 RightEnd, Vector3 LeftEnd, Vector3 UpEnd, Vector3 DownEnd, Color LineColor)
 	{
-		CymefenGameplayUtilities.DrawLine(PrevLeftEnd, LeftEnd, LineColor, 0.0167f, DebugWidth);
-		CymefenGameplayUtilities.DrawLine(PrevRightEnd, RightEnd, LineColor, 0.0167f, DebugWidth);
-		CymefenGameplayUtilities.DrawLine(PrevUpEnd, UpEnd, LineColor, 0.0167f, DebugWidth);
-		CymefenGameplayUtilities.DrawLine(PrevDownEnd, DownEnd, LineColor, 0.0167f, DebugWidth);
+		PhoGameplayUtilities.DrawLine(PrevLeftEnd, LeftEnd, LineColor, 0.0167f, DebugWidth);
+		PhoGameplayUtilities.DrawLine(PrevRightEnd, RightEnd, LineColor, 0.0167f, DebugWidth);
+		PhoGameplayUtilities.DrawLine(PrevUpEnd, UpEnd, LineColor, 0.0167f, DebugWidth);
+		PhoGameplayUtilities.DrawLine(PrevDownEnd, DownEnd, LineColor, 0.0167f, DebugWidth);
 	}
 }

@@ -51,7 +51,7 @@ public abstract class Equipment : MonoBehaviour
         if (this.focuscomponent != null)
         {
             if (this.focuscomponent.OnUnfocusedEvent != null)
-                this.focuscomponent.OnUnfocusedEvent();    
+                this.focuscomponent.OnUnfocusedEvent.Invoke();    
         }
         focusedobject = null;
         focuscomponent = null;
@@ -66,7 +66,7 @@ public abstract class Equipment : MonoBehaviour
             if (focuscomponent != null)
             {
                 if (focuscomponent.OnFocusedEvent!= null)
-                    focuscomponent.OnFocusedEvent();
+                    focuscomponent.OnFocusedEvent.Invoke();
             }
         }
     }
@@ -102,7 +102,7 @@ public abstract class Equipment : MonoBehaviour
             bIsTargeted = false;
             // Fires the focused event again on leaving targeting, not the unfocused one.
             if (focuscomponent.OnFocusedEvent != null)
-                focuscomponent.OnFocusedEvent();
+                focuscomponent.OnFocusedEvent.Invoke();
         }
     }
     public void OnEnable()
@@ -155,7 +155,7 @@ public abstract class Equipment : MonoBehaviour
     protected virtual void CheckForFocusableObjects()
     {
         RaycastHit outHitInfo;
-        int maskValue = CymefenGameplayUtilities.OmitLayerForMask("Audio", "Ignore Raycast");
+        int maskValue = PhoGameplayUtilities.OmitLayerForMask("Audio", "Ignore Raycast");
         bool objectHit = Physics.BoxCast(Singleton<GameController>.Instance.gameCameraTransform.transform.position, BoxCheckExtants, Singleton<GameController>.Instance.GetLeadCamera().transform.forward, out outHitInfo, Quaternion.identity, float.PositiveInfinity, maskValue);
         if (objectHit)
         {

@@ -178,7 +178,7 @@ public class GrappleController : Equipment
         Vector3 WorldPosition = ObjectToGrapple.transform.position;
         if(Switchcamera)
         {
-            StartCoroutine(transform.parent.GetComponent<CameraController>().SwitchCamera(BMActor.gameObject, CameraSwitchPriority.CSP_Medium));
+            StartCoroutine(transform.parent.GetComponent<CameraController>().SwitchCamera(BMActor.gameObject, CameraSwitchPriority.CSP_Medium, null, null));
         }
         Grapnel.ToDefaultOrientation();
         ObjectToGrapple.transform.position = WorldPosition;
@@ -354,7 +354,7 @@ public class GrappleController : Equipment
         }
         BMActor.SetGrappling(true);
         
-        StartCoroutine(Singleton<BatmanController>.Instance.CameraController.SwitchCamera(ObjectToGrapple.gameObject,CameraSwitchPriority.CSP_Medium));
+        StartCoroutine(Singleton<BatmanController>.Instance.CameraController.SwitchCamera(ObjectToGrapple.gameObject,CameraSwitchPriority.CSP_Medium, null, null));
         UnSubscribeToTriggerReleaseEvent();
         PlayGrapnelReelInAudio();
     }
@@ -533,7 +533,7 @@ public class GrappleController : Equipment
         if(HasObjectFocused() && IsFocusedObjectGrappleable())
         {
             bIsTargeted = true;
-            focuscomponent.OnTargetedEvent();
+            focuscomponent.OnTargetedEvent.Invoke();
         }
     }
     public void OnEnable()
@@ -573,7 +573,7 @@ public class GrappleController : Equipment
 	{
 		// The ray skips audio, ignore-raycast, UI and Batarang layers, so their colliders cannot
 		// block the aim.
-		int LayerMask = CymefenGameplayUtilities.OmitLayerForMask("Audio","Ignore Raycast","UI","Batarang");
+		int LayerMask = PhoGameplayUtilities.OmitLayerForMask("Audio","Ignore Raycast","UI","Batarang");
 		RaycastHit GrappleRaycast;
 		if(Physics.Raycast(Singleton<GameController>.Instance.gameCameraTransform.transform.position,
 							 Singleton<GameController>.Instance.GetLeadCamera().transform.forward, 

@@ -1,14 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public enum LandingDirection
-{
-	Ground,
-	Up,
-	Forward,
-	Backwards
-}
-
 public class GrappleObject : MonoBehaviour {
 	
     GrappleTarget.Type NextLocation;

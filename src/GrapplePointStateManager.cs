@@ -228,7 +228,7 @@ public class GrapplePointStateManager : MonoBehaviour
     /// </summary>
     private bool PointIsVisible(Transform PointTransform, Transform Player)
     {
-        int LayerMask = CymefenGameplayUtilities.OmitLayerForMask(new string[] {"Audio", "Ignore Raycast", "UI", "Batarang"});
+        int LayerMask = PhoGameplayUtilities.OmitLayerForMask(new string[] {"Audio", "Ignore Raycast", "UI", "Batarang"});
 
         
         GrapplePoint Point = PointTransform.gameObject.GetComponent<GrapplePoint>();

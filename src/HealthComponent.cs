@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 
-public delegate void OnDeathDelegate(EDmgType InDmgType);
-
 public class HealthComponent : MonoBehaviour {
 
 	public delegate void HealthChangedDelegate();

@@ -10,7 +10,7 @@ public class MissionManager : Singleton<MissionManager>
     [SerializeField]
     private BatmanUnlockIcons MissionCompleteIcons = null;
     [SerializeField]
-    private Mission CurrentMission = null;
+    private Mission CurrentMission;
     private BatScanner ScannerObject = null;
     private List<MissionObjective> ScannerObjectiveBacklog = new List<MissionObjective>();
     public bool bMissionActive = false;

@@ -7,8 +7,6 @@ using UnityEngine.Events;
 
 public class MultiSceneLoader : MonoBehaviour
 {
-    public delegate void OnLevelStartedDelegate();
-
     public event OnLevelStartedDelegate OnCurrentLevelStarted;
 
     public static MultiSceneLoader Instance;

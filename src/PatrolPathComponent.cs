@@ -52,7 +52,7 @@ public class PatrolPathComponent : MonoBehaviour
         FindNextPatrolPoint();
 
         //only rotate while patrolling, not while in chase
-        if(gameObject.GetComponent<Enemy>().GetCurrentAIState() == EAIState.EAIS_Idle)
+        if(gameObject.GetComponent<Enemy>().GetCurrentAIState() == EEnemyStateCombat.EESC_Patrol)
 		{
             yield return RotateToNextPoint(CurrentPathPointTarget.transform.position);
             MoveToTargetComp.SetMoveToLocation(CurrentPathPointTarget.transform.position, EEnemyStateCombat.EESC_Patrol);

@@ -224,7 +224,7 @@ public class TutorialCombatManager : CombatManager
 
     void StartOffseniveTutorialQTE(bool force = false)
     {
-        QTESequence QTES = new QTESequence(BatmanAC, FocusEnemyComp, BatmanAC.CharacterQTEEventPrefab, FocusEnemyComp.transform.position, BatmanAC.transform.rotation);
+        QTESequence QTES = new QTESequence(BatmanAC, FocusEnemyComp, BatmanAC.CharacterQTEEventPrefab, FocusEnemyComp.transform.position, BatmanAC.transform.rotation, false);
         CombatQTEManager.AddQTESequence(QTES);
 
         // A failed prompt starts a new one, so the stage can only end on success.

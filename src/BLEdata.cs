@@ -1,0 +1,7 @@
+/// <summary>
+/// Keeps the Bluetooth plugin's object, which outlives ToyBLE.
+/// </summary>
+public static class BLEdata
+{
+    public static BluetoothDeviceScript bluetoothDeviceScript;
+}
