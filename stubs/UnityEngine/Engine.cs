@@ -93,6 +93,12 @@ namespace UnityEngine
             return go;
         }
 
+        /// <summary>Host side: prints one tagged line as the stand-ins do, e.g. "[menu] Pause shown".</summary>
+        public static void Print(string tag, string text)
+        {
+            Debug.Print(tag, text);
+        }
+
         /// <summary>Runs one frame of 1/60 s of real time.</summary>
         public static void Frame()
         {
