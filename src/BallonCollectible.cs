@@ -20,11 +20,14 @@ public class BallonCollectible : MonoBehaviour
     }
 
     /// <summary>
-    /// Also runs on scene unload, so any balloon still alive when the scene closes gets recorded as
-    /// destroyed too.
+    /// Scene unloads destroy the balloons still alive; those are not collected.
     /// </summary>
     private void OnDestroy()
     {
+        if (!gameObject.scene.isLoaded)
+        {
+            return;
+        }
         Scene scene = SceneManager.GetActiveScene();
         Singleton<PeristantManager>.Instance.OnBallonDestroyed(scene.name + "_" + gameObject.transform.name);
     }

@@ -289,6 +289,14 @@ namespace UnityEngine
             }
         }
 
+        internal static Object[] TypedArray(Type type, IEnumerable<Object> objects)
+        {
+            List<Object> found = new List<Object>(objects);
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
+        }
+
         internal static IEnumerable<T> LiveComponents<T>() where T : Component
         {
             foreach (Component c in components.ToArray())

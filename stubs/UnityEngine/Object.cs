@@ -193,9 +193,10 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        /// <summary>As in Unity, the array's own type is the asked type, so it can be cast to T[].</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
-            return new List<Object>(Engine.LiveObjects(type, false)).ToArray();
+            return Engine.TypedArray(type, Engine.LiveObjects(type, false));
         }
     }
 

@@ -383,7 +383,7 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfTypeAll(Type type)
         {
-            return new List<Object>(Engine.LiveObjects(type, true)).ToArray();
+            return Engine.TypedArray(type, Engine.LiveObjects(type, true));
         }
     }
 }

@@ -276,11 +276,13 @@ namespace UnityEngine.SceneManagement
 
         static void Unload(SceneData data)
         {
-            foreach (GameObject root in new Scene(data).GetRootGameObjects())
+            // Objects destroyed by the unload already see their scene as no longer loaded.
+            GameObject[] roots = new Scene(data).GetRootGameObjects();
+            data.Loaded = false;
+            foreach (GameObject root in roots)
             {
                 Engine.DestroyNow(root);
             }
-            data.Loaded = false;
             loaded.Remove(data);
             if (active == data && loaded.Count > 0)
             {

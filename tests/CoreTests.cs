@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class CoreTests
+{
+    [Fact]
+    public void BootLoadsCoreOnceAndStripsWhatCoreDoesNotKeep()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Host.Input("wait 2");
+                Assert.False(GameObject.Find("MainMenuCamera").GetComponent<Camera>().enabled);
+                AudioListener listener = Assert.Single(UnityEngine.Object.FindObjectsOfType<AudioListener>());
+                Assert.Same(CoreManager.Instance.masterAudioListener, listener);
+                SceneManager.LoadScene("MainMenu");
+                Host.Input("wait 2");
+
+                Assert.Single(Debug.Lines, line => line == "[scene] _Scenes/Core loaded");
+                Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<CoreLoader>().Length);
+                Assert.Null(GameObject.Find("CoreTestCamera"));
+                Camera lead = Singleton<GameController>.Instance.GetLeadCamera();
+                Assert.True(lead.enabled && lead == Singleton<GameController>.Instance.alpsEyeCameras[0]);
+                Assert.False(Singleton<GameController>.Instance.editorRiftCamera.enabled);
+                Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+                Assert.False(Screen.autorotateToPortrait || Screen.autorotateToPortraitUpsideDown);
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Theory]
+    [InlineData("SM-G920F", 0, "[screen] resolution 576x324")]
+    [InlineData("Pixel 9", 2, "[screen] resolution 1344x756")]
+    public void DetailFollowsTheDeviceModel(string model, int level, string resolution)
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            Environment.SetEnvironmentVariable("DEVICE_MODEL", model);
+            try
+            {
+                world.Run(() =>
+                {
+                    Host.Start();
+                    Host.Input("wait 1");
+                    Assert.Contains(resolution, Debug.Lines);
+                    Assert.Contains("[quality] level " + level, Debug.Lines);
+                });
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DEVICE_MODEL", null);
+            }
+        }
+    }
+
+    [Fact]
+    public void ProgressUnlocksBonusesAndTheLeaderboardFollowTheSave()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Host.Input("wait 1");
+                PeristantManager progress = Singleton<PeristantManager>.Instance;
+                Assert.False(progress.HasGameStarted());
+
+                progress.LevelFinished("Docks_Mission_2_Base");
+                Assert.True(progress.HasGameStarted());
+                Assert.Equal(UpgradeType.None, progress.GetMissionUpgrade("Docks_Mission_2_Base").Type);
+                Assert.Equal(UpgradeType.Armor, progress.GetMissionUpgrade("Docks_Mission_1_Base").Type);
+
+                progress.AddNewHighScore(35000);
+                Assert.Equal(new List<int> { 50000, 40000, 35000, 30000, 20000, 10000 }, progress.GetLeaderboards());
+                Assert.Equal(2, progress.GetCurrentScoreIndex());
+                progress.AddNewHighScore(5000);
+                Assert.Equal(-1, progress.GetCurrentScoreIndex());
+                Assert.Equal(6, progress.GetLeaderboards().Count);
+
+                progress.SetControllerType(BluetoothInterfaceCodes.GAME_CODE);
+                Assert.False(progress.CheckIfGameCompleted());
+            });
+            world.Run(() =>
+            {
+                Host.Start();
+                Host.Input("wait 1");
+                PeristantManager progress = Singleton<PeristantManager>.Instance;
+                Assert.Equal(BluetoothInterfaceCodes.GAME_CODE, progress.GetControllerType());
+                Assert.Equal(10, progress.GetEquipmentBonus().MeleeAttackPower);
+                Assert.Equal(35000, progress.GetLeaderboards()[2]);
+
+                Singleton<SaveManager>.Instance.UnlockAllLevels();
+                Assert.True(progress.CheckIfGameCompleted());
+                Assert.True(progress.HasGameBeenCompleted());
+                Assert.Equal(60, progress.GetEquipmentBonus().Health);
+
+                Singleton<SaveManager>.Instance.ClearSaveData();
+                Assert.False(Singleton<PeristantManager>.Instance.HasGameStarted());
+            });
+        }
+    }
+
+    [Fact]
+    public void UnlockIconsFallBackToTheDefault()
+    {
+        BatmanUnlockIcons icons = ScriptableObject.CreateInstance<BatmanUnlockIcons>();
+        icons.DefaultIcon = new GameObject("Default");
+        GameObject armor = new GameObject("Armor");
+        icons.UnlockIcons.Add(new UnlockIcon { Icon = armor, Type = UpgradeType.Armor });
+        Assert.Same(armor, icons.GetIcon(UpgradeType.Armor));
+        Assert.Same(icons.DefaultIcon, icons.GetIcon(UpgradeType.Ranged_Attack));
+    }
+
+    [Fact]
+    public void OnlyBalloonsDestroyedInPlayAreCollected()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                SceneManager.Register("Balloons", () =>
+                {
+                    new GameObject("Popped").AddComponent<BallonCollectible>();
+                    new GameObject("Kept").AddComponent<BallonCollectible>();
+                });
+                Host.Input("wait 1");
+                SceneManager.LoadScene("Balloons");
+                Host.Input("wait 1");
+                UnityEngine.Object.Destroy(GameObject.Find("Popped"));
+                Host.Input("wait 1");
+                SceneManager.LoadScene("MainMenu");
+                Host.Input("wait 1");
+
+                Assert.True(Singleton<PeristantManager>.Instance.IsBallonDestroyed("Balloons_Popped"));
+                Assert.False(Singleton<PeristantManager>.Instance.IsBallonDestroyed("Balloons_Kept"));
+            });
+        }
+    }
+}
