@@ -143,4 +143,26 @@ public class CoreTests
             });
         }
     }
+
+    [Fact]
+    public void DebugOutputAndTheLoggerShowOnTheirTexts()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Host.Input("wait 1");
+                Singleton<GameController>.Instance.debugOutputType = GameController.DebugOutputType.ControllerOrientation;
+                Host.Input("disconnect");
+                Host.Input("wait 1");
+                Assert.StartsWith("X: ", GameObject.Find("DebugText").GetComponent<UnityEngine.UI.Text>().text);
+
+                Debug.LogException(new InvalidOperationException("first"));
+                Debug.LogException(new InvalidOperationException("second"));
+                Debug.Log("not shown");
+                Assert.Equal("Exception: InvalidOperationException: second\nException: InvalidOperationException: first\n", GameObject.Find("LogText").GetComponent<UnityEngine.UI.Text>().text);
+            });
+        }
+    }
 }

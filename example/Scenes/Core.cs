@@ -68,6 +68,9 @@ public static class Core
         gc.followPoint = Editor.Object("FollowPoint", rig, new Vector3(0f, 1.2f, 0.5f)).transform;
         gc.debugWeaponHandle = new Renderer[] { saber.AddComponent<MeshRenderer>() };
         gc.blackFader = BlackFader(head);
+        gc.cameraSystem = GameController.CameraSystem.AlpsMobile;
+        Editor.Text("DebugText", head.transform).gameObject.AddComponent<DebugOutput>().cameraSystem = GameController.CameraSystem.AlpsMobile;
+        Editor.Text("LogText", head.transform).gameObject.AddComponent<MobileLogger>();
         Editor.Set(gc, "AlpsController", alps);
         Editor.Set(gc, "CameraGameObject", Editor.Object("MenuCamera", root, new Vector3(0f, 100f, 0f)));
 
