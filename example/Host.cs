@@ -28,6 +28,8 @@ public static class Host
         Headset.Look(0f, 0f);
         SceneManager.Register(MainMenuScene.Name, MainMenuScene.Build);
         SceneManager.Register(Core.Name, Core.Build);
+        // The controller's calibration screen is not in the game's code: an empty scene.
+        SceneManager.Register("3DCalibration", () => { });
         Engine.FrameEnded += PrintWatched;
         SceneManager.sceneLoaded += PrintCoreUp;
         SceneManager.LoadScene(FirstScene);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// ButtonPressed sets the event as happened; none of the Monitor flags subscribes it to anything.
+/// ButtonPressed sets the event as happened on a press of any button a Monitor flag names.
 /// </summary>
 public class ButtonPressTracker : GameEventTracker
 {
@@ -14,28 +14,48 @@ public class ButtonPressTracker : GameEventTracker
 
 	public override void InitializeEventTracker()
 	{
+		// Unsubscribes first so re-initializing drops presses no longer monitored.
+		UnsubscribeDelegates();
+
 		if (MonitorDPadUp)
 		{
+			InputEvents.SuscribeButtonInput(true, Buttons.B_DPadUp, true, ButtonPressed);
 		}
 		if (MonitorDPadDown)
 		{
+			InputEvents.SuscribeButtonInput(true, Buttons.B_DPadDown, true, ButtonPressed);
 		}
 		if (MonitorDPadLeft)
 		{
+			InputEvents.SuscribeButtonInput(true, Buttons.B_DPadLeft, true, ButtonPressed);
 		}
 		if (MonitorDPadRight)
 		{
+			InputEvents.SuscribeButtonInput(true, Buttons.B_DPadRight, true, ButtonPressed);
 		}
 		if (MonitorAButton)
 		{
+			InputEvents.SuscribeButtonInput(true, Buttons.B_Primary, true, ButtonPressed);
 		}
 		if (MonitorTriggerButton)
 		{
+			InputEvents.SuscribeButtonInput(true, Buttons.B_Secondary, true, ButtonPressed);
 		}
+	}
+
+	void UnsubscribeDelegates()
+	{
+		InputEvents.UnSuscribeButtonInput(true, Buttons.B_DPadUp, true, ButtonPressed);
+		InputEvents.UnSuscribeButtonInput(true, Buttons.B_DPadDown, true, ButtonPressed);
+		InputEvents.UnSuscribeButtonInput(true, Buttons.B_DPadLeft, true, ButtonPressed);
+		InputEvents.UnSuscribeButtonInput(true, Buttons.B_DPadRight, true, ButtonPressed);
+		InputEvents.UnSuscribeButtonInput(true, Buttons.B_Primary, true, ButtonPressed);
+		InputEvents.UnSuscribeButtonInput(true, Buttons.B_Secondary, true, ButtonPressed);
 	}
 
 	void ButtonPressed()
 	{
+		UnsubscribeDelegates();
 		EventHappened = true;
 	}
 }

@@ -97,8 +97,9 @@ class MainMenu : MonoBehaviour
 
 	void ShowDisconnectMenu()
 	{
-		// Once the controller can be calibrated again, the menu returns. This subscription is
-		// never removed until OnDestroy, so each disconnect adds another handler.
+		// Once the controller can be calibrated again, the menu returns. Removed first so repeated
+		// disconnects leave one handler, which OnDestroy removes.
+		Singleton<ToyBLE>.Instance.OnControllerCanBeCalibrated -= ShowMainMenu;
 		Singleton<ToyBLE>.Instance.OnControllerCanBeCalibrated += ShowMainMenu;
 
 		Singleton<GameController> .Instance.HideAllMenus(false);

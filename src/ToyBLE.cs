@@ -716,9 +716,8 @@ public class ToyBLE : Singleton<ToyBLE>
     {
         if (connected_UUID != null)
         {
-            // Passes connected_name where the other calls pass a UUID, and uses idnum instead of
-            // idnum_ch1.
-            BluetoothLEHardwareInterface.UnSubscribeCharacteristic(idnum, connected_name, serviceUUID, RcharacteristicUUID, null);
+            // Uses idnum instead of idnum_ch1.
+            BluetoothLEHardwareInterface.UnSubscribeCharacteristic(idnum, connected_UUID, serviceUUID, RcharacteristicUUID, null);
         }
     }
 

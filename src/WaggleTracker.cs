@@ -10,6 +10,7 @@ public class WaggleTracker : GameEventTracker
 
 	public override void InitializeEventTracker()
 	{
+		InputEvents.SuscribeToWaggle(true, WaggleDetected);
 	}
 
 
@@ -18,6 +19,7 @@ public class WaggleTracker : GameEventTracker
 		//if we're tracking all directions or this one happened to match the tracked direction, that counts
 		if (TrackedDirection == default(EWaggleDirection) || InDirection == TrackedDirection)
 		{
+			InputEvents.UnSuscribeToWaggle(true, WaggleDetected);
 			EventHappened = true;
 		}
 	}

@@ -78,7 +78,7 @@ public static class Core
         Editor.Set(gc, "LeaderboardMenu", Menu<InGameMenu>("LeaderboardMenu", menus));
         Editor.Set(gc, "DisconnectMenu", Menu<InGameMenu>("DisconnectMenu", menus));
         Editor.Set(gc, "RecalibrateMenu", Menu<InGameMenu>("RecalibrateMenu", menus));
-        Editor.Set(gc, "BatteryMenu", Menu<InGameMenu>("BatteryMenu", menus));
+        Editor.Set(gc, "BatteryMenu", BatteryDisplay(Menu<InGameMenu>("BatteryMenu", menus)));
         Editor.Set(gc, "CreditsMenu", Menu<InGameMenu>("CreditsMenu", menus));
     }
 
@@ -88,6 +88,20 @@ public static class Core
         menu.SetActive(false);
         Host.Watch(menu, "menu");
         return menu.AddComponent<T>();
+    }
+
+    /// <summary>The Battery menu's battery level sprite, shown while the battery is critically low.</summary>
+    static InGameMenu BatteryDisplay(InGameMenu menu)
+    {
+        GameObject display = Editor.Object("BatteryDisplay", menu.gameObject);
+        display.AddComponent<SpriteRenderer>();
+        BatteryDisplay battery = display.AddComponent<BatteryDisplay>();
+        foreach (string sprite in new[] { "FullBatterySprite", "CriticallyLowBatterySprite", "OneThirdFullBatterySprite", "TwoThirdFullBatterySprite" })
+        {
+            Editor.Set(battery, sprite, new Sprite { name = sprite });
+        }
+        Host.Watch(display, "menu");
+        return menu;
     }
 
     static BlackFader BlackFader(GameObject head)

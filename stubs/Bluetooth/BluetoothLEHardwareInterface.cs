@@ -52,7 +52,7 @@ public class BluetoothDeviceScript : MonoBehaviour
         }
 
         float now = Time.unscaledTime;
-        if (notifyAction != null && now + NotifyInterval * 0.25f >= nextNotify)
+        if (notifyAction != null && BridavikController.Instance.isNotifying && now + NotifyInterval * 0.25f >= nextNotify)
         {
             nextNotify += NotifyInterval;
             if (nextNotify <= now)
@@ -276,6 +276,7 @@ public static class BluetoothLEHardwareInterface
         {
             return;
         }
+        BridavikController.Instance.SetNotify(true);
         r.notifyCharacteristic = characteristicUUID;
         r.notifyAction = dataAction;
         r.nextNotify = Time.unscaledTime + 1f / 60f;
@@ -293,6 +294,7 @@ public static class BluetoothLEHardwareInterface
             return;
         }
         r.notifyAction = null;
+        BridavikController.Instance.SetNotify(false);
         if (action != null)
         {
             r.pending.Add(() => action(characteristicUUID));

@@ -14,6 +14,14 @@ namespace Devices
 
         const string AppAddress = "C4:4F:33:0A:17:52";
         const string BootloaderAddress = "C4:4F:33:0A:17:53";  // bootloaders advertise on the next address
+        const float HalfRoot2 = 0.70710678f;
+        const float SwingPerPacket = 15f;  // a quick hand: 900 degrees a second
+
+        /// <summary>
+        /// How the motion sensor sits in the handle: a half turn about the line between the handle's
+        /// left and its front (ControlSaber's SensorEuler turns it back into the saber's pose).
+        /// </summary>
+        static readonly Quaternion Mounting = new Quaternion(-HalfRoot2, 0f, HalfRoot2, 0f);
 
         /// <summary>The controller in reach of the phone; the host may put a fresh one here.</summary>
         public static BridavikController Instance = new BridavikController();
@@ -26,10 +34,12 @@ namespace Devices
         bool bootloader;
         bool magEnabled = true;
         bool magCalibrating;
+        bool notifying;
         byte schema = 6;
         byte buttons;
         int battery = 3;
-        Quaternion orientation = Quaternion.identity;
+        Quaternion orientation = Quaternion.identity;  // the handle now
+        Quaternion held = Quaternion.identity;  // where the hand takes it
         readonly List<Action> links = new List<Action>();
 
         public bool isOn
@@ -69,9 +79,14 @@ namespace Devices
             buttons &= (byte)~ButtonBit(button);
         }
 
+        /// <summary>
+        /// The hand swings the handle to this orientation in the player's frame, Euler degrees as
+        /// Unity's: 0 0 0 is level and pointing ahead; x pitches it down, y turns it right, z rolls
+        /// it left.
+        /// </summary>
         public void Tilt(float x, float y, float z)
         {
-            orientation = Quaternion.Euler(x, y, z);
+            held = Quaternion.Euler(x, y, z);
         }
 
         public void SetBattery(int level)
@@ -154,12 +169,14 @@ namespace Devices
         internal void Disconnect(Action onLinkLost)
         {
             links.Remove(onLinkLost);
+            notifying = notifying && links.Count > 0;
         }
 
         void DropLinks()
         {
             Action[] lost = links.ToArray();
             links.Clear();
+            notifying = false;
             foreach (Action a in lost)
             {
                 a();
@@ -209,6 +226,21 @@ namespace Devices
             return true;
         }
 
+        internal bool isNotifying
+        {
+            get { return notifying; }
+        }
+
+        /// <summary>The phone turns its notifications on or off (the characteristic's client configuration).</summary>
+        internal void SetNotify(bool enable)
+        {
+            if (on && links.Count > 0 && enable != notifying)
+            {
+                notifying = enable;
+                Debug.Print("controller", "notifications " + (enable ? "on" : "off"));
+            }
+        }
+
         /// <summary>The bootloader has received a whole image: it reboots into it.</summary>
         internal void InstallFirmware(string version)
         {
@@ -223,19 +255,15 @@ namespace Devices
             byte[] p = new byte[20];
             p[0] = (byte)((schema & 0x0F) | (battery << 4));
             p[5] = buttons;
-            PutShort(p, 7, orientation.x);
-            PutShort(p, 9, orientation.y);
-            PutShort(p, 11, orientation.z);
-            PutShort(p, 13, orientation.w);
 
-            // Accelerometer at rest reads gravity in its own frame, 12-bit at 1024 per g; az would
-            // need bytes 18 and 19, which carry the magnetometer status and the game id.
-            Vector3 g = Quaternion.Inverse(orientation) * Vector3.up;
-            int ax = Mathf.Clamp(Mathf.RoundToInt(g.x * 1024f), -2048, 2047) & 0xFFF;
-            int ay = Mathf.Clamp(Mathf.RoundToInt(g.y * 1024f), -2048, 2047) & 0xFFF;
-            p[15] = (byte)ax;
-            p[16] = (byte)(((ax >> 4) & 0xF0) | (ay & 0x0F));
-            p[17] = (byte)(ay >> 4);
+            // The handle swings on toward where it is held; its sensor's rotation goes out in the
+            // sensor's own axes: x to the left, y ahead, z up.
+            orientation = Quaternion.RotateTowards(orientation, held, SwingPerPacket);
+            Quaternion q = orientation * Mounting;
+            PutShort(p, 7, -q.x);
+            PutShort(p, 9, q.z);
+            PutShort(p, 11, q.y);
+            PutShort(p, 13, q.w);
 
             // Magnetometer status bits: 0 enabled, 1 calibrated, 2 data good.
             p[18] = (byte)((magEnabled ? 1 : 0) | (magCalibrating ? 0 : 2) | 4);
