@@ -170,7 +170,7 @@ public class ControllerTests
                     Host.Input(line);
                 }
 
-                // As the pause menu's recalibrate does, while the controller is off.
+                // What BatmanStateManager.WaitThenTriggerDecalibration ends in, here while the controller is off.
                 Singleton<GameController>.Instance.TriggerControllerDecalibrate();
                 Host.Input("wait 6");
                 Assert.Contains("[menu] RecalibrateMenu shown", Debug.Lines);
