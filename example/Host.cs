@@ -28,6 +28,7 @@ public static class Host
         Headset.Look(0f, 0f);
         SceneManager.Register(MainMenuScene.Name, MainMenuScene.Build);
         SceneManager.Register(Core.Name, Core.Build);
+        SceneManager.Register(FirmwareScene.Name, FirmwareScene.Build);
         Engine.FrameEnded += PrintWatched;
         SceneManager.sceneLoaded += PrintCoreUp;
         SceneManager.LoadScene(FirstScene);

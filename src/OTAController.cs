@@ -132,6 +132,7 @@ public class OTAController : MonoBehaviour
         switch (pluginState)
         {
             case OTAPluginState.State_scanForDevicesInProgress:
+            case OTAPluginState.State_scanForDevicesFinished:
                     string devName = OTAPlugin.Instance.GetDeviceName();
                     if (UsingUI && !deviceInfoText.Equals(string.Empty))
                     {

@@ -43,7 +43,7 @@ public static class Core
 
     static void BuildGameController(CoreManager coreManager)
     {
-        GameObject root = Editor.Object("GameController");
+        GameObject root = Editor.Object("GameController", coreManager.gameObject);
         GameController gc = root.AddComponent<GameController>();
 
         GameObject rig = Editor.Object("GameCamera", root);

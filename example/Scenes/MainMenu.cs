@@ -31,6 +31,7 @@ public static class MainMenuScene
         Editor.Set(mainScreen, "NewGameOverwrite", Item("NewGameOverwrite", screen, 0f));
         Editor.Set(mainScreen, "UnlockLevels", Item("UnlockLevels", screen, 3f));
         Editor.Set(mainScreen, "EraseSave", Item("EraseSave", screen, 3f));
+        FirmwareScene.MenuItem(screen, menu.GetComponent<MainMenu>());
     }
 
     /// <summary>A menu item: looked at (its collider), highlighted, chosen with secondary.</summary>

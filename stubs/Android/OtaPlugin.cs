@@ -1,4 +1,4 @@
-// Stand-in for the com.pellato.otaplugin.OTA Android plugin: finds the BRIDAVIK controller's bootloader and uploads the firmware file the game wrote, its progress advanced from real time on each call.
+// Stand-in for the com.pellato.otaplugin.OTA Android plugin: finds the BRIDAVIK controller's bootloader, connects to it and uploads the firmware file the game wrote, its progress advanced from real time on each call.
 using System;
 using System.IO;
 using UnityEngine;
@@ -11,14 +11,18 @@ namespace Devices
         const int StateIdle = 0;
         const int StateScanStart = 1;
         const int StateScanning = 2;
+        const int StateScanFinished = 3;
         const int StateUpdateStart = 4;
         const int StateUpdating = 5;
         const int StateUpdateFinished = 6;
         const int StateError = 9;
 
         const float ScanTime = 5f;
+        const float ConnectTime = 1f;
         const float UploadSetupTime = 2f;
         const float BytesPerSecond = 20000f;
+
+        static readonly string[] BootloaderNames = { "BRIDAVIK_B1", "BRIDAVIK_B2", "BRIDAVIK_BX", "BRIDAVIK_BL" };
 
         string firmwarePath = string.Empty;
         string firmwareName = string.Empty;
@@ -60,7 +64,7 @@ namespace Devices
             firmwareName = name;
         }
 
-        /// <summary>Scans for a bootloader and, once found, uploads the firmware file to it.</summary>
+        /// <summary>Scans for a bootloader and, once found, connects and uploads the firmware file to it.</summary>
         public bool ScanForDevices(int id)
         {
             CloseLink();
@@ -129,12 +133,13 @@ namespace Devices
 
         public void ResetErrorCode()
         {
-            errorCode = 0;
-            errorString = string.Empty;
-            if (state == StateError)
+            // Also leaves a finished scan that found nothing.
+            if (errorCode != 0 || state == StateError)
             {
                 state = StateIdle;
             }
+            errorCode = 0;
+            errorString = string.Empty;
         }
 
         public string GetPluginVersion()
@@ -153,16 +158,28 @@ namespace Devices
                     break;
 
                 case StateScanning:
-                    if (device.isOn && device.inBootloader)
+                    if (device.isOn && Array.IndexOf(BootloaderNames, device.advertisedName) >= 0)
                     {
                         deviceName = device.advertisedName;
                         deviceAddress = device.address;
+                        state = StateScanFinished;
+                        stepStart = now;
                         Debug.Print("ota", "found " + deviceName);
-                        StartUpload(device);
                     }
                     else if (now - stepStart >= ScanTime)
                     {
-                        Fail(1, "device not found");
+                        // The scan ends without a device: the error rides on the finished scan.
+                        state = StateScanFinished;
+                        errorCode = 1;
+                        errorString = "device not found";
+                        Debug.Print("ota", "error 1 device not found");
+                    }
+                    break;
+
+                case StateScanFinished:
+                    if (deviceAddress.Length > 0 && now - stepStart >= ConnectTime)
+                    {
+                        StartUpload(device);
                     }
                     break;
 
