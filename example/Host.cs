@@ -28,6 +28,7 @@ public static class Host
         Headset.Look(0f, 0f);
         SceneManager.Register(MainMenuScene.Name, MainMenuScene.Build);
         SceneManager.Register(Core.Name, Core.Build);
+        SceneManager.Register(FirmwareScene.Name, FirmwareScene.Build);
         // The controller's calibration screen is not in the game's code: an empty scene.
         SceneManager.Register("3DCalibration", () => { });
         Engine.FrameEnded += PrintWatched;
