@@ -446,7 +446,7 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
     {
         Singleton<GameController>.Instance.SetLastLevelString(SceneManager.GetActiveScene().name.Split(new char[] { '_' })[0]);
         string levelBaseName = Singleton<BatmanStateManager>.Instance.GetLevelBaseName();
-        BatmanAnalytics.SendMissionCompleteEvent(levelBaseName, Singleton<PeristantManager>.Instance.CheckIfItemIsUnlocked(levelBaseName));
+        BatmanAnalytics.SendMissionCompleteEvent(levelBaseName, !Singleton<PeristantManager>.Instance.CheckIfItemIsUnlocked(levelBaseName));
         Singleton<PeristantManager>.Instance.LevelFinished(levelBaseName);
         // The game-complete event is sent only on the first completion.
         if (!Singleton<PeristantManager>.Instance.HasGameBeenCompleted() && Singleton<PeristantManager>.Instance.CheckIfGameCompleted())

@@ -261,7 +261,7 @@ public class MissionManager : Singleton<MissionManager>
         Singleton<GameController>.Instance.SetLastLevelString( SceneManager.GetActiveScene().name.Split( '_') [0] );
 
         string LevelName = Singleton<BatmanStateManager>.Instance.GetLevelBaseName();
-        BatmanAnalytics.SendMissionCompleteEvent(LevelName, Singleton<PeristantManager>.Instance.CheckIfItemIsUnlocked(LevelName));
+        BatmanAnalytics.SendMissionCompleteEvent(LevelName, !Singleton<PeristantManager>.Instance.CheckIfItemIsUnlocked(LevelName));
         Singleton<PeristantManager>.Instance.LevelFinished(LevelName);
 
         // The stamp stays on screen until the voice-over finishes.
