@@ -15,6 +15,11 @@ public static class Host
 
     static readonly Dictionary<GameObject, bool> watched = new Dictionary<GameObject, bool>();
     static readonly Dictionary<GameObject, string> watchTags = new Dictionary<GameObject, string>();
+    static readonly Dictionary<Transform, float> scrolls = new Dictionary<Transform, float>();
+    static readonly Dictionary<Transform, string> scrollTags = new Dictionary<Transform, string>();
+    static readonly Dictionary<Transform, float> scrollHeights = new Dictionary<Transform, float>();
+    static readonly List<System.Type> spawnTypes = new List<System.Type>();
+    static readonly HashSet<Object> spawned = new HashSet<Object>();
     static Material fade;
     static float fadeAlpha;
     static string fadeState;
@@ -24,10 +29,17 @@ public static class Host
         Engine.Reset();
         watched.Clear();
         watchTags.Clear();
+        scrolls.Clear();
+        scrollTags.Clear();
+        scrollHeights.Clear();
+        spawnTypes.Clear();
+        spawned.Clear();
         BridavikController.Instance = new BridavikController();
         Headset.Look(0f, 0f);
         SceneManager.Register(MainMenuScene.Name, MainMenuScene.Build);
         SceneManager.Register(Core.Name, Core.Build);
+        SceneManager.Register(MissionScene.Name, MissionScene.Build);
+        SceneManager.Register(MissionScene.Art, MissionScene.BuildArt);
         Engine.FrameEnded += PrintWatched;
         SceneManager.sceneLoaded += PrintCoreUp;
         SceneManager.LoadScene(FirstScene);
@@ -61,6 +73,23 @@ public static class Host
         watchTags[target] = tag;
     }
 
+    /// <summary>Prints "[tag] name at Y" each time the object's local height passes a multiple of step.</summary>
+    public static void WatchScroll(Transform target, string tag, float step)
+    {
+        scrolls[target] = step;
+        scrollTags[target] = tag;
+        scrollHeights[target] = target.localPosition.y;
+    }
+
+    /// <summary>Prints "[spawn] name at position" for each new live component of the type.</summary>
+    public static void WatchSpawns(System.Type type)
+    {
+        if (!spawnTypes.Contains(type))
+        {
+            spawnTypes.Add(type);
+        }
+    }
+
     public static void WatchFade(Material overlay)
     {
         fade = overlay;
@@ -82,6 +111,30 @@ public static class Host
             {
                 watched[target] = shown;
                 Engine.Print(watchTags[target], target.name + (shown ? " shown" : " hidden"));
+            }
+        }
+        foreach (KeyValuePair<Transform, float> scroll in new List<KeyValuePair<Transform, float>>(scrolls))
+        {
+            if (scroll.Key == null)
+            {
+                continue;
+            }
+            float y = scroll.Key.localPosition.y;
+            if (Mathf.Floor(y / scroll.Value) != Mathf.Floor(scrollHeights[scroll.Key] / scroll.Value))
+            {
+                Engine.Print(scrollTags[scroll.Key], scroll.Key.name + " at " + y.ToString("0.0", CultureInfo.InvariantCulture));
+            }
+            scrollHeights[scroll.Key] = y;
+        }
+        foreach (System.Type type in spawnTypes)
+        {
+            foreach (Object found in Object.FindObjectsOfType(type))
+            {
+                if (spawned.Add(found))
+                {
+                    Transform at = ((Component)found).transform;
+                    Engine.Print("spawn", at.name + " at " + at.position);
+                }
             }
         }
         if (fade != null)

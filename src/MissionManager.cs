@@ -193,21 +193,26 @@ public class MissionManager : Singleton<MissionManager>
     }
 
     /// <summary>
-    /// The mission completes as soon as any one required parameter is complete, not when all of
-    /// them are.
+    /// The mission completes once every required parameter is complete; a mission with no required
+    /// parameter never does.
     /// </summary>
     public bool IsMissionComplete()
     {
+        bool bAnyRequired = false;
         for (int i = 0; i < CurrentMission.Parameters.Length; ++i)
         {
             MissionParameter ParameterToCheck = CurrentMission.Parameters[i];
-            if (ParameterToCheck.RequiredForMissionComplete() && ParameterToCheck.IsComplete())
+            if (ParameterToCheck.RequiredForMissionComplete())
             {
-                return true;
+                if (!ParameterToCheck.IsComplete())
+                {
+                    return false;
+                }
+                bAnyRequired = true;
             }
         }
 
-        return false;
+        return bAnyRequired;
     }
 
     public bool IsEndlessMission()

@@ -43,7 +43,8 @@ public static class Core
 
     static void BuildGameController(CoreManager coreManager)
     {
-        GameObject root = Editor.Object("GameController");
+        // Under the persistent CoreManager, so the camera rig and the menus outlive level loads.
+        GameObject root = Editor.Object("GameController", coreManager.gameObject);
         GameController gc = root.AddComponent<GameController>();
 
         GameObject rig = Editor.Object("GameCamera", root);
@@ -53,6 +54,7 @@ public static class Core
         alps.head = head.transform;
         coreManager.masterAudioListener = head.AddComponent<AudioListener>();
         Camera left = Editor.Object("LeftEye", head, new Vector3(-0.03f, 0f, 0f)).AddComponent<Camera>();
+        left.tag = "MainCamera";
         Camera right = Editor.Object("RightEye", head, new Vector3(0.03f, 0f, 0f)).AddComponent<Camera>();
         Camera editor = Editor.Object("EditorCamera", head).AddComponent<Camera>();
         GameObject saber = Editor.Object("ControlSaber", rig, new Vector3(0.3f, 1.2f, 0.5f));
@@ -73,13 +75,97 @@ public static class Core
 
         // The menus stay hidden under the persistent root until the game shows one.
         GameObject menus = Editor.Object("Menus", root, new Vector3(0f, 101.6f, 2f));
-        Editor.Set(gc, "PauseMenu", Menu<PauseMenu>("PauseMenu", menus));
-        Editor.Set(gc, "DeathScreen", Menu<GameOverMenu>("DeathMenu", menus));
+        Editor.Set(gc, "PauseMenu", PauseMenu(menus));
+        Editor.Set(gc, "DeathScreen", DeathMenu(menus));
         Editor.Set(gc, "LeaderboardMenu", Menu<InGameMenu>("LeaderboardMenu", menus));
         Editor.Set(gc, "DisconnectMenu", Menu<InGameMenu>("DisconnectMenu", menus));
         Editor.Set(gc, "RecalibrateMenu", Menu<InGameMenu>("RecalibrateMenu", menus));
         Editor.Set(gc, "BatteryMenu", Menu<InGameMenu>("BatteryMenu", menus));
-        Editor.Set(gc, "CreditsMenu", Menu<InGameMenu>("CreditsMenu", menus));
+        Editor.Set(gc, "CreditsMenu", CreditsMenu(menus));
+    }
+
+    /// <summary>Home or Resume resumes; Restart reloads the level; Abort returns to the main menu.</summary>
+    static PauseMenu PauseMenu(GameObject menus)
+    {
+        PauseMenu pause = Menu<PauseMenu>("PauseMenu", menus);
+        Editor.On(MenuItem("Resume", pause, -0.8f), "OnSecondaryInputPressedEvent", pause.OnMissionResume);
+        Editor.On(MenuItem("Restart", pause, 0f), "OnSecondaryInputPressedEvent", pause.OnMissionRestart);
+        Editor.On(MenuItem("Abort", pause, 0.8f), "OnSecondaryInputPressedEvent", pause.OnMissionAbort);
+        return pause;
+    }
+
+    static GameOverMenu DeathMenu(GameObject menus)
+    {
+        GameOverMenu death = Menu<GameOverMenu>("DeathMenu", menus);
+        Editor.On(MenuItem("Retry", death, -0.5f), "OnSecondaryInputPressedEvent", death.RetryMission);
+        Editor.On(MenuItem("MainMenuButton", death, 0.5f), "OnSecondaryInputPressedEvent", death.ReturnToMainMenu);
+        return death;
+    }
+
+    /// <summary>An in-game menu's item, on the menu control scheme.</summary>
+    static SelectableUIObject MenuItem(string name, InGameMenu menu, float x)
+    {
+        return MainMenuScene.Item(name, menu.gameObject, new Vector3(x, 0f, 0f), false).GetComponent<SelectableUIObject>();
+    }
+
+    /// <summary>
+    /// The credits roll: CreditsDisplay builds the companies, groups and names from the credits
+    /// asset when first shown, and scrolls them up over CreditsTimeLength.
+    /// </summary>
+    static CreditsMenu CreditsMenu(GameObject menus)
+    {
+        CreditsMenu credits = Menu<CreditsMenu>("CreditsMenu", menus);
+        GameObject roll = Editor.Object("CreditsRoll", credits.gameObject);
+        RectTransform viewport = roll.AddComponent<RectTransform>();
+        viewport.sizeDelta = new Vector2(2f, 3f);
+        Host.WatchScroll(viewport, "scroll", 1f);
+        CreditsDisplay display = roll.AddComponent<CreditsDisplay>();
+        display.CreditsData = Credits();
+        display.CompanyPrefab = Header("CompanyHeader");
+        display.GroupPrefab = Header("GroupHeader");
+        display.EmployeePrefab = Engine.CreatePrefab("Person");
+        display.EmployeePrefab.AddComponent<UnityEngine.UI.Text>();
+        display.Viewport = roll;
+        display.CreditsTimeLength = 12f;
+        credits.Display = display;
+        return credits;
+    }
+
+    static CreditHeader Header(string name)
+    {
+        GameObject prefab = Engine.CreatePrefab(name);
+        CreditHeader header = prefab.AddComponent<CreditHeader>();
+        header.HeaderName = Editor.Object("Header", prefab).AddComponent<UnityEngine.UI.Text>();
+        header.ChildrenGameObject = Editor.Object("Children", prefab, new Vector3(0f, -0.2f, 0f));
+        return header;
+    }
+
+    static CreditsScriptableObject Credits()
+    {
+        CreditsScriptableObject credits = Editor.Asset<CreditsScriptableObject>("Credits");
+        credits.Credits = new[]
+        {
+            new CompanyCredits
+            {
+                CompanyName = "Placeholder Studio",
+                Groups = new[]
+                {
+                    Group("CREDITS_DESIGN", Person("Designer One", "CREDITS_LEAD"), Person("Designer Two", "CREDITS_LEVELS")),
+                    Group("CREDITS_ENGINEERING", Person("Engineer One", "CREDITS_LEAD")),
+                },
+            },
+        };
+        return credits;
+    }
+
+    static GroupCredits Group(string nameKey, params PersonCredit[] people)
+    {
+        return new GroupCredits { GroupNameKey = nameKey, PersonCredit = people };
+    }
+
+    static PersonCredit Person(string name, string titleKey)
+    {
+        return new PersonCredit { PersonName = name, PersonTitleKey = titleKey };
     }
 
     static T Menu<T>(string name, GameObject parent) where T : InGameMenu

@@ -3,23 +3,37 @@ using UnityEngine;
 
 /// <summary>
 /// The MainMenuMissionData assets and GameManager's list of them, keyed by mission identifier.
+/// Each asset is made once per start of the program, so the menu's items and GameManager point at
+/// the same asset, as scenes share an asset file in the editor.
 /// </summary>
 public static class Missions
 {
     public const string Story = "Docks_Mission_1";
+    public const string Locked = "Docks_Mission_2";
+
+    static readonly string[] Names = { "Main_Menu", Story, Locked };
+    static readonly EMissionType[] Types = { EMissionType.EMT_NOT_PRESENT, EMissionType.EMT_ESTABLISH_COMM_RADIO, EMissionType.EMT_RESCUE_THE_HOSTAGES };
+    static readonly Dictionary<string, MainMenuMissionData> assets = new Dictionary<string, MainMenuMissionData>();
 
     public static List<MissionDataContainer> Data()
     {
-        return new List<MissionDataContainer>
+        List<MissionDataContainer> data = new List<MissionDataContainer>();
+        foreach (string name in Names)
         {
-            Entry("Main_Menu", Mission("Main_Menu", EMissionType.EMT_NOT_PRESENT)),
-            Entry(Story, Mission(Story, EMissionType.EMT_DEFEAT_THE_GUARDS)),
-        };
+            data.Add(new MissionDataContainer { Name = name, Data = Get(name) });
+        }
+        return data;
     }
 
-    static MissionDataContainer Entry(string name, MainMenuMissionData data)
+    public static MainMenuMissionData Get(string levelName)
     {
-        return new MissionDataContainer { Name = name, Data = data };
+        MainMenuMissionData data;
+        if (!assets.TryGetValue(levelName, out data) || data == null)
+        {
+            data = Mission(levelName, Types[System.Array.IndexOf(Names, levelName)]);
+            assets[levelName] = data;
+        }
+        return data;
     }
 
     static MainMenuMissionData Mission(string levelName, EMissionType type)

@@ -193,9 +193,13 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        /// <summary>As in Unity, the array's element type is the type asked for, so "as T[]" works.</summary>
         public static Object[] FindObjectsOfType(Type type)
         {
-            return new List<Object>(Engine.LiveObjects(type, false)).ToArray();
+            List<Object> found = new List<Object>(Engine.LiveObjects(type, false));
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
     }
 

@@ -383,7 +383,10 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfTypeAll(Type type)
         {
-            return new List<Object>(Engine.LiveObjects(type, true)).ToArray();
+            List<Object> found = new List<Object>(Engine.LiveObjects(type, true));
+            Object[] typed = (Object[])Array.CreateInstance(type, found.Count);
+            found.CopyTo(typed);
+            return typed;
         }
     }
 }

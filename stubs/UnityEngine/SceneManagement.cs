@@ -356,7 +356,15 @@ namespace UnityEngine.SceneManagement
             load.Operation.done = true;
             if (sceneLoaded != null)
             {
-                sceneLoaded(new Scene(data), load.Mode);
+                // As in Unity, an exception in a handler is logged and the player goes on.
+                try
+                {
+                    sceneLoaded(new Scene(data), load.Mode);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
 

@@ -1,0 +1,85 @@
+using UnityEngine;
+
+/// <summary>
+/// The player's input scripts the menu and mission tests share (the words the README lists, one
+/// line each; "choose X" stands for pressing and releasing X).
+/// </summary>
+static class Play
+{
+    /// <summary>From the start: New Game, the Docks' first mission chosen, its start button held.</summary>
+    public const string ToLevel = @"wait 3
+choose secondary
+look -33.69 0
+wait 0.5
+choose secondary
+look 33.69 0
+wait 0.5
+press secondary
+wait 1.5
+release secondary
+look 0 0
+wait 4";
+
+    /// <summary>Scan (first person), then each objective in turn: walk up to it, use it, scan again.</summary>
+    public const string Objectives = @"choose secondary
+wait 6
+choose secondary
+wait 2
+press up
+wait 1.25
+release up
+wait 0.5
+choose primary
+wait 1
+choose secondary
+wait 5
+choose secondary
+wait 2
+press up
+wait 1.25
+release up
+wait 0.5
+choose primary
+wait 1
+choose secondary
+wait 5
+choose secondary
+wait 2
+press up
+wait 1.25
+release up
+wait 0.5
+choose primary
+wait 8";
+
+    /// <summary>Walks right into the live cable.</summary>
+    public const string Die = @"press right
+wait 1.5
+release right
+wait 3";
+
+    public static void Input(string script)
+    {
+        foreach (string line in script.Split('\n'))
+        {
+            string[] words = line.Trim().Split(' ');
+            if (words[0] == "choose")
+            {
+                Host.Input("press " + words[1]);
+                Host.Input("wait 0.1");
+                Host.Input("release " + words[1]);
+                Host.Input("wait 0.5");
+            }
+            else
+            {
+                Host.Input(line);
+            }
+        }
+    }
+
+    public static bool Shown(string name)
+    {
+        GameObject found = GameObject.Find(name);
+        return found != null && found.activeInHierarchy;
+    }
+}
