@@ -35,7 +35,7 @@ public static class FirmwareScene
         ota.batteryText = battery;
         ota.deviceInfoText = Editor.Text("DeviceInfoText", screen.transform);
 
-        GameObject update = Item("UpdateButton", screen, Vector3.zero);
+        GameObject update = MainMenuScene.Item("UpdateButton", screen, Vector3.zero, true, true);
         ota.updateButton = update.AddComponent<Button>();
         SelectableUIObject press = update.GetComponent<SelectableUIObject>();
         Editor.On(press, "OnSecondaryInputPressedEvent", ota.EnableOTAUpdate);
@@ -47,20 +47,8 @@ public static class FirmwareScene
     /// <summary>The main menu's item that opens this screen.</summary>
     internal static GameObject MenuItem(GameObject screen, MainMenu menu)
     {
-        GameObject item = Item("FirmwareUpdate", screen, new Vector3(0f, -1.2f, 0f));
+        GameObject item = MainMenuScene.Item("FirmwareUpdate", screen, new Vector3(0f, -1.2f, 0f), true, true);
         Editor.On(item.GetComponent<SelectableUIObject>(), "OnSecondaryInputPressedEvent", () => menu.LoadScene(Name));
-        return item;
-    }
-
-    /// <summary>An item as the main menu's: looked at (its collider), highlighted, chosen with secondary.</summary>
-    static GameObject Item(string name, GameObject screen, Vector3 localPosition)
-    {
-        GameObject item = Editor.Object(name, screen, localPosition);
-        Editor.Box(item, new Vector3(1f, 0.5f, 0.1f));
-        GameObject highlight = Editor.Object("Highlight", item);
-        highlight.SetActive(false);
-        item.AddComponent<SelectableUIObject>().HighLightGameObjectSuccess = highlight;
-        Host.Watch(item, "menu");
         return item;
     }
 }
