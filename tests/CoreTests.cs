@@ -165,4 +165,43 @@ public class CoreTests
             });
         }
     }
+
+    [Fact]
+    public void AnalyticsEventsAreRecordedAndPrinted()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Host.Input("wait 1");
+                foreach (string level in Singleton<SaveManager>.Instance.GetAllLevelNames())
+                {
+                    if (level != MissionScene.Name)
+                    {
+                        Singleton<PeristantManager>.Instance.LevelFinished(level);
+                    }
+                }
+            });
+            world.Run(() =>
+            {
+                Host.Start();
+                // Continue, not New Game, which would erase the save.
+                Play.Input("wait 3\nlook -26.57 0\nwait 0.5\n" + Play.ToLevel.Substring(Play.ToLevel.IndexOf("choose")));
+                Play.Input(Play.Objectives);
+                Assert.Contains("[analytics] LoadScene {SceneName: Docks_Mission_1}", Debug.Lines);
+                Assert.Equal("[analytics] MissionComplete {MissionName: Docks_Mission_1_Base, FirstTime: True}", Debug.Lines.Find(l => l.StartsWith("[analytics] MissionComplete")));
+                Assert.Contains("[analytics] GameComplete {}", Debug.Lines);
+
+                Play.Input(Play.ToLevel.Substring(Play.ToLevel.IndexOf("look")));
+                Play.Input(Play.Die);
+                Assert.Contains("[analytics] MissionFailed {MissionName: Docks_Mission_1}", Debug.Lines);
+
+                ToysAnalytics.SendLevelCompleteEvent("Docks_Mission_1", false, 2);
+                ToysAnalytics.SendIncompatibleControllerEvent(7);
+                Assert.Contains("[analytics] LevelComplete {SceneName: Docks_Mission_1, FirstTime: False, PlayThrough: 2}", Debug.Lines);
+                Assert.Contains("[analytics] IncompatibleController {ControllerID: 7}", Debug.Lines);
+            });
+        }
+    }
 }
