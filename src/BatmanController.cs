@@ -219,9 +219,8 @@ public class BatmanController : Singleton<BatmanController>
                 Quaternion CameraRotation = Singleton<GameController>.Instance.gameCameraTransform.rotation;
 
 
-                // CameraRotation.y here is the quaternion's y component, not an angle in degrees,
-                // unlike the eulerAngles.y used for the opposite switch.
-                FirstPersonBatman.transform.eulerAngles = new Vector3 (0, CameraRotation.y, 0);
+                // The body turns to the camera's yaw, as the opposite switch turns to the head's.
+                FirstPersonBatman.transform.eulerAngles = new Vector3 (0, CameraRotation.eulerAngles.y, 0);
                 CameraController.StartCameraSwitchCoroutine(FirstPersonBatman, CameraSwitchPriority.CSP_Medium, SwitchPerspective, null, false, true, false);
             }
         }

@@ -34,6 +34,7 @@ public static class MissionScene
         GameObject cameraVolume = Editor.Object("StartCameraVolume", (Transform)null, new Vector3(0f, 3f, 8f));
         Editor.Box(cameraVolume, new Vector3(40f, 6f, 40f)).isTrigger = true;
         cameraVolume.AddComponent<CameraVolume>().Camera = startCamera;
+        MissionCameras.Build();
 
         GameObject spawn = Editor.Object("EnemySpawn", (Transform)null, new Vector3(-15f, 0f, 5f));
         spawn.transform.rotation = Quaternion.Euler(0f, -90f, 0f);
