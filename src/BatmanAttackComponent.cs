@@ -427,9 +427,9 @@ public class BatmanAttackComponent : CombatActor
                 {
 
 
-                    // Random.Range with integers excludes the maximum: Min 3 and Max 6 give 3, 4
-                    // or 5.
-                    HitsNeededBeforeQTE = Random.Range(MinHitsBeforeQTE, MaxHitsBeforeQTE);
+                    // Random.Range with integers excludes the maximum, hence the +1: Min 3 and Max
+                    // 6 give 3 to 6.
+                    HitsNeededBeforeQTE = Random.Range(MinHitsBeforeQTE, MaxHitsBeforeQTE + 1);
                     SubscribeInput();
                     SetCanAttack(true);
                     bAttackableState = true;

@@ -140,8 +140,8 @@ public class BatmanController : Singleton<BatmanController>
     // Update is called once per frame
     void Update()
     {
-        // Health regenerates only while the attack component reports no combat.
-        if (!BatmanAttackComp.InCombat())
+        // Health regenerates only while the attack component reports no combat, and not after death.
+        if (!BatmanAttackComp.InCombat() && IsAlive())
         {
             HealthComp.TickHealthRegen();
         }

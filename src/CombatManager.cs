@@ -239,6 +239,7 @@ public class CombatManager : Singleton<CombatManager>
 		
 		}
 
+		CombatQTEManager.ResetQTEManager();
 		SetCombatState(InCombatState);
 	} 
 	

@@ -170,8 +170,7 @@ public class UserFeedbackEventSystem : MonoBehaviour
 
 	void CheckInput()
 	{
-        // Zero marks the start of a new burst of inputs. The listener sets this just before
-        // calling, so this branch only runs if Time.time is zero.
+        // Zero marks the start of a new burst of inputs.
         if (LastInputRegisteredTime == 0)
         {
             //First input on this set
@@ -212,7 +211,6 @@ public class UserFeedbackEventSystem : MonoBehaviour
     {
 		if (FeedbackSystemEnabled)
 		{
-            LastInputRegisteredTime = Time.time;
 			CheckInput();
 
 			if (IsUserSuccessful())

@@ -27,6 +27,7 @@ public static class BatmanPrefab
         controller.BatmanMoveComp = ThirdPerson(root);
         controller.BatmanAttackComp = controller.BatmanMoveComp.GetComponent<BatmanAttackComponent>();
         controller.BatmanFirstPersonComp = FirstPerson(root);
+        BatmanCombat.Build(controller);
         return controller;
     }
 

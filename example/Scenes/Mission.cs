@@ -58,6 +58,7 @@ public static class MissionScene
         SphereCollider reach = cable.GetComponent<SphereCollider>();
         reach.radius = 1.5f;
         reach.isTrigger = true;
+        MissionCombat.Build(state);
     }
 
     /// <summary>The art sub-scene: the dock's ground.</summary>

@@ -1,5 +1,6 @@
 // Stand-in for Unity 5's NavMeshAgent: with no NavMesh here, an agent walks straight to its
-// destination at its speed each frame, turning to face where it goes.
+// destination at its speed each frame, on a flat floor at its own height, turning to face where it
+// goes.
 using System;
 
 namespace UnityEngine
@@ -20,7 +21,10 @@ namespace UnityEngine
         [NonSerialized]
         Vector3 currentVelocity;
 
-        /// <summary>Setting it starts a path there; the agent must be active and enabled.</summary>
+        /// <summary>
+        /// Setting it starts a path to the point of the floor the agent walks on (flat here, at the
+        /// agent's height) below or above it; the agent must be active and enabled.
+        /// </summary>
         public Vector3 destination
         {
             get { return target; }
@@ -31,7 +35,7 @@ namespace UnityEngine
                     Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh.");
                     return;
                 }
-                target = value;
+                target = new Vector3(value.x, go.transform.position.y, value.z);
                 pathSet = true;
             }
         }

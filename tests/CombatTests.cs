@@ -1,0 +1,246 @@
+using System.Collections;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CombatTests
+{
+    /// <summary>From the start point south, then east into the warehouse, where the two thugs see Batman and come at him.</summary>
+    const string ToWarehouse = "press down\nwait 2\nrelease down\npress right\nwait 3\nrelease right\nwait 3";
+
+    /// <summary>North, east past the cable and north again, into the patrolling thug's way.</summary>
+    const string ToPatrol = "press up\nwait 0.75\nrelease up\npress right\nwait 3\nrelease right\npress up\nwait 0.5\nrelease up";
+
+    /// <summary>South and west through the steam vent.</summary>
+    const string ToVent = "press down\nwait 2.2\nrelease down\npress left\nwait 1.5\nrelease left";
+
+    /// <summary>From the vent north and west to the crane's switch, which is pulled.</summary>
+    const string VentToCrane = "press up\nwait 6\nrelease up\npress left\nwait 0.8\nrelease left\nwait 0.5\nchoose primary\nwait 6";
+
+    [Fact]
+    public void AFightRunsFromTheThugsTriggerThroughPunchesQTEsACounterARageAndFinishersToItsEnd()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Random.InitState(3);
+                Play.Input(Play.ToLevel);
+                Play.Input(ToWarehouse);
+                // The player holds back until the thug out of focus attacks.
+                Brawl("[qte] ThugCounterQTE success", 10f, false);
+                Brawl("[sound] CombatEndStinger", 150f, true);
+                Host.Input("wait 4");
+
+                InOrder("[anim] Brawler(Clone) Chase", "[camera] BattleCamera", "[sound] CombatStartStinger", "[enemy] Thug(Clone) hidden",
+                    "[anim] ThirdPersonBatman Punch", "[qte] BatmanQTE success", "[anim] ThirdPersonBatman FinisherKill", "[sound] CombatEndStinger",
+                    "[camera] StartCamera", "[enemy] Thug(Clone) shown");
+                Assert.Contains("[anim] Brawler(Clone) HitReact", Debug.Lines);
+                Assert.Contains("[anim] Lookout(Clone) HitReact", Debug.Lines);
+                InOrder("[qte] ThugCounterQTE success", "[anim] ThirdPersonBatman Counter");
+                InOrder("Raged", "[qte] ThugQTE success", "[qte] BatmanMashQTE mash");
+                Assert.Equal(2, Debug.Lines.Count(l => l.EndsWith("FinisherDeath")));
+                Assert.Equal(new[] { "[enemy] Brawler(Clone) removed", "[enemy] Lookout(Clone) removed" }, Debug.Lines.Where(l => l.EndsWith("removed")).OrderBy(l => l));
+                Assert.False(Singleton<CombatManager>.Instance.IsCombatInProgess());
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void AFightBatmanLosesEndsInGameOver()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                Play.Input(ToWarehouse);
+                Host.Input("wait 60");
+
+                InOrder("[camera] BattleCamera", "[health] Batman(Clone) 90/100", "[health] Batman(Clone) 0/100", "[anim] ThirdPersonBatman FinisherDeath",
+                    "[music] Death_Music", "[analytics] MissionFailed {MissionName: Docks_Mission_1}", "[menu] DeathMenu shown");
+                Assert.True(Play.Shown("DeathMenu"));
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void AThugPatrolsAnotherSearchesWhereABatarangCameFromAndThePatrolChasesBatmanOnceItSeesHim()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                Enemy patrol = GameObject.Find("PatrolThug(Clone)").GetComponent<Enemy>();
+                Host.Input("wait 6");
+                InOrder("[anim] PatrolThug(Clone) Patrol", "[anim] PatrolThug(Clone) Idle", "[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Patrol");
+                Assert.True(patrol.transform.position.z < 18f && patrol.transform.forward.z < -0.9f);
+
+                Enemy guard = GameObject.Find("Thug(Clone)").GetComponent<Enemy>();
+                guard.OnRangedHit(HitDirection.front, null);
+                Host.Input("wait 3");
+                Assert.True(guard.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Search"));
+                Assert.True(guard.transform.position.x > -13f && guard.transform.position.y == 0f);
+
+                Play.Input(ToPatrol);
+                Host.Input("wait 15");
+                InOrder("[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Chase", "[camera] BattleCamera");
+                Assert.True(patrol.InCombat());
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void HealthFallsToASteamVentRegeneratesOutsideFightsAndTheCraneKillsTheThugUnderIt()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                Play.Input(ToVent);
+                Renderer bar = GameObject.Find("Batman(Clone)").GetComponentInChildren<Renderer>(true);
+                Assert.Equal(0.25f, bar.sharedMaterial.GetFloat("_Cutoff"), 3);
+                Host.Input("wait 8");
+                Play.Input(VentToCrane);
+
+                InOrder("[health] NoncombatHealthBar shown", "[health] Batman(Clone) 75/100", "[health] Batman(Clone) 85/100", "[health] Batman(Clone) 95/100",
+                    "[health] Batman(Clone) 100/100", "[health] NoncombatHealthBar hidden");
+                InOrder("[prompt] CraneSwitch prompt shown", "[anim] Sentry(Clone) KnockoutHit", "[enemy] Sentry(Clone) removed");
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void TheAttackReminderShowsAfterIdlingAndHidesOnlyForPressesComingFastEnough()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                Play.Input(ToPatrol);
+                Host.Input("wait 8");
+                Assert.Contains("[camera] BattleCamera", Debug.Lines);
+                Host.Input("wait 3.5");
+                Assert.True(Play.Shown("AttackReminder"));
+
+                Play.Input("press secondary\nwait 0.1\nrelease secondary\nwait 0.9\npress secondary\nwait 0.1\nrelease secondary\nwait 1.5");
+                Assert.True(Play.Shown("AttackReminder"));
+                Play.Input("press secondary\nwait 0.05\nrelease secondary\nwait 0.1\npress secondary\nwait 0.05\nrelease secondary\nwait 1.5");
+                Assert.False(Play.Shown("AttackReminder"));
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void AnOffensiveQTEComesAfterMinToMaxHitsAndEachForcedBreakWaitsForTheRunningSequence()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                Play.Input(ToPatrol);
+                Host.Input("wait 8");
+                BatmanAttackComponent batman = Singleton<BatmanController>.Instance.BatmanAttackComp;
+                batman.MinHitsBeforeQTE = 1;
+                batman.MaxHitsBeforeQTE = 2;
+                bool[] needed = new bool[4];
+                for (int round = 0; round < 40; round++)
+                {
+                    batman.CombatStateStarted(ECombatState.ECS_QTECombat);
+                    batman.CombatStateStarted(ECombatState.ECS_Combat);
+                    int hits = 0;
+                    while (!batman.CanStartAQTE())
+                    {
+                        batman.IncreaseHitCounter();
+                        hits++;
+                    }
+                    needed[hits] = true;
+                }
+                Assert.Equal(new[] { false, false, true, true }, needed);
+
+                CombatManager manager = Singleton<CombatManager>.Instance;
+                for (int qte = 0; qte < 2; qte++)
+                {
+                    Brawl("[qte] BatmanQTE waggle", 20f, true);
+                    IEnumerator forcedBreak = manager.ForceBreakQTE(ECombatState.ECS_Combat, false);
+                    Assert.True(forcedBreak.MoveNext());
+                    Brawl("[qte] BatmanQTE success", 5f, true);
+                    Host.Input("wait 1");
+                    Assert.False(forcedBreak.MoveNext());
+                    Assert.True(manager.InNormalCombat());
+                }
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void BatmansHealthDoesNotRegenerateAfterHisDeath()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                Play.Input(Play.Die);
+                Host.Input("wait 6");
+                Assert.True(Singleton<BatmanController>.Instance.HealthComp.GetCurrentHealth() <= 0f);
+                Assert.Equal("[health] NoncombatHealthBar hidden", Debug.Lines.FindLast(l => l.Contains("HealthBar")));
+            });
+        }
+    }
+
+    /// <summary>The last QTE prompt Brawl answered.</summary>
+    static int answered = -1;
+
+    /// <summary>
+    /// Plays a fight as a player does: waggles the way each new prompt points and otherwise presses
+    /// secondary (a punch, or a press of the mash) if it punches, until a line starting with the
+    /// given text comes.
+    /// </summary>
+    static void Brawl(string until, float seconds, bool punch)
+    {
+        int start = Debug.Lines.Count;
+        for (float time = 0f; time < seconds && !Debug.Lines.Skip(start).Any(l => l.StartsWith(until)); time += 0.3f)
+        {
+            int prompt = Debug.Lines.FindLastIndex(l => l.StartsWith("[qte]") && l.Contains(" waggle "));
+            if (prompt <= answered)
+            {
+                Play.Input(punch ? "press secondary\nwait 0.1\nrelease secondary\nwait 0.2" : "wait 0.3");
+                continue;
+            }
+            answered = prompt;
+            string direction = Debug.Lines[prompt].Substring(Debug.Lines[prompt].LastIndexOf(' ') + 1);
+            string tilt = direction == "up" ? "-30 0" : direction == "down" ? "30 0" : direction == "left" ? "0 -30" : "0 30";
+            // Back to rest within the saber's 0.3 s between waggles, so the return is no waggle.
+            Play.Input("tilt " + tilt + " 0\nwait 0.1\ntilt 0 0 0\nwait 0.2");
+        }
+    }
+
+    /// <summary>Each line comes after the one before it (a line matches by its end).</summary>
+    static void InOrder(params string[] lines)
+    {
+        int at = 0;
+        foreach (string line in lines)
+        {
+            at = Debug.Lines.FindIndex(at, l => l.EndsWith(line));
+            Assert.True(at >= 0, "missing in order: " + line);
+        }
+    }
+}
