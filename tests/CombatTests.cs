@@ -28,6 +28,11 @@ public class CombatTests
                 Random.InitState(3);
                 Play.Input(Play.ToLevel);
                 Play.Input(ToWarehouse);
+                // Batman at the volume's spot, the thugs on theirs 2 m from him.
+                Vector3 spot = Singleton<BatmanController>.Instance.GetThirdPersonBatman().transform.position;
+                Assert.True(Vector3.Distance(spot, new Vector3(12f, 0f, -8f)) < 0.01f);
+                Assert.Equal(2f, Vector3.Distance(GameObject.Find("Brawler(Clone)").transform.position, spot), 2);
+                Assert.Equal(2f, Vector3.Distance(GameObject.Find("Lookout(Clone)").transform.position, spot), 2);
                 // The player holds back until the thug out of focus attacks.
                 Brawl("[qte] ThugCounterQTE success", 10f, false);
                 Brawl("[sound] CombatEndStinger", 150f, true);
@@ -156,9 +161,9 @@ public class CombatTests
                 Play.Input(ToPatrol);
                 Host.Input("wait 8");
                 BatmanAttackComponent batman = Singleton<BatmanController>.Instance.BatmanAttackComp;
-                batman.MinHitsBeforeQTE = 1;
-                batman.MaxHitsBeforeQTE = 2;
-                bool[] needed = new bool[4];
+                batman.MinHitsBeforeQTE = 0;
+                batman.MaxHitsBeforeQTE = 1;
+                bool[] needed = new bool[3];
                 for (int round = 0; round < 40; round++)
                 {
                     batman.CombatStateStarted(ECombatState.ECS_QTECombat);
@@ -171,7 +176,16 @@ public class CombatTests
                     }
                     needed[hits] = true;
                 }
-                Assert.Equal(new[] { false, false, true, true }, needed);
+                Assert.Equal(new[] { false, true, true }, needed);
+
+                // A wrong waggle fails the strike, and the thug's defence QTE follows; unanswered, it hurts Batman.
+                Brawl("[qte] BatmanQTE waggle", 20f, true);
+                string shown = Debug.Lines.FindLast(l => l.StartsWith("[qte] BatmanQTE waggle"));
+                Play.Input(Waggle(shown.EndsWith("up") ? "down" : shown.EndsWith("down") ? "up" : shown.EndsWith("left") ? "right" : "left"));
+                Host.Input("wait 6");
+                answered = Debug.Lines.Count - 1;
+                InOrder(shown, "[qte] BatmanQTE fail", "[anim] ThirdPersonBatman QTEFailed", "[qte] ThugQTE waggle", "[qte] ThugQTE fail", "[health] Batman(Clone)");
+                Assert.True(Singleton<CombatManager>.Instance.InNormalCombat());
 
                 CombatManager manager = Singleton<CombatManager>.Instance;
                 for (int qte = 0; qte < 2; qte++)
@@ -226,20 +240,24 @@ public class CombatTests
                 continue;
             }
             answered = prompt;
-            string direction = Debug.Lines[prompt].Substring(Debug.Lines[prompt].LastIndexOf(' ') + 1);
-            string tilt = direction == "up" ? "-30 0" : direction == "down" ? "30 0" : direction == "left" ? "0 -30" : "0 30";
-            // Back to rest within the saber's 0.3 s between waggles, so the return is no waggle.
-            Play.Input("tilt " + tilt + " 0\nwait 0.1\ntilt 0 0 0\nwait 0.2");
+            Play.Input(Waggle(Debug.Lines[prompt].Substring(Debug.Lines[prompt].LastIndexOf(' ') + 1)));
         }
     }
 
-    /// <summary>Each line comes after the one before it (a line matches by its end).</summary>
+    /// <summary>A swing of the controller one way, back at rest within the saber's 0.3 s between waggles so the return is no waggle.</summary>
+    static string Waggle(string direction)
+    {
+        string tilt = direction == "up" ? "-30 0" : direction == "down" ? "30 0" : direction == "left" ? "0 -30" : "0 30";
+        return "tilt " + tilt + " 0\nwait 0.1\ntilt 0 0 0\nwait 0.2";
+    }
+
+    /// <summary>Each line comes after the one before it (a printed line matches if it holds it).</summary>
     static void InOrder(params string[] lines)
     {
         int at = 0;
         foreach (string line in lines)
         {
-            at = Debug.Lines.FindIndex(at, l => l.EndsWith(line));
+            at = Debug.Lines.FindIndex(at, l => l.Contains(line));
             Assert.True(at >= 0, "missing in order: " + line);
         }
     }

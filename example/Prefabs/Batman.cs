@@ -50,8 +50,7 @@ public static class BatmanPrefab
 
     /// <summary>
     /// The body that walks. Its attack component stays off until CombatManager starts a fight;
-    /// the combat animator controller data, QTE prefabs and feedback systems are the combat
-    /// issue's to add here.
+    /// BatmanCombat adds the combat animator controller data, QTE prefabs and attack reminder.
     /// </summary>
     static BatmanThirdPersonMovement ThirdPerson(GameObject root)
     {

@@ -19,6 +19,7 @@ public static class BatmanCombat
         body.GetComponent<Animator>().runtimeAnimatorController = Controller();
         attack.CombatLocation.transform.localPosition = new Vector3(0f, 0f, 1.5f);
         attack.BattleCamera = Editor.Object("BattleCamera", body, new Vector3(1f, 2.5f, -3.5f));
+        // An offensive QTE of two waggles on the sixth hit in a row.
         attack.MinHitsBeforeQTE = 5;
         attack.MaxHitsBeforeQTE = 5;
         attack.NumOfQTEsPerDefenseMin = 2;

@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The thug an EnemySpawnComponent spawns: a melee enemy that patrols, looks for Batman with its
-/// sight cone, chases him and starts a fight on touching him. The combat animator controller data,
-/// counter QTE prefab and battle camera are the combat issue's to add here.
+/// sight cone, chases him and starts a fight on touching him. ThugCombat adds its animator
+/// controller data, QTE prefabs and battle camera.
 /// </summary>
 public static class ThugPrefab
 {

@@ -23,7 +23,7 @@ public static class MissionScene
 
         BatmanStateManager state = Editor.Object("BatmanStateManager").AddComponent<BatmanStateManager>();
         state.EnemyManagerPrefab = Engine.CreatePrefab("EnemyManager").AddComponent<EnemyManager>();
-        // The combat issue gives the combat manager its stingers.
+        // MissionCombat gives the combat manager its stingers.
         state.CombatManagerPrefab = Engine.CreatePrefab("CombatManager").AddComponent<CombatManager>();
         MissionManager();
         Editor.Object("GrapplePointStateManager").AddComponent<GrapplePointStateManager>();

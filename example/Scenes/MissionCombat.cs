@@ -56,7 +56,7 @@ public static class MissionCombat
             node.WaitTimeAtPatrolNode = 1f;
             path.PatrolPoints.Add(node);
         }
-        Spawn(Thug("PatrolThug", 80f), new Vector3(12f, 0f, 10f), 0f).Path = path;
+        Spawn(Thug("PatrolThug", 150f), new Vector3(12f, 0f, 10f), 0f).Path = path;
     }
 
     /// <summary>
