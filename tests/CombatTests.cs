@@ -150,7 +150,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void AnOffensiveQTEComesAfterMinToMaxHitsAndEachForcedBreakWaitsForTheRunningSequence()
+    public void AnOffensiveQTEComesAfterMinToMaxHitsAWrongWaggleFailsItAndEachForcedBreakWaitsForTheSequence()
     {
         using (TestWorld world = new TestWorld())
         {
