@@ -17,7 +17,6 @@ public static class CombatWatch
     static readonly Dictionary<int, string> prompts = new Dictionary<int, string>();
     static BatmanController batman;
     static float health;
-    static GameObject camera;
 
     public static void Start()
     {
@@ -83,7 +82,6 @@ public static class CombatWatch
         {
             batman = controller;
             health = controller.HealthComp.MaxHealth;
-            camera = null;
             Host.Watch((GameObject)Editor.Get(controller, "CombatHealthBar"), "health");
             Host.Watch((GameObject)Editor.Get(controller, "NoncombatHealthBar"), "health");
             UserFeedbackEventSystem reminder = controller.GetComponent<UserFeedbackEventSystem>();
@@ -97,12 +95,6 @@ public static class CombatWatch
         {
             health = now;
             Engine.Print("health", controller.name + " " + now + "/" + controller.HealthComp.MaxHealth);
-        }
-        GameObject current = controller.GetCurrentCamera();
-        if (current != camera && current != null)
-        {
-            camera = current;
-            Engine.Print("camera", current.name);
         }
         if (controller.BatmanAttackComp.gameObject.activeInHierarchy)
         {

@@ -6,7 +6,7 @@ using Xunit;
 public class CombatTests
 {
     /// <summary>From the start point south, then east into the warehouse, where the two thugs see Batman and come at him.</summary>
-    const string ToWarehouse = "press down\nwait 2\nrelease down\npress right\nwait 3\nrelease right\nwait 3";
+    const string ToWarehouse = "press down\nwait 4.4\nrelease down\npress right\nwait 3\nrelease right\nwait 3";
 
     /// <summary>North, east past the cable and north again, into the patrolling thug's way.</summary>
     const string ToPatrol = "press up\nwait 0.75\nrelease up\npress right\nwait 3\nrelease right\npress up\nwait 0.5\nrelease up";
@@ -30,7 +30,7 @@ public class CombatTests
                 Play.Input(ToWarehouse);
                 // Batman at the volume's spot, the thugs on theirs 2 m from him.
                 Vector3 spot = Singleton<BatmanController>.Instance.GetThirdPersonBatman().transform.position;
-                Assert.True(Vector3.Distance(spot, new Vector3(12f, 0f, -8f)) < 0.01f);
+                Assert.True(Vector3.Distance(spot, new Vector3(12f, 0f, -17f)) < 0.01f);
                 Assert.Equal(2f, Vector3.Distance(GameObject.Find("Brawler(Clone)").transform.position, spot), 2);
                 Assert.Equal(2f, Vector3.Distance(GameObject.Find("Lookout(Clone)").transform.position, spot), 2);
                 // The player holds back until the thug out of focus attacks.
@@ -38,9 +38,9 @@ public class CombatTests
                 Brawl("[sound] CombatEndStinger", 150f, true);
                 Host.Input("wait 4");
 
-                InOrder("[anim] Brawler(Clone) Chase", "[camera] BattleCamera", "[sound] CombatStartStinger", "[enemy] Thug(Clone) hidden",
+                InOrder("[anim] Brawler(Clone) Chase", "[sound] CombatStartStinger", "[camera] on BattleCamera", "[enemy] Thug(Clone) hidden",
                     "[anim] ThirdPersonBatman Punch", "[qte] BatmanQTE success", "[anim] ThirdPersonBatman FinisherKill", "[sound] CombatEndStinger",
-                    "[camera] StartCamera", "[enemy] Thug(Clone) shown");
+                    "[camera] on StartCamera", "[enemy] Thug(Clone) shown");
                 Assert.Contains("[anim] Brawler(Clone) HitReact", Debug.Lines);
                 Assert.Contains("[anim] Lookout(Clone) HitReact", Debug.Lines);
                 InOrder("[qte] ThugCounterQTE success", "[anim] ThirdPersonBatman Counter");
@@ -65,7 +65,7 @@ public class CombatTests
                 Play.Input(ToWarehouse);
                 Host.Input("wait 60");
 
-                InOrder("[camera] BattleCamera", "[health] Batman(Clone) 90/100", "[health] Batman(Clone) 0/100", "[anim] ThirdPersonBatman FinisherDeath",
+                InOrder("[camera] on BattleCamera", "[health] Batman(Clone) 90/100", "[health] Batman(Clone) 0/100", "[anim] ThirdPersonBatman FinisherDeath",
                     "[music] Death_Music", "[analytics] MissionFailed {MissionName: Docks_Mission_1}", "[menu] DeathMenu shown");
                 Assert.True(Play.Shown("DeathMenu"));
                 Assert.Empty(Engine.Errors);
@@ -95,7 +95,7 @@ public class CombatTests
 
                 Play.Input(ToPatrol);
                 Host.Input("wait 15");
-                InOrder("[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Chase", "[camera] BattleCamera");
+                InOrder("[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Chase", "[camera] on BattleCamera");
                 Assert.True(patrol.InCombat());
                 Assert.Empty(Engine.Errors);
             });
@@ -136,7 +136,7 @@ public class CombatTests
                 Play.Input(Play.ToLevel);
                 Play.Input(ToPatrol);
                 Host.Input("wait 8");
-                Assert.Contains("[camera] BattleCamera", Debug.Lines);
+                Assert.Contains(Debug.Lines, l => l.StartsWith("[camera] on BattleCamera"));
                 Host.Input("wait 3.5");
                 Assert.True(Play.Shown("AttackReminder"));
 

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// The mission level's fights and enemy AI, east and west of the objective path: the combat
 /// manager's stingers; a thug patrolling two nodes north-east (x 12, z 10..18); a warehouse fight
-/// south-east, a combat volume (x 8..18, z -12..-4) with two linked thugs; a steam vent south-west
+/// south-east, a combat volume (x 8..18, z -21..-13) with two linked thugs; a steam vent south-west
 /// (-6, -9) that scalds Batman; and a crane north-west whose switch (-9, 16) drops its load on the
 /// thug standing under it (-12, 16).
 /// </summary>
@@ -60,12 +60,12 @@ public static class MissionCombat
     }
 
     /// <summary>
-    /// Batman fights at (12, -8) facing east, the enemies 2 m from him at 0 and 45 degrees either
+    /// Batman fights at (12, -17) facing east, the enemies 2 m from him at 0 and 45 degrees either
     /// side. Each thug brings the other into its fight.
     /// </summary>
     static void Warehouse()
     {
-        GameObject volume = Editor.Object("WarehouseFight", (Transform)null, new Vector3(13f, 1f, -8f));
+        GameObject volume = Editor.Object("WarehouseFight", (Transform)null, new Vector3(13f, 1f, -17f));
         Editor.Box(volume, new Vector3(10f, 2f, 8f)).isTrigger = true;
         CombatVolume combat = volume.AddComponent<CombatVolume>();
         GameObject spot = Editor.Object("BatmanSpot", volume, new Vector3(-1f, -1f, 0f));
@@ -74,8 +74,8 @@ public static class MissionCombat
         combat.CombatDistance = 2f;
         combat.CombatAngle = 45f;
 
-        EnemySpawnComponent brawler = Spawn(Thug("Brawler", 120f), new Vector3(16f, 0f, -9f), -90f);
-        EnemySpawnComponent lookout = Spawn(Thug("Lookout", 120f), new Vector3(16f, 0f, -7f), -90f);
+        EnemySpawnComponent brawler = Spawn(Thug("Brawler", 120f), new Vector3(16f, 0f, -18f), -90f);
+        EnemySpawnComponent lookout = Spawn(Thug("Lookout", 120f), new Vector3(16f, 0f, -16f), -90f);
         brawler.LinkedSpawnedEnemies.Add(lookout);
         lookout.LinkedSpawnedEnemies.Add(brawler);
     }
