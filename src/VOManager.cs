@@ -178,7 +178,7 @@ public class VOManager : Singleton<VOManager>
 		}
 	}
 	
-	void OnDestory()
+	void OnDestroy()
 	{
 		StopVO();
 	}

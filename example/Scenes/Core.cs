@@ -28,6 +28,7 @@ public static class Core
         {
             masterAudio.AddPlaylist(playlist);
         }
+        MissionAudio.SoundGroups(masterAudio);
 
         GameObject testCamera = Editor.Object("CoreTestCamera");
         testCamera.AddComponent<Camera>();

@@ -58,6 +58,7 @@ public static class MissionScene
         SphereCollider reach = cable.GetComponent<SphereCollider>();
         reach.radius = 1.5f;
         reach.isTrigger = true;
+        MissionAudio.Build();
     }
 
     /// <summary>The art sub-scene: the dock's ground.</summary>
@@ -65,6 +66,7 @@ public static class MissionScene
     {
         GameObject ground = Editor.Object("Ground", (Transform)null, new Vector3(0f, -0.5f, 5f));
         Editor.Box(ground, new Vector3(60f, 1f, 60f));
+        MissionAudio.BuildArt();
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for DarkTonic's MasterAudio: sound groups whose variations play AudioSources at a
-// transform, buses that pause them, and playlist controllers; nothing is heard, each start is printed.
+// transform, buses that pause them, and playlist controllers; nothing is heard, each start and
+// stop is printed.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -164,10 +165,6 @@ namespace DarkTonic.MasterAudio
             {
                 return;
             }
-            if (IsSoundGroupPlaying(sType))
-            {
-                Debug.Print("sound", sType + " stopped");
-            }
             foreach (SoundGroupVariation variation in group.Variations.ToArray())
             {
                 if (variation != null)
@@ -301,6 +298,7 @@ namespace DarkTonic.MasterAudio
             {
                 return;
             }
+            Debug.Print("sound", name + " stopped");
             VarAudio.Stop();
             Finish();
         }

@@ -103,6 +103,11 @@ namespace UnityEngine.Audio
 {
     public class AudioMixer : Object
     {
+        // The blend it is moving to, as printed. The game may ask for the same blend every frame;
+        // only a new blend is a transition.
+        [System.NonSerialized]
+        string target;
+
         public AudioMixer(string name)
         {
             this.name = name;
@@ -113,9 +118,24 @@ namespace UnityEngine.Audio
             System.Text.StringBuilder blend = new System.Text.StringBuilder();
             for (int i = 0; i < snapshots.Length; i++)
             {
-                blend.Append(i == 0 ? string.Empty : ", ").Append(snapshots[i].name).Append(' ').Append(weights[i].ToString("0.##"));
+                blend.Append(i == 0 ? string.Empty : ", ").Append(snapshots[i].name).Append(' ').Append(Number(weights[i]));
             }
-            Debug.Print("mixer", name + ": " + blend + " over " + timeToReach + " s");
+            Transition(blend.ToString(), timeToReach);
+        }
+
+        internal void Transition(string blend, float timeToReach)
+        {
+            if (blend == target)
+            {
+                return;
+            }
+            target = blend;
+            Debug.Print("mixer", name + ": " + blend + " over " + Number(timeToReach) + " s");
+        }
+
+        static string Number(float value)
+        {
+            return value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
@@ -131,7 +151,7 @@ namespace UnityEngine.Audio
 
         public void TransitionTo(float timeToReach)
         {
-            Debug.Print("mixer", audioMixer.name + ": " + name + " over " + timeToReach + " s");
+            audioMixer.Transition(name, timeToReach);
         }
     }
 }
