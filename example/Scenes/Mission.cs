@@ -60,6 +60,7 @@ public static class MissionScene
         reach.radius = 1.5f;
         reach.isTrigger = true;
         MissionCombat.Build(state);
+        MissionAudio.Build();
     }
 
     /// <summary>The art sub-scene: the dock's ground.</summary>
@@ -67,6 +68,7 @@ public static class MissionScene
     {
         GameObject ground = Editor.Object("Ground", (Transform)null, new Vector3(0f, -0.5f, 5f));
         Editor.Box(ground, new Vector3(60f, 1f, 60f));
+        MissionAudio.BuildArt();
     }
 
     /// <summary>
