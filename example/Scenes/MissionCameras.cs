@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The mission level's other cameras, in the yard east of the start (x 21..30, z -23..-3): a camera
+/// The mission level's other cameras, in the yard east of the start (x 21..30, z -23..-5): a camera
 /// volume with its camera, two player cameras the player looks at and picks with primary, and a
 /// cinematic trigger with a two-shot cinematic. Also prints what the game camera follows and the
 /// view Batman is in, as the player sees them.
@@ -23,8 +23,8 @@ public static class MissionCameras
         moving = false;
 
         GameObject yardCamera = Editor.Object("YardCamera", (Transform)null, new Vector3(25.5f, 4f, -21f));
-        GameObject volume = Editor.Object("YardCameraVolume", (Transform)null, new Vector3(25.5f, 3f, -13f));
-        Editor.Box(volume, new Vector3(9f, 6f, 20f)).isTrigger = true;
+        GameObject volume = Editor.Object("YardCameraVolume", (Transform)null, new Vector3(25.5f, 3f, -14f));
+        Editor.Box(volume, new Vector3(9f, 6f, 18f)).isTrigger = true;
         volume.AddComponent<CameraVolume>().Camera = yardCamera;
 
         AddPlayerCamera("YardPlayerCamera_1", new Vector3(29f, 4f, -8f));
