@@ -126,7 +126,7 @@ public class BatarangMovement : MonoBehaviour
         // The direction runs from the projectile to the hit object, normalised.
         Vector3 BatarangForward = Vector3.Normalize(ObjectTransform.position - BatarangTransform.position);
 
-        float HorizontalDotProduct = Vector3.Dot(ObjectDirection, BatarangForward);
+        float HorizontalDotProduct = Vector3.Dot(ObjectTransform.right, BatarangForward);
         float VerticalDotProduct = Vector3.Dot(ObjectDirection, BatarangForward);
 
         if (Mathf.Abs(HorizontalDotProduct) > Mathf.Abs(VerticalDotProduct))

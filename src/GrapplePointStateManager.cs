@@ -186,7 +186,7 @@ public class GrapplePointStateManager : MonoBehaviour
     /// </summary>
     public void CalculateTargetingFrustrumDOT()
     {
-        FrustrumEdgeToPlayerDOT = Mathf.Cos((GameController.Instance.GetLeadCamera().fieldOfView / 2.0f) );
+        FrustrumEdgeToPlayerDOT = Mathf.Cos((GameController.Instance.GetLeadCamera().fieldOfView / 2.0f) * Mathf.Deg2Rad);
 
     }
 
@@ -296,7 +296,7 @@ public class GrapplePointStateManager : MonoBehaviour
     private void CalculatePlayerCameraBounds()
     {
         Camera PlayerCamera = GameController.Instance.GetLeadCamera();
-        float NearHeight = (Mathf.Tan((PlayerCamera.fieldOfView / 2.0f) / (2 * Mathf.PI))) *
+        float NearHeight = (Mathf.Tan((PlayerCamera.fieldOfView / 2.0f) * Mathf.Deg2Rad)) *
                            PlayerCamera.nearClipPlane;
         float NearHalfWidth = NearHeight + 0.031f; // Determined empirically based on the size of the camera.
         float NearHalfDepth = NearHeight + 0.12f; // Determined empirically based on the size of the camera.

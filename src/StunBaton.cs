@@ -69,6 +69,8 @@ public class StunBaton : MonoBehaviour
             // SetTurretStatusListener drives this.
             WeaponEvents.WeaponPressEngaged += WeaponEngagedListener;
             WeaponEvents.WeaponPressDisengaged += WeaponDisengagedListener;
+            InputEvents.SuscribeButtonInput(true, Buttons.B_Primary, true, PrimaryButtonPressedListener);
+            InputEvents.SuscribeButtonInput(true, Buttons.B_Primary, false, PrimaryButtonReleasedListener);
         }
         else
         {
@@ -76,6 +78,8 @@ public class StunBaton : MonoBehaviour
             // when called twice.
             WeaponEvents.WeaponPressEngaged -= WeaponEngagedListener;
             WeaponEvents.WeaponPressDisengaged -= WeaponDisengagedListener;
+            InputEvents.UnSuscribeButtonInput(true, Buttons.B_Primary, true, PrimaryButtonPressedListener);
+            InputEvents.UnSuscribeButtonInput(true, Buttons.B_Primary, false, PrimaryButtonReleasedListener);
         }
     }
 
@@ -171,9 +175,7 @@ public class StunBaton : MonoBehaviour
 
         if (newState == BatonState.LiveHigh || newState == BatonState.LiveLow || newState == BatonState.LiveDeadLow)
         {
-            // With || this test always passes, so every entry to a live state turns on the
-            // collider and fires FireWeaponLive.
-            if (previousState != BatonState.LiveHigh || previousState != BatonState.LiveLow)
+            if (previousState != BatonState.LiveHigh && previousState != BatonState.LiveLow)
             {
                 SetHitCollider(true);
                 WeaponEvents.FireWeaponLive();

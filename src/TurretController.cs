@@ -93,9 +93,11 @@ public class TurretController : SlotReceiver {
 
 	void RegisterEvents(bool toRegister){
 		if (toRegister){
-
+			InputEvents.SuscribeButtonInput(true, Buttons.B_Primary, true, PrimaryButtonPressedListener);
+			InputEvents.SuscribeButtonInput(true, Buttons.B_Secondary, true, SecondaryButtonPressedListener);
 		} else {
-
+			InputEvents.UnSuscribeButtonInput(true, Buttons.B_Primary, true, PrimaryButtonPressedListener);
+			InputEvents.UnSuscribeButtonInput(true, Buttons.B_Secondary, true, SecondaryButtonPressedListener);
 		}
 	}
 

@@ -72,7 +72,7 @@ public static class BatmanPrefab
 
     /// <summary>
     /// The first-person body, shown when the player switches view (secondary). The scanner is its
-    /// equipment from the start; the grapple and batarang are the equipment issue's to fill in.
+    /// equipment from the start; BatmanEquipment adds the grapple and the batarang.
     /// </summary>
     static BatmanFirstPersonActor FirstPerson(GameObject root)
     {
@@ -85,6 +85,7 @@ public static class BatmanPrefab
         body.AddComponent<Batarang>().enabled = false;
         Editor.Set(actor, "Scanner", scanner);
         Editor.Set(actor, "CurrentEquipment", scanner);
+        BatmanEquipment.FirstPerson(actor);
         return actor;
     }
 

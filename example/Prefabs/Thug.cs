@@ -41,6 +41,7 @@ public static class ThugPrefab
         sight.MidDistTime = 1f;
         sight.ConeAngleForward = 60f;
         sight.ConeAngleUpDown = 30f;
+        BatmanEquipment.Thug(enemy);
         return enemy;
     }
 }

@@ -3,10 +3,11 @@ using UnityEngine;
 
 /// <summary>
 /// "Docks_Mission_1_Base", the story mission: the level's managers (BatmanStateManager,
-/// MissionManager, the grapple point manager), the player start, the camera Batman starts under, an
+/// MissionManager), the player start, the camera Batman starts under, an
 /// enemy spawn, the objectives (two radio uplinks to establish and a weapon crate to smash, each by
 /// walking up to it and pressing primary) and a live cable that kills Batman. Its MultiSceneLoader
-/// adds the art sub-scene, "Docks_Mission_1_Art", with the ground.
+/// adds the art sub-scene, "Docks_Mission_1_Art", with the ground (and the grapple point manager,
+/// MissionEquipment.BuildArt). MissionEquipment adds what the equipment needs.
 /// </summary>
 public static class MissionScene
 {
@@ -26,7 +27,6 @@ public static class MissionScene
         // The combat issue gives the combat manager its stingers.
         state.CombatManagerPrefab = Engine.CreatePrefab("CombatManager").AddComponent<CombatManager>();
         MissionManager();
-        Editor.Object("GrapplePointStateManager").AddComponent<GrapplePointStateManager>();
 
         Editor.Object("PlayerStart").AddComponent<PlayerStartComponent>().BatmanPrefab = BatmanPrefab.Build();
         // The camera Batman starts under; the camera issue adds the level's other cameras.
@@ -58,6 +58,7 @@ public static class MissionScene
         SphereCollider reach = cable.GetComponent<SphereCollider>();
         reach.radius = 1.5f;
         reach.isTrigger = true;
+        MissionEquipment.Build();
     }
 
     /// <summary>The art sub-scene: the dock's ground.</summary>
@@ -65,6 +66,7 @@ public static class MissionScene
     {
         GameObject ground = Editor.Object("Ground", (Transform)null, new Vector3(0f, -0.5f, 5f));
         Editor.Box(ground, new Vector3(60f, 1f, 60f));
+        MissionEquipment.BuildArt();
     }
 
     /// <summary>

@@ -1,0 +1,186 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The equipment jobs in the story level, each from the start: Batman's first-person equipment
+/// (scanner, grapple, batarang), the turret with its baton slot, and the sniper. Look angles aim
+/// at the level's rooftop ledge (-6, 6.5, -14.8), ground point (-15, 0.5, -9), thug (-15, 0, 5),
+/// batarang target (4, 1.5, -6) and sniper (14, 0, -14).
+/// </summary>
+public class EquipmentTests
+{
+    const string FirstPerson = "choose secondary\nwait 2";
+    const string Throw = "press primary\ntilt 0 90 0\nwait 0.05\nrelease primary\nwait 1\ntilt 0 0 0\nwait 0.5";
+    const string Grapple = "wait 0.5\npress primary\nwait 0.8\nrelease primary\nwait 5";
+    const string ToTurret = "press down\nwait 1.8\nrelease down\nwait 0.5";
+    const string ToSniper = "press down\nwait 1\nrelease down\npress right\nwait 2.5\nrelease right\npress down\nwait 1\nrelease down\nwait 4";
+
+    static void ToLevel(string script)
+    {
+        Host.Start();
+        Play.Input(Play.ToLevel);
+        Play.Input(script);
+    }
+
+    /// <summary>The lines appear in this order among the printed lines.</summary>
+    static void InOrder(params string[] lines)
+    {
+        int at = 0;
+        foreach (string line in lines)
+        {
+            at = Debug.Lines.FindIndex(at, l => l.StartsWith(line));
+            Assert.True(at >= 0, "missing in order: " + line);
+        }
+    }
+
+    [Fact]
+    public void TheDPadSwitchesEquipmentAndTheGrappleRaisesTheFocusEventsOfWhatBatmanLooksAt()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                ToLevel(FirstPerson + "\nchoose left\nchoose up\nchoose right\nchoose left\nlook -157.9 -16.8\nwait 0.5");
+                InOrder("[equipment] ScannerDisplay shown", "[equipment] Grapnel shown", "[equipment] ScannerDisplay shown", "[equipment] HeldBatarang shown", "[equipment] Grapnel shown", "[grapple] Ledge reticle shown");
+                CapsuleCollider ledge = GameObject.Find("LedgePoint").GetComponent<CapsuleCollider>();
+                Assert.True(ledge.enabled);
+
+                // 38 degrees away the point leaves the 60-degree view cone.
+                Play.Input("look -120 -16.8\nwait 0.5");
+                Assert.Equal("[grapple] Ledge reticle hidden", Debug.Lines.FindLast(l => l.Contains("Ledge reticle")));
+                Assert.False(ledge.enabled);
+
+                Play.Input("look -157.9 -16.8\nwait 0.5\npress primary\nwait 0.1");
+                GrappleController grapple = Object.FindObjectOfType<GrappleController>();
+                Assert.True(grapple.bHasObjectTargeted);
+                Assert.False(Play.Shown("Ledge icon"));
+                Play.Input("choose down");
+                Assert.False(grapple.bHasObjectTargeted);
+                Play.Input("release primary\nwait 5");
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void ASwungBatarangHitsTheTargetAndAnEnemyOnlyOncePerCooldown()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                ToLevel(FirstPerson + "\nchoose right\nlook 146.3 13.8\nwait 0.5");
+                Assert.True(Vector3.Distance(GameObject.Find("BatarangReticle").transform.position, new Vector3(4f, 1.5f, -6f)) < 0.5f);
+                Play.Input("press primary\ntilt 0 90 0\nwait 0.05\nrelease primary\ntilt 0 0 0\nwait 0.05\npress primary\ntilt 0 90 0\nwait 0.05\nrelease primary\nwait 1\ntilt 0 0 0\nwait 0.5");
+                Assert.Single(Debug.Lines.FindAll(l => l == "[sound] BatarangThrow"));
+                InOrder("[spawn] Batarang(Clone)", "[sound] BatarangTarget_Hit", "[target] TargetBoard hidden", "[target] TargetFallen shown", "[spawn] HitMarker");
+
+                Play.Input("look -71.6 8.2\nwait 0.5\n" + Throw);
+                InOrder("[damage] Thug(Clone) 10, 20 left", "[hit] Thug(Clone) BatarangHitDirection FacingUp");
+                Assert.Equal((int)HitDirection.FacingUp, Object.FindObjectOfType<Enemy>().GetComponent<Animator>().GetInteger("BatarangHitDirection"));
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void ABatarangStrikingAnEnemysSideGivesASideHitDirection()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                ToLevel(FirstPerson + "\nchoose left\nlook -121 3.8\n" + Grapple + "\nchoose right\nlook -2.5 9.5\nwait 0.5\n" + Throw);
+                Assert.Contains("[hit] Thug(Clone) BatarangHitDirection FacingLeft", Debug.Lines);
+            });
+        }
+    }
+
+    [Fact]
+    public void TheGrappleCancelsOnAHeldSecondaryAndTravelsToTheLedgeOntoAnEnemyAndBackDown()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                // From the ground the thug cannot be focused: enemies only from a perch.
+                ToLevel(FirstPerson + "\nchoose left\nlook -71.6 3\nwait 0.5");
+                GrappleController grapple = Object.FindObjectOfType<GrappleController>();
+                Assert.Null(grapple.FocusedObject);
+
+                Play.Input("look -157.9 -16.8\nwait 0.5\npress primary\nwait 0.1\nrelease primary\npress secondary\nwait 0.3\nrelease secondary\nwait 2");
+                Assert.Contains("[sound] GrapnelUntether_Start", Debug.Lines);
+                Assert.DoesNotContain("[grapple] Batman travels", Debug.Lines);
+
+                Play.Input(Grapple);
+                InOrder("[haptic] 17", "[line] GrapnelGun on", "[haptic] 16", "[fade] to black", "[grapple] Batman travels", "[equipment] SpeedLinesCapsule shown", "[grapple] Batman landed at (-6.0, 7.7, -15.2), perched");
+                Play.Input("look -24 16.9\n" + Grapple);
+                InOrder("[enemy] KnockoutIndicator shown", "[grapple] Batman landed at (-15.5, 4.4, 4.9)");
+                Assert.True(Object.FindObjectOfType<Enemy>().KnockedOut());
+                Play.Input("look 177.9 15.7\n" + Grapple);
+                InOrder("[grapple] Ground reticle shown", "[grapple] Batman landed at (-15.0, 1.8, -8.5)");
+                Assert.False(Singleton<BatmanController>.Instance.IsOnPerch());
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void TheScannerShowsTheMissionAndLightsTheObjectivesWhileItIsOn()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                ToLevel(FirstPerson);
+                InOrder("[ui] MissionTitle: Radio Silence", "[scan] Radio_1 highlight shown", "[ui] ObjectiveCount: 2 left");
+                Assert.Contains("[scan] WeaponCrate highlight shown", Debug.Lines);
+                Play.Input("choose left");
+                Assert.False(Play.Shown("Radio_1 highlight") || Play.Shown("WeaponCrate highlight") || Play.Shown("Radio_2 highlight"));
+                Play.Input("choose up\nwait 1");
+                Assert.True(Play.Shown("Radio_1 highlight") && Play.Shown("Radio_2 highlight"));
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void TheTurretLocksOnAndFiresAndLoweredForTheBatonTheBatonGoesLiveOnce()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                ToLevel(ToTurret + "\ntilt 0 -52.4 0\nwait 1");
+                InOrder("[turret] LiveTurret", "[turret] Barrel shown", "[spawn] StunBaton(Clone)", "[baton] FullyCharged", "[turret] LockLight shown");
+                Assert.Equal("BatonSlot", Object.FindObjectOfType<StunBaton>().transform.parent.name);
+                Play.Input("choose primary");
+                Assert.True(GameObject.Find("TurretShell(Clone)").GetComponent<Rigidbody>().velocity.magnitude > 10f);
+                Play.Input("choose primary\nwait 2");
+                InOrder("[particle] MuzzleFlash", "[turret] ReadyLight hidden", "[spawn] TurretShell(Clone)", "[particle] MisfireSmoke", "[turret] ReadyLight shown");
+
+                Play.Input("choose secondary\nwait 2\npress primary\nwait 4.5\nrelease primary\nwait 3");
+                InOrder("[turret] TurretDownForBaton", "[baton] Activating", "[baton] LiveHigh", "[baton] live", "[baton] LiveLow", "[baton] Disengaging", "[baton] RechargingLow");
+                Assert.Single(Debug.Lines.FindAll(l => l == "[baton] live"));
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void TheSniperFiresAtBatmanInItsRangeAndFallsToABatarang()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                ToLevel(ToSniper);
+                InOrder("[spawn] Sniper(Clone) at (14.0, 0.0, -14.0)", "[line] Laser on (LaserSearching)", "[line] Laser on (LaserTargeting)", "[haptic] 10", "[damage] Batman(Clone) 10, 90 left");
+                Play.Input(FirstPerson + "\nchoose right\nlook 145.3 16.9\nwait 0.5\n" + Throw + "\nwait 4");
+                InOrder("[sound] BatarangThrow", "[damage] Sniper(Clone) 10, 0 left, dead", "[line] Laser off");
+                Assert.Null(Object.FindObjectOfType<EnemyRanged>());
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+}
