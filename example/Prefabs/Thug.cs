@@ -42,6 +42,7 @@ public static class ThugPrefab
         sight.ConeAngleForward = 60f;
         sight.ConeAngleUpDown = 30f;
         ThugCombat.Build(enemy);
+        BatmanEquipment.Thug(enemy);
         return enemy;
     }
 }
