@@ -204,4 +204,29 @@ public class CoreTests
             });
         }
     }
+
+    [Fact]
+    public void APoppedBalloonStaysGoneOnceTheGameIsSaved()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                Play.Input("choose secondary\nwait 2\nchoose right\nlook -146.3 6.1\nwait 0.5\npress primary\ntilt 0 90 0\nwait 0.05\nrelease primary\nwait 1\ntilt 0 0 0\nlook 0 0\nwait 1\nchoose secondary\nwait 2");
+                Assert.Contains("[sound] Balloon_Pop", Debug.Lines);
+                Assert.True(Singleton<PeristantManager>.Instance.IsBallonDestroyed("Docks_Mission_1_Base_Balloon"));
+                Play.Input(Play.Objectives);
+                Assert.Equal("[scene] MainMenu loaded", Debug.Lines.FindLast(l => l.StartsWith("[scene]")));
+            });
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input("wait 3\nlook -26.57 0\nwait 0.5\n" + Play.ToLevel.Substring(Play.ToLevel.IndexOf("choose")));
+                Assert.Contains("[balloon] Balloon hidden", Debug.Lines);
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
 }

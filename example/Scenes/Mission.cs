@@ -59,9 +59,22 @@ public static class MissionScene
         SphereCollider reach = cable.GetComponent<SphereCollider>();
         reach.radius = 1.5f;
         reach.isTrigger = true;
+        Balloon(new Vector3(-4f, 2.5f, -6f));
         MissionCombat.Build(state);
         MissionAudio.Build();
         MissionEquipment.Build();
+    }
+
+    /// <summary>A collectible balloon a batarang pops; once popped it stays gone in later visits.</summary>
+    static void Balloon(Vector3 position)
+    {
+        GameObject balloon = Editor.Object("Balloon", (Transform)null, position);
+        Host.Watch(balloon, "balloon");
+        balloon.AddComponent<BallonCollectible>();
+        Editor.Box(balloon, new Vector3(0.6f, 0.8f, 0.6f));
+        Whimsy pop = balloon.AddComponent<Whimsy>();
+        pop.WhimsyParams.Add(new WhimsyParameters { SoundToPlay = "Balloon_Pop", ObjectToDestroy = balloon });
+        balloon.AddComponent<BatarangTarget>().OnHitWhimsy = pop;
     }
 
     /// <summary>The art sub-scene: the dock's ground.</summary>
