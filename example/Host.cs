@@ -43,6 +43,8 @@ public static class Host
         SceneManager.Register("3DCalibration", () => { });
         SceneManager.Register(MissionScene.Name, MissionScene.Build);
         SceneManager.Register(MissionScene.Art, MissionScene.BuildArt);
+        SceneManager.Register(EndlessScene.Name, EndlessScene.Build);
+        SceneManager.Register(TutorialScene.Name, TutorialScene.Build);
         Engine.FrameEnded += PrintWatched;
         SceneManager.sceneLoaded += PrintCoreUp;
         SceneManager.LoadScene(FirstScene);

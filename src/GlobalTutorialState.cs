@@ -97,9 +97,10 @@ public class GlobalTutorialState
 	public void GlobalTutorialEnded()
 	{
 		TutorialLog.Log("GlobalTutorialState", "GlobalTutorialEnded", TutorialName);
-		for (int i = 0; i < TutorialPrompts.Count; ++i)
+		for (int i = TutorialPrompts.Count - 1; i >= 0; --i)
 		{
-			// Only prompts still matching are stopped; StopTutorial unregisters them.
+			// Only prompts still matching are stopped; StopTutorial unregisters them, so the loop
+			// runs backward.
 			if (TutorialPrompts[i].IsActive())
 			{
 				TutorialPrompts[i].StopTutorial();

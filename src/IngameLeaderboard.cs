@@ -17,11 +17,15 @@ public class IngameLeaderboard : Leaderboard
 
 		PlayerScore.text = Singleton<PeristantManager>.Instance.GetCurrentScore().ToString();
 
-		// -1 means the score did not reach the board; the marker is then left in its prior state.
+		// -1 means the score did not reach the board; the marker is then hidden.
 		int Index = Singleton<PeristantManager>.Instance.GetCurrentScoreIndex();
 		if (Index != -1) 
 		{
 			UpdateScoreIndicator (Index);
+		}
+		else
+		{
+			YourScoreIndicator.SetActive (false);
 		}
 	}
 

@@ -209,9 +209,7 @@ public class TutorialCombatManager : CombatManager
 
             if (BatmanAC != null)
             {
-                // Strictly greater, so with NumPunchesForAttackTutorial = 3 the stage changes on
-                // the fourth punch.
-                if (CurrentNumberOFAttackTorialPunches > NumPunchesForAttackTutorial)
+                if (CurrentNumberOFAttackTorialPunches >= NumPunchesForAttackTutorial)
                 {
                     if (CurrentTutorialState == CombatTutorialState.CTS_Attack)
                     {
@@ -286,9 +284,7 @@ public class TutorialCombatManager : CombatManager
     {
         CurrentNumberOfCounters++;
 
-        // Strictly greater, so with NumOfCountersForTutorial = 2 the tutorial ends on the third
-        // successful counter.
-        if(CurrentNumberOfCounters > NumOfCountersForTutorial)
+        if(CurrentNumberOfCounters >= NumOfCountersForTutorial)
         {
              StartCoroutine( EndTutorial() );
         }   

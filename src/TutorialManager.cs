@@ -23,7 +23,7 @@ public class TutorialManager : MonoBehaviour
 		Instance = this;
 	}
 
-	void Destroy()
+	void OnDestroy()
 	{
 		Instance = null;
 	}

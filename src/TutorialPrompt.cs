@@ -202,7 +202,7 @@ public class TutorialPrompt : MonoBehaviour
 
 
 	//clean up the global registry
-	void Destroy()
+	void OnDestroy()
 	{
 		UnRegisterTutorial();
 	}

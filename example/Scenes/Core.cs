@@ -80,7 +80,7 @@ public static class Core
         GameObject menus = Editor.Object("Menus", root, new Vector3(0f, 101.6f, 2f));
         Editor.Set(gc, "PauseMenu", PauseMenu(menus));
         Editor.Set(gc, "DeathScreen", DeathMenu(menus));
-        Editor.Set(gc, "LeaderboardMenu", Menu<InGameMenu>("LeaderboardMenu", menus));
+        Editor.Set(gc, "LeaderboardMenu", EndlessScene.LeaderboardMenu(Menu<InGameMenu>("LeaderboardMenu", menus)));
         Editor.Set(gc, "DisconnectMenu", Menu<InGameMenu>("DisconnectMenu", menus));
         Editor.Set(gc, "RecalibrateMenu", Menu<InGameMenu>("RecalibrateMenu", menus));
         Editor.Set(gc, "BatteryMenu", BatteryDisplay(Menu<InGameMenu>("BatteryMenu", menus)));

@@ -89,6 +89,7 @@ public static class MainMenuScene
         // Locked until the area's first mission is finished; it has no level to start yet.
         GameObject locked = MissionItem(Missions.Locked, menu, new Vector3(-1f, 0f, 0f), display, start, false);
         locked.AddComponent<UILockScript>().LevelFinsihedToUnlock.Add(MissionScene.Name);
+        ModeItems.Build(menu, display, start, mainMenu);
         return menu;
     }
 

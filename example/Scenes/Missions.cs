@@ -10,9 +10,11 @@ public static class Missions
 {
     public const string Story = "Docks_Mission_1";
     public const string Locked = "Docks_Mission_2";
+    public const string Endless = "Endless";
+    public const string Tutorial = "Tutorial";
 
-    static readonly string[] Names = { "Main_Menu", Story, Locked };
-    static readonly EMissionType[] Types = { EMissionType.EMT_NOT_PRESENT, EMissionType.EMT_ESTABLISH_COMM_RADIO, EMissionType.EMT_RESCUE_THE_HOSTAGES };
+    static readonly string[] Names = { "Main_Menu", Story, Locked, Endless, Tutorial };
+    static readonly EMissionType[] Types = { EMissionType.EMT_NOT_PRESENT, EMissionType.EMT_ESTABLISH_COMM_RADIO, EMissionType.EMT_RESCUE_THE_HOSTAGES, EMissionType.EMT_ENDLESS, EMissionType.EMT_DEFEAT_THE_GUARDS };
     static readonly Dictionary<string, MainMenuMissionData> assets = new Dictionary<string, MainMenuMissionData>();
 
     public static List<MissionDataContainer> Data()
@@ -41,6 +43,7 @@ public static class Missions
         MainMenuMissionData data = Editor.Asset<MainMenuMissionData>(levelName);
         data.LevelName = levelName;
         data.MissionType = type;
+        data.IsLeaderboard = type == EMissionType.EMT_ENDLESS;
         data.ExplorationPlaylist = "Exploration_Music";
         data.CombatPlaylist = "Combat_Music";
         data.MenuPlaylist = "Menu_Music";
