@@ -4,15 +4,15 @@ using UnityEngine.UI;
 
 /// <summary>
 /// "Endless_Base", endless mode: the level's managers with an EndlessCombatManager as the combat
-/// manager, its wave dialog and its three thugs with their stats, Batman's start and, 4 m ahead,
-/// the arena: a combat volume with Batman's spot (0, 0, 6) facing north and, inside it, the
-/// endless combat volume that starts the waves. Also the leaderboards: the in-game Leaderboard menu
-/// shown when Batman dies, and the main menu panel's board.
+/// manager, its wave dialog and its three thugs with their stats, Batman's start at the origin and,
+/// north of it, the arena: a combat volume (z 1..11) with Batman's spot (0, 0, 6) facing north and,
+/// inside it, the endless combat volume (z 4..6) that starts the waves. Also the leaderboards: the
+/// in-game Leaderboard menu shown when Batman dies, and the main menu panel's board.
 /// </summary>
 public static class EndlessScene
 {
     public const string Name = "Endless_Base";
-    public const int Places = 6;
+    const int Places = 6;
 
     public static void Build()
     {
@@ -34,6 +34,7 @@ public static class EndlessScene
         combat.VolumeData.BatmanTransform = Editor.Object("BatmanSpot", arena, new Vector3(0f, -1f, 0f)).transform;
         combat.CombatDistance = 2f;
         combat.CombatAngle = 45f;
+        // Inside the arena, so Batman has entered the combat volume, and the fight has its spots, first.
         GameObject waves = Editor.Object("EndlessCombatVolume", (Transform)null, new Vector3(0f, 1f, 5f));
         Editor.Box(waves, new Vector3(4f, 2f, 2f)).isTrigger = true;
         waves.AddComponent<EndlessCombatVolume>();
@@ -64,7 +65,7 @@ public static class EndlessScene
     /// <summary>
     /// Waves of 1-3 thugs after a 3 s countdown, 3 s apart. Each wave the thugs' health and attack
     /// grow by a half; every second wave they take one QTE more (up to 3) and every third they rage
-    /// one hit sooner (down to 3).
+    /// one hit sooner (down to 3). A light, medium and heavy thug's kill is worth 400, 600 and 800.
     /// </summary>
     static EndlessCombatManager CombatManager()
     {
@@ -105,7 +106,7 @@ public static class EndlessScene
         return dialog;
     }
 
-    /// <summary>Six places, top to bottom, and the score's place marker beside them.</summary>
+    /// <summary>The in-game board: six places, top to bottom, the run's score and its place marker beside them.</summary>
     public static InGameMenu LeaderboardMenu(InGameMenu menu)
     {
         IngameLeaderboard board = menu.gameObject.AddComponent<IngameLeaderboard>();
@@ -118,6 +119,7 @@ public static class EndlessScene
         return menu;
     }
 
+    /// <summary>A board's six places, top to bottom.</summary>
     public static void Board(Leaderboard board)
     {
         board.LeaderboardEntries = new Text[Places];

@@ -14,6 +14,7 @@ public static class ModeItems
         GameObject endlessStart = Start("StartEndless", storyStart, mainMenu, EndlessScene.Name);
         GameObject tutorialStart = Start("StartTutorial", storyStart, mainMenu, TutorialScene.Name);
         GameObject[] starts = { storyStart, endlessStart, tutorialStart };
+        // The story missions' items hide these starts.
         foreach (SelectableUIObject story in menu.GetComponentsInChildren<SelectableUIObject>(true))
         {
             Editor.On(story, "OnSecondaryInputPressedEvent", () => endlessStart.SetActive(false));

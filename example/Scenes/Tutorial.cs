@@ -61,13 +61,14 @@ public static class TutorialScene
     }
 
     /// <summary>
-    /// The prompts, each showing its text on the HUD until its trackers have all happened. Ending
+    /// The prompts, each showing its text on the panel ahead until its trackers have all happened. Ending
     /// "Look" starts "Walk"; the stage whimsies turn on the fight's prompts, which start themselves.
     /// </summary>
     static void Prompts(BatmanAttackComponent attack, GameObject thug)
     {
-        // The manager starts before the prompts and, after the HUD in the scene, goes after them.
-        GameObject hud = Editor.Object("TutorialHUD", (Transform)null, new Vector3(0f, 2f, 2f));
+        // Made before the prompts, the manager starts first; placed after their panel in the scene,
+        // it is destroyed after them when the level unloads (they unregister through it).
+        GameObject panel = Editor.Object("TutorialPanel", (Transform)null, new Vector3(0f, 2f, 4f));
         TutorialManager manager = Editor.Object("TutorialManager").AddComponent<TutorialManager>();
         manager.TutorialLimits.Add(new GlobalTutorialLimit { TutorialName = "Swing", MaxFinishes = 2 });
         manager.TutorialTriggers.Add(new GlobalTutorialTrigger { EndingTutorialName = "Look", StartingTutorialName = "Walk" });
@@ -77,27 +78,27 @@ public static class TutorialScene
         look.MaxViewingAngle = 5f;
         TimerTracker read = Editor.Asset<TimerTracker>("ReadTime");
         read.WaitTime = 1f;
-        Prompt("LookPrompt", "Look", hud, "A thug waits ahead: look at him.", true, read, look);
+        Prompt("LookPrompt", "Look", panel, "A thug waits ahead: look at him.", true, read, look);
 
         ButtonPressTracker up = Editor.Asset<ButtonPressTracker>("PressUp");
         up.MonitorDPadUp = true;
         CombatEventTracker fight = Editor.Asset<CombatEventTracker>("FightStarted");
         fight.TrackCombatStart = true;
-        Prompt("WalkPrompt", "Walk", hud, "Press up to walk to him.", false, up, fight);
+        Prompt("WalkPrompt", "Walk", panel, "Press up to walk to him.", false, up, fight);
 
         ButtonPressTracker trigger = Editor.Asset<ButtonPressTracker>("PressTrigger");
         trigger.MonitorTriggerButton = true;
-        attack.AttackTutorialWhimsy = Stage("AttackStage", attack, Prompt("PunchPrompt", "Punch", hud, "Press the trigger to punch.", true, trigger));
-        attack.OffenseQTETutorialWhimsy = Stage("OffenseStage", attack, Prompt("SwingPrompt", "Swing", hud, "Swing the controller the way the arrow points.", true, Editor.Asset<WaggleTracker>("Swing")));
-        attack.DefensiveQTETutorialWhimsy = Stage("DefenseStage", attack, Prompt("BlockPrompt", "Swing", hud, "Swing the way the arrow points to block, then mash the trigger.", true, Editor.Asset<WaggleTracker>("Block")));
-        attack.CounterQTETutorialWhimsy = Stage("CounterStage", attack, Prompt("CounterPrompt", "Swing", hud, "Swing the way the arrow points when a thug strikes.", true, Editor.Asset<WaggleTracker>("Counter")));
+        attack.AttackTutorialWhimsy = Stage("AttackStage", attack, Prompt("PunchPrompt", "Punch", panel, "Press the trigger to punch.", true, trigger));
+        attack.OffenseQTETutorialWhimsy = Stage("OffenseStage", attack, Prompt("SwingPrompt", "Swing", panel, "Swing the controller the way the arrow points.", true, Editor.Asset<WaggleTracker>("Swing")));
+        attack.DefensiveQTETutorialWhimsy = Stage("DefenseStage", attack, Prompt("BlockPrompt", "Swing", panel, "Swing the way the arrow points to block, then mash the trigger.", true, Editor.Asset<WaggleTracker>("Block")));
+        attack.CounterQTETutorialWhimsy = Stage("CounterStage", attack, Prompt("CounterPrompt", "Swing", panel, "Swing the way the arrow points when a thug strikes.", true, Editor.Asset<WaggleTracker>("Counter")));
     }
 
     /// <summary>A prompt and its text, hidden until the prompt starts.</summary>
-    static TutorialPrompt Prompt(string name, string tutorial, GameObject hud, string text, bool autoStart, params GameEventTracker[] trackers)
+    static TutorialPrompt Prompt(string name, string tutorial, GameObject panel, string text, bool autoStart, params GameEventTracker[] trackers)
     {
-        GameObject go = Editor.Object(name, hud);
-        GameObject shown = Editor.Object(name + "Text", hud);
+        GameObject go = Editor.Object(name, panel);
+        GameObject shown = Editor.Object(name + "Text", panel);
         shown.SetActive(false);
         Host.Watch(shown, "tutorial");
         shown.AddComponent<Text>().text = text;
