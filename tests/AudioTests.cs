@@ -33,18 +33,6 @@ wait 1";
         return Debug.Lines.FindAll(l => l.StartsWith(tag));
     }
 
-    /// <summary>The lines were printed in this order (others may come between).</summary>
-    static void InOrder(params string[] lines)
-    {
-        int at = -1;
-        foreach (string line in lines)
-        {
-            int next = Debug.Lines.IndexOf(line, at + 1);
-            Assert.True(next > at, "not in order: " + line);
-            at = next;
-        }
-    }
-
     [Fact]
     public void TheMusicFollowsTheGameState()
     {
@@ -86,8 +74,8 @@ wait 1";
                 Play.Input(ToYard);
                 Play.Input(ToWarehouse);
 
-                InOrder("[sound] Ship_Horn", "[sound] Ship_Horn_Echo");
-                InOrder("[sound] Puddle_Splash volume 0.6", "[sound] Gull_Cry", "[sound] Crane_Creak", "[sound] Gate_Rattle");
+                Play.InOrder("[sound] Ship_Horn", "[sound] Ship_Horn_Echo");
+                Play.InOrder("[sound] Puddle_Splash volume 0.6", "[sound] Gull_Cry", "[sound] Crane_Creak", "[sound] Gate_Rattle");
                 Assert.Same(Singleton<BatmanController>.Instance.GetFirstPersonBatman().transform, GameObject.Find("Yard").GetComponent<SoundEventPlayer>().Location);
                 Assert.Empty(Engine.Errors);
             });
@@ -103,7 +91,7 @@ wait 1";
             {
                 Host.Start();
                 Play.Input(Play.ToLevel);
-                InOrder("[sound] VO_Briefing_1", "[sound] VO_Briefing_2");
+                Play.InOrder("[sound] VO_Briefing_1", "[sound] VO_Briefing_2");
                 Play.Input(ToYard);
                 Play.Input("wait 0.7\nchoose home\nwait 3");
                 VOManager vo = Singleton<VOManager>.Instance;
@@ -111,7 +99,7 @@ wait 1";
                 Play.Input("choose home\nwait 3");
                 Assert.False(vo.CurrentlyPlaying());
 
-                InOrder("[sound] VO_Radio_Chatter", "[log] Stopping currently playing VO lines for new lines, Current Priority: VOP_Low New Priority: VOP_High", "[sound] VO_Radio_Chatter stopped", "[sound] VO_Alfred_Warning");
+                Play.InOrder("[sound] VO_Radio_Chatter", "[log] Stopping currently playing VO lines for new lines, Current Priority: VOP_Low New Priority: VOP_High", "[sound] VO_Radio_Chatter stopped", "[sound] VO_Alfred_Warning");
                 Assert.Single(Debug.Lines.FindAll(l => l == "[sound] VO_Alfred_Warning"));
                 Assert.Empty(Engine.Errors);
             });
@@ -152,7 +140,7 @@ wait 1";
                 Play.Input(Play.ToLevel);
                 Play.Input(ToYard);
                 Play.Input(ToWarehouse);
-                InOrder("[sound] Door_Creak", "[sound] Stinger_Discovery");
+                Play.InOrder("[sound] Door_Creak", "[sound] Stinger_Discovery");
 
                 Assert.Equal(new[] { "[mixer] DocksMixer: Outdoor over 0.1 s", "[mixer] DocksMixer: Warehouse 0.75, Reverb 0.25 over 0.5 s", "[mixer] DocksMixer: Outdoor 1 over 0.5 s" }, Tagged("[mixer]"));
                 Assert.Empty(Engine.Errors);
@@ -173,7 +161,7 @@ wait 1";
                 Host.Input("wait 4");
                 Play.Input(ToWarehouse);
 
-                InOrder("[sound] Door_Creak", "[particle] Dust", "[sound] FloodLight_On", "[sound] Alarm_Siren", "[music] Combat_Music", "[haptic] 2",
+                Play.InOrder("[sound] Door_Creak", "[particle] Dust", "[sound] FloodLight_On", "[sound] Alarm_Siren", "[music] Combat_Music", "[haptic] 2",
                     "[whimsy] OldCrate destroyed", "[whimsy] Dust shown", "[whimsy] FloodLight shown", "[whimsy] Fog hidden", "[spawn] Beacon(Clone) at (15.0, 3.0, -1.0)",
                     "[sound] Crane_Creak", "[sound] VO_Alfred_Warning", "[whimsy] Dust hidden", "[whimsy] FloodLight hidden", "[music] Exploration_Music");
                 Assert.Null(GameObject.Find("OldCrate"));
@@ -227,7 +215,7 @@ wait 1";
                 Assert.False(MasterAudio.IsSoundGroupPlaying("VO_Briefing_1"));
                 Host.Input("wait 4");
 
-                InOrder("[music] Menu_Music", "[sound] VO_Briefing_1 stopped", "[scene] Docks_Mission_1_Base loaded", "[music] Exploration_Music", "[sound] VO_Briefing_1");
+                Play.InOrder("[music] Menu_Music", "[sound] VO_Briefing_1 stopped", "[scene] Docks_Mission_1_Base loaded", "[music] Exploration_Music", "[sound] VO_Briefing_1");
                 Assert.Empty(Engine.Errors);
             });
         }

@@ -34,17 +34,17 @@ public class CombatTests
                 Assert.Equal(2f, Vector3.Distance(GameObject.Find("Brawler(Clone)").transform.position, spot), 2);
                 Assert.Equal(2f, Vector3.Distance(GameObject.Find("Lookout(Clone)").transform.position, spot), 2);
                 // The player holds back until the thug out of focus attacks.
-                Brawl("[qte] ThugCounterQTE success", 10f, false);
-                Brawl("[sound] CombatEndStinger", 150f, true);
+                Fight.Until("[qte] ThugCounterQTE success", 10f, false);
+                Fight.Until("[sound] CombatEndStinger", 150f, true);
                 Host.Input("wait 4");
 
-                InOrder("[anim] Brawler(Clone) Chase", "[sound] CombatStartStinger", "[camera] on BattleCamera", "[enemy] Thug(Clone) hidden",
+                Play.InOrder("[anim] Brawler(Clone) Chase", "[sound] CombatStartStinger", "[camera] on BattleCamera", "[enemy] Thug(Clone) hidden",
                     "[anim] ThirdPersonBatman Punch", "[qte] BatmanQTE success", "[anim] ThirdPersonBatman FinisherKill", "[sound] CombatEndStinger",
                     "[camera] on StartCamera", "[enemy] Thug(Clone) shown");
                 Assert.Contains("[anim] Brawler(Clone) HitReact", Debug.Lines);
                 Assert.Contains("[anim] Lookout(Clone) HitReact", Debug.Lines);
-                InOrder("[qte] ThugCounterQTE success", "[anim] ThirdPersonBatman Counter");
-                InOrder("Raged", "[qte] ThugQTE success", "[qte] BatmanMashQTE mash");
+                Play.InOrder("[qte] ThugCounterQTE success", "[anim] ThirdPersonBatman Counter");
+                Play.InOrder("Raged", "[qte] ThugQTE success", "[qte] BatmanMashQTE mash");
                 Assert.Equal(2, Debug.Lines.Count(l => l.EndsWith("FinisherDeath")));
                 Assert.Equal(new[] { "[enemy] Brawler(Clone) removed", "[enemy] Lookout(Clone) removed" }, Debug.Lines.Where(l => l.EndsWith("removed")).OrderBy(l => l));
                 Assert.False(Singleton<CombatManager>.Instance.IsCombatInProgess());
@@ -65,7 +65,7 @@ public class CombatTests
                 Play.Input(ToWarehouse);
                 Host.Input("wait 60");
 
-                InOrder("[camera] on BattleCamera", "[health] Batman(Clone) 90/100", "[health] Batman(Clone) 0/100", "[anim] ThirdPersonBatman FinisherDeath",
+                Play.InOrder("[camera] on BattleCamera", "[health] Batman(Clone) 90/100", "[health] Batman(Clone) 0/100", "[anim] ThirdPersonBatman FinisherDeath",
                     "[music] Death_Music", "[analytics] MissionFailed {MissionName: Docks_Mission_1}", "[menu] DeathMenu shown");
                 Assert.True(Play.Shown("DeathMenu"));
                 Assert.Empty(Engine.Errors);
@@ -84,7 +84,7 @@ public class CombatTests
                 Play.Input(Play.ToLevel);
                 Enemy patrol = GameObject.Find("PatrolThug(Clone)").GetComponent<Enemy>();
                 Host.Input("wait 6");
-                InOrder("[anim] PatrolThug(Clone) Patrol", "[anim] PatrolThug(Clone) Idle", "[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Patrol");
+                Play.InOrder("[anim] PatrolThug(Clone) Patrol", "[anim] PatrolThug(Clone) Idle", "[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Patrol");
                 Assert.True(patrol.transform.position.z < 18f && patrol.transform.forward.z < -0.9f);
 
                 Enemy guard = GameObject.Find("Thug(Clone)").GetComponent<Enemy>();
@@ -95,7 +95,7 @@ public class CombatTests
 
                 Play.Input(ToPatrol);
                 Host.Input("wait 15");
-                InOrder("[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Chase", "[camera] on BattleCamera");
+                Play.InOrder("[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Chase", "[camera] on BattleCamera");
                 Assert.True(patrol.InCombat());
                 Assert.Empty(Engine.Errors);
             });
@@ -117,9 +117,9 @@ public class CombatTests
                 Host.Input("wait 8");
                 Play.Input(VentToCrane);
 
-                InOrder("[health] NoncombatHealthBar shown", "[health] Batman(Clone) 75/100", "[health] Batman(Clone) 85/100", "[health] Batman(Clone) 95/100",
+                Play.InOrder("[health] NoncombatHealthBar shown", "[health] Batman(Clone) 75/100", "[health] Batman(Clone) 85/100", "[health] Batman(Clone) 95/100",
                     "[health] Batman(Clone) 100/100", "[health] NoncombatHealthBar hidden");
-                InOrder("[prompt] CraneSwitch prompt shown", "[anim] Sentry(Clone) KnockoutHit", "[enemy] Sentry(Clone) removed");
+                Play.InOrder("[prompt] CraneSwitch prompt shown", "[anim] Sentry(Clone) KnockoutHit", "[enemy] Sentry(Clone) removed");
                 Assert.Empty(Engine.Errors);
             });
         }
@@ -179,21 +179,21 @@ public class CombatTests
                 Assert.Equal(new[] { false, true, true }, needed);
 
                 // A wrong waggle fails the strike, and the thug's defence QTE follows; unanswered, it hurts Batman.
-                Brawl("[qte] BatmanQTE waggle", 20f, true);
+                Fight.Until("[qte] BatmanQTE waggle", 20f, true);
                 string shown = Debug.Lines.FindLast(l => l.StartsWith("[qte] BatmanQTE waggle"));
-                Play.Input(Waggle(shown.EndsWith("up") ? "down" : shown.EndsWith("down") ? "up" : shown.EndsWith("left") ? "right" : "left"));
+                Play.Input(Fight.Swing(shown.EndsWith("up") ? "down" : shown.EndsWith("down") ? "up" : shown.EndsWith("left") ? "right" : "left"));
                 Host.Input("wait 6");
-                answered = Debug.Lines.Count - 1;
-                InOrder(shown, "[qte] BatmanQTE fail", "[anim] ThirdPersonBatman QTEFailed", "[qte] ThugQTE waggle", "[qte] ThugQTE fail", "[health] Batman(Clone)");
+                Fight.answered = Debug.Lines.Count - 1;
+                Play.InOrder(shown, "[qte] BatmanQTE fail", "[anim] ThirdPersonBatman QTEFailed", "[qte] ThugQTE waggle", "[qte] ThugQTE fail", "[health] Batman(Clone)");
                 Assert.True(Singleton<CombatManager>.Instance.InNormalCombat());
 
                 CombatManager manager = Singleton<CombatManager>.Instance;
                 for (int qte = 0; qte < 2; qte++)
                 {
-                    Brawl("[qte] BatmanQTE waggle", 20f, true);
+                    Fight.Until("[qte] BatmanQTE waggle", 20f, true);
                     IEnumerator forcedBreak = manager.ForceBreakQTE(ECombatState.ECS_Combat, false);
                     Assert.True(forcedBreak.MoveNext());
-                    Brawl("[qte] BatmanQTE success", 5f, true);
+                    Fight.Until("[qte] BatmanQTE success", 5f, true);
                     Host.Input("wait 1");
                     Assert.False(forcedBreak.MoveNext());
                     Assert.True(manager.InNormalCombat());
@@ -217,48 +217,6 @@ public class CombatTests
                 Assert.True(Singleton<BatmanController>.Instance.HealthComp.GetCurrentHealth() <= 0f);
                 Assert.Equal("[health] NoncombatHealthBar hidden", Debug.Lines.FindLast(l => l.Contains("HealthBar")));
             });
-        }
-    }
-
-    /// <summary>The last QTE prompt Brawl answered.</summary>
-    static int answered = -1;
-
-    /// <summary>
-    /// Plays a fight as a player does: waggles the way each new prompt points and otherwise presses
-    /// secondary (a punch, or a press of the mash) if it punches, until a line starting with the
-    /// given text comes.
-    /// </summary>
-    static void Brawl(string until, float seconds, bool punch)
-    {
-        int start = Debug.Lines.Count;
-        for (float time = 0f; time < seconds && !Debug.Lines.Skip(start).Any(l => l.StartsWith(until)); time += 0.3f)
-        {
-            int prompt = Debug.Lines.FindLastIndex(l => l.StartsWith("[qte]") && l.Contains(" waggle "));
-            if (prompt <= answered)
-            {
-                Play.Input(punch ? "press secondary\nwait 0.1\nrelease secondary\nwait 0.2" : "wait 0.3");
-                continue;
-            }
-            answered = prompt;
-            Play.Input(Waggle(Debug.Lines[prompt].Substring(Debug.Lines[prompt].LastIndexOf(' ') + 1)));
-        }
-    }
-
-    /// <summary>A swing of the controller one way, back at rest within the saber's 0.3 s between waggles so the return is no waggle.</summary>
-    static string Waggle(string direction)
-    {
-        string tilt = direction == "up" ? "-30 0" : direction == "down" ? "30 0" : direction == "left" ? "0 -30" : "0 30";
-        return "tilt " + tilt + " 0\nwait 0.1\ntilt 0 0 0\nwait 0.2";
-    }
-
-    /// <summary>Each line comes after the one before it (a printed line matches if it holds it).</summary>
-    static void InOrder(params string[] lines)
-    {
-        int at = 0;
-        foreach (string line in lines)
-        {
-            at = Debug.Lines.FindIndex(at, l => l.Contains(line));
-            Assert.True(at >= 0, "missing in order: " + line);
         }
     }
 }

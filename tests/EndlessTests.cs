@@ -43,7 +43,7 @@ public class EndlessTests
                 Host.Input("wait 80");
                 Play.Input(ToPanel);
 
-                InOrder("[ui] WaveNumber: 1", "[ui] WaveCountdown: 2", "[ui] WaveCountdown: 0", "[spawn]", "[wave] WaveStart hidden", "[wave] WaveEnd shown",
+                Play.InOrder("[ui] WaveNumber: 1", "[ui] WaveCountdown: 2", "[ui] WaveCountdown: 0", "[spawn]", "[wave] WaveStart hidden", "[wave] WaveEnd shown",
                     "[ui] WaveNumber: 2", "[ui] WaveCountdown: 2", "[wave] WaveStart shown", "[ui] WaveCountdown: 0", "[wave] WaveStart hidden", "[wave] WaveEnd shown",
                     "[anim] ThirdPersonBatman FinisherDeath", "[ui] Place6: " + score, "[ui] PlayerScore: " + score, "[menu] LeaderboardMenu shown",
                     "[menu] YourScoreIndicator at Place6", "[scene] MainMenu loaded", "[ui] MissionType: Leaderboard", "[ui] Place6: " + score);
@@ -81,17 +81,6 @@ public class EndlessTests
                 }
                 Assert.Empty(Engine.Errors);
             });
-        }
-    }
-
-    /// <summary>Each line comes after the one before it (a printed line matches if it holds it).</summary>
-    internal static void InOrder(params string[] lines)
-    {
-        int at = 0;
-        foreach (string line in lines)
-        {
-            at = Debug.Lines.FindIndex(at, l => l.Contains(line));
-            Assert.True(at >= 0, "missing in order: " + line);
         }
     }
 }

@@ -22,17 +22,6 @@ public class EquipmentTests
         Play.Input(script);
     }
 
-    /// <summary>The lines appear in this order among the printed lines.</summary>
-    static void InOrder(params string[] lines)
-    {
-        int at = 0;
-        foreach (string line in lines)
-        {
-            at = Debug.Lines.FindIndex(at, l => l.StartsWith(line));
-            Assert.True(at >= 0, "missing in order: " + line);
-        }
-    }
-
     [Fact]
     public void TheDPadSwitchesEquipmentAndTheGrappleRaisesTheFocusEventsOfWhatBatmanLooksAt()
     {
@@ -41,7 +30,7 @@ public class EquipmentTests
             world.Run(() =>
             {
                 ToLevel(FirstPerson + "\nchoose left\nchoose up\nchoose right\nchoose left\nlook -157.9 -16.8\nwait 0.5");
-                InOrder("[equipment] ScannerDisplay shown", "[equipment] Grapnel shown", "[equipment] ScannerDisplay shown", "[equipment] HeldBatarang shown", "[equipment] Grapnel shown", "[grapple] Ledge reticle shown");
+                Play.InOrder("[equipment] ScannerDisplay shown", "[equipment] Grapnel shown", "[equipment] ScannerDisplay shown", "[equipment] HeldBatarang shown", "[equipment] Grapnel shown", "[grapple] Ledge reticle shown");
                 CapsuleCollider ledge = GameObject.Find("LedgePoint").GetComponent<CapsuleCollider>();
                 Assert.True(ledge.enabled);
 
@@ -73,10 +62,10 @@ public class EquipmentTests
                 Assert.True(Vector3.Distance(GameObject.Find("BatarangReticle").transform.position, new Vector3(4f, 1.5f, -6f)) < 0.5f);
                 Play.Input("press primary\ntilt 0 90 0\nwait 0.05\nrelease primary\ntilt 0 0 0\nwait 0.05\npress primary\ntilt 0 90 0\nwait 0.05\nrelease primary\nwait 1\ntilt 0 0 0\nwait 0.5");
                 Assert.Single(Debug.Lines.FindAll(l => l == "[sound] BatarangThrow"));
-                InOrder("[spawn] Batarang(Clone)", "[sound] BatarangTarget_Hit", "[target] TargetBoard hidden", "[target] TargetFallen shown", "[spawn] HitMarker");
+                Play.InOrder("[spawn] Batarang(Clone)", "[sound] BatarangTarget_Hit", "[target] TargetBoard hidden", "[target] TargetFallen shown", "[spawn] HitMarker");
 
                 Play.Input("look -71.6 8.2\nwait 0.5\n" + Throw);
-                InOrder("[damage] Thug(Clone) 10, 20 left", "[hit] Thug(Clone) BatarangHitDirection FacingUp");
+                Play.InOrder("[damage] Thug(Clone) 10, 20 left", "[hit] Thug(Clone) BatarangHitDirection FacingUp");
                 Assert.Equal((int)HitDirection.FacingUp, Object.FindObjectOfType<Enemy>().GetComponent<Animator>().GetInteger("BatarangHitDirection"));
                 Assert.Empty(Engine.Errors);
             });
@@ -113,12 +102,12 @@ public class EquipmentTests
                 Assert.DoesNotContain("[grapple] Batman travels", Debug.Lines);
 
                 Play.Input(Grapple);
-                InOrder("[haptic] 17", "[line] GrapnelGun on", "[haptic] 16", "[fade] to black", "[grapple] Batman travels", "[equipment] SpeedLinesCapsule shown", "[grapple] Batman landed at (-6.0, 7.7, -15.2), perched");
+                Play.InOrder("[haptic] 17", "[line] GrapnelGun on", "[haptic] 16", "[fade] to black", "[grapple] Batman travels", "[equipment] SpeedLinesCapsule shown", "[grapple] Batman landed at (-6.0, 7.7, -15.2), perched");
                 Play.Input("look -24 16.9\n" + Grapple);
-                InOrder("[enemy] KnockoutIndicator shown", "[grapple] Batman landed at (-15.5, 4.4, 4.9)");
+                Play.InOrder("[enemy] KnockoutIndicator shown", "[grapple] Batman landed at (-15.5, 4.4, 4.9)");
                 Assert.True(Object.FindObjectOfType<Enemy>().KnockedOut());
                 Play.Input("look 177.9 15.7\n" + Grapple);
-                InOrder("[grapple] Ground reticle shown", "[grapple] Batman landed at (-15.0, 1.8, -8.5)");
+                Play.InOrder("[grapple] Ground reticle shown", "[grapple] Batman landed at (-15.0, 1.8, -8.5)");
                 Assert.False(Singleton<BatmanController>.Instance.IsOnPerch());
                 Assert.Empty(Engine.Errors);
             });
@@ -133,7 +122,7 @@ public class EquipmentTests
             world.Run(() =>
             {
                 ToLevel(FirstPerson);
-                InOrder("[ui] MissionTitle: Radio Silence", "[scan] Radio_1 highlight shown", "[ui] ObjectiveCount: 2 left");
+                Play.InOrder("[ui] MissionTitle: Radio Silence", "[scan] Radio_1 highlight shown", "[ui] ObjectiveCount: 2 left");
                 Assert.Contains("[scan] WeaponCrate highlight shown", Debug.Lines);
                 Play.Input("choose left");
                 Assert.False(Play.Shown("Radio_1 highlight") || Play.Shown("WeaponCrate highlight") || Play.Shown("Radio_2 highlight"));
@@ -152,15 +141,15 @@ public class EquipmentTests
             world.Run(() =>
             {
                 ToLevel(ToTurret + "\ntilt 0 -52.4 0\nwait 1");
-                InOrder("[turret] LiveTurret", "[turret] Barrel shown", "[spawn] StunBaton(Clone)", "[baton] FullyCharged", "[turret] LockLight shown");
+                Play.InOrder("[turret] LiveTurret", "[turret] Barrel shown", "[spawn] StunBaton(Clone)", "[baton] FullyCharged", "[turret] LockLight shown");
                 Assert.Equal("BatonSlot", Object.FindObjectOfType<StunBaton>().transform.parent.name);
                 Play.Input("choose primary");
                 Assert.True(GameObject.Find("TurretShell(Clone)").GetComponent<Rigidbody>().velocity.magnitude > 10f);
                 Play.Input("choose primary\nwait 2");
-                InOrder("[particle] MuzzleFlash", "[turret] ReadyLight hidden", "[spawn] TurretShell(Clone)", "[particle] MisfireSmoke", "[turret] ReadyLight shown");
+                Play.InOrder("[particle] MuzzleFlash", "[turret] ReadyLight hidden", "[spawn] TurretShell(Clone)", "[particle] MisfireSmoke", "[turret] ReadyLight shown");
 
                 Play.Input("choose secondary\nwait 2\npress primary\nwait 4.5\nrelease primary\nwait 3");
-                InOrder("[turret] TurretDownForBaton", "[baton] Activating", "[baton] LiveHigh", "[baton] live", "[baton] LiveLow", "[baton] Disengaging", "[baton] RechargingLow");
+                Play.InOrder("[turret] TurretDownForBaton", "[baton] Activating", "[baton] LiveHigh", "[baton] live", "[baton] LiveLow", "[baton] Disengaging", "[baton] RechargingLow");
                 Assert.Single(Debug.Lines.FindAll(l => l == "[baton] live"));
                 Assert.Empty(Engine.Errors);
             });
@@ -175,9 +164,9 @@ public class EquipmentTests
             world.Run(() =>
             {
                 ToLevel(ToSniper);
-                InOrder("[spawn] Sniper(Clone) at (-21.0, 0.0, -17.0)", "[line] Laser on (LaserSearching)", "[line] Laser on (LaserTargeting)", "[haptic] 10", "[damage] Batman(Clone) 10, 90 left");
+                Play.InOrder("[spawn] Sniper(Clone) at (-21.0, 0.0, -17.0)", "[line] Laser on (LaserSearching)", "[line] Laser on (LaserTargeting)", "[haptic] 10", "[damage] Batman(Clone) 10, 90 left");
                 Play.Input(FirstPerson + "\nchoose right\nlook -137.4 18.5\nwait 0.5\n" + Throw + "\nwait 4");
-                InOrder("[sound] BatarangThrow", "[damage] Sniper(Clone) 10, 0 left, dead", "[line] Laser off");
+                Play.InOrder("[sound] BatarangThrow", "[damage] Sniper(Clone) 10, 0 left, dead", "[line] Laser off");
                 Assert.Null(Object.FindObjectOfType<EnemyRanged>());
                 Assert.Empty(Engine.Errors);
             });

@@ -9,7 +9,7 @@ using UnityEngine;
 static class Fight
 {
     /// <summary>The last prompt answered.</summary>
-    static int answered = -1;
+    internal static int answered = -1;
 
     public static bool Until(string line, float seconds, bool punch)
     {

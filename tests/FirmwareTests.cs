@@ -18,18 +18,6 @@ public class FirmwareTests
         }
     }
 
-    /// <summary>Each line printed, in this order.</summary>
-    static void AssertInOrder(params string[] lines)
-    {
-        int at = 0;
-        foreach (string line in lines)
-        {
-            int found = Debug.Lines.IndexOf(line, at);
-            Assert.True(found >= 0, "missing after line " + at + ": " + line);
-            at = found + 1;
-        }
-    }
-
     [Fact]
     public void TheControllerIsUpdatedOverTheAirFromTheMainMenu()
     {
@@ -40,7 +28,7 @@ public class FirmwareTests
                 ChooseUpdate();
                 Host.Input("wait 15");
 
-                AssertInOrder("[scene] FirmwareUpdate loaded", "[ui] AmountCompleteText: 0%", "[controller] boot mode", "[ui] OutputText: Scanning for device in DFU Mode",
+                Play.InOrder("[scene] FirmwareUpdate loaded", "[ui] AmountCompleteText: 0%", "[controller] boot mode", "[ui] OutputText: Scanning for device in DFU Mode",
                     "[ota] found BRIDAVIK_B1", "[ui] OutputText: Firmware can be updated, starting", "[ui] AmountCompleteText: 50%",
                     "[controller] firmware " + AppImage, "[ui] OutputText: Firmware update complete");
                 Assert.True(File.Exists(Path.Combine(Application.persistentDataPath, AppImage + ".zip")));
@@ -62,14 +50,14 @@ public class FirmwareTests
                 Host.Input("disconnect");
                 Host.Input("wait 13");
 
-                AssertInOrder("[ota] scanning", "[ota] error 1 device not found", "[ui] OutputText: No valid device was found.", "[ui] OutputText: Scanning for device in DFU Mode", "[ota] scanning");
+                Play.InOrder("[ota] scanning", "[ota] error 1 device not found", "[ui] OutputText: No valid device was found.", "[ui] OutputText: Scanning for device in DFU Mode", "[ota] scanning");
                 Assert.DoesNotContain("[controller] boot mode", Debug.Lines);
                 Assert.False(Object.FindObjectOfType<OTAController>().IsFinished());
 
                 // Switched on again, the next try finds it and updates it.
                 Host.Input("connect");
                 Host.Input("wait 25");
-                AssertInOrder("[ui] OutputText: No valid device was found.", "[controller] boot mode", "[ota] found BRIDAVIK_B1", "[ui] OutputText: Firmware update complete");
+                Play.InOrder("[ui] OutputText: No valid device was found.", "[controller] boot mode", "[ota] found BRIDAVIK_B1", "[ui] OutputText: Firmware update complete");
                 Assert.Empty(Engine.Errors);
             });
         }

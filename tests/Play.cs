@@ -77,6 +77,17 @@ wait 3";
         }
     }
 
+    /// <summary>Each line comes after the one before it (a printed line matches if it holds it).</summary>
+    public static void InOrder(params string[] lines)
+    {
+        int at = 0;
+        foreach (string line in lines)
+        {
+            at = Debug.Lines.FindIndex(at, l => l.Contains(line));
+            Xunit.Assert.True(at >= 0, "missing in order: " + line);
+        }
+    }
+
     public static bool Shown(string name)
     {
         GameObject found = GameObject.Find(name);

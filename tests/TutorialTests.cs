@@ -26,7 +26,7 @@ public class TutorialTests
                 Assert.True(Fight.Until("[enemy] LeftThug(Clone) shown", 60f, true));
                 Assert.True(Fight.Until("[scene] MainMenu loaded", 60f, false));
 
-                EndlessTests.InOrder("[tutorial] PunchPromptText shown", "[tutorial] SwingPromptText shown", "[qte] BatmanQTE fail", "[qte] BatmanQTE waggle",
+                Play.InOrder("[tutorial] PunchPromptText shown", "[tutorial] SwingPromptText shown", "[qte] BatmanQTE fail", "[qte] BatmanQTE waggle",
                     "[qte] BatmanQTE success", "[tutorial] BlockPromptText shown", "[qte] ThugQTE success", "[qte] BatmanMashQTE success",
                     "[anim] TrainingThug(Clone) Death", "[qte] ThugCounterQTE success", "[analytics] MissionComplete {MissionName: Tutorial_Base", "[scene] MainMenu loaded");
                 int offense = Debug.Lines.FindIndex(l => l.StartsWith("[qte] BatmanQTE"));
@@ -59,7 +59,7 @@ public class TutorialTests
                 Play.Input("press up\nwait 1.5\nrelease up\nwait 5");
                 Assert.False(Play.Shown("WalkPromptText"));
 
-                EndlessTests.InOrder("[ui] LookPromptText: A thug waits ahead: look at him.", "[tutorial] LookPromptText shown", "[ui] WalkPromptText: Press up to walk to him.",
+                Play.InOrder("[ui] LookPromptText: A thug waits ahead: look at him.", "[tutorial] LookPromptText shown", "[ui] WalkPromptText: Press up to walk to him.",
                     "[tutorial] LookPromptText hidden", "[tutorial] WalkPromptText shown", "[music] Combat_Music", "[tutorial] WalkPromptText hidden");
                 Assert.Empty(Engine.Errors);
             });
