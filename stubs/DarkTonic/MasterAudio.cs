@@ -373,11 +373,6 @@ namespace DarkTonic.MasterAudio
             get { return playlistName; }
         }
 
-        public bool PlaylistIsPlaying
-        {
-            get { return playing; }
-        }
-
         public float PlaylistVolume
         {
             get { return volume; }

@@ -52,16 +52,6 @@ namespace Devices
             get { return bootloader; }
         }
 
-        public byte buttonBits
-        {
-            get { return buttons; }
-        }
-
-        public int batteryLevel
-        {
-            get { return battery; }
-        }
-
         public Quaternion rotation
         {
             get { return orientation; }

@@ -85,11 +85,6 @@ namespace UnityEngine
             get { return shortName; }
         }
 
-        public int nameHash
-        {
-            get { return fullPath; }
-        }
-
         /// <summary>Time in the state over the clip's length; a looping state's goes past 1 each loop.</summary>
         public float normalizedTime
         {

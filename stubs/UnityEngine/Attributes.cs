@@ -45,7 +45,6 @@ namespace UnityEngine
     public sealed class CreateAssetMenuAttribute : Attribute
     {
         public string menuName;
-        public string fileName;
         public int order;
     }
 

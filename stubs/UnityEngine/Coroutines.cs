@@ -134,7 +134,5 @@ namespace UnityEngine
         {
             get { return done ? 1f : 0f; }
         }
-
-        public bool allowSceneActivation = true;
     }
 }

@@ -64,18 +64,6 @@ namespace UnityEngine
             Encapsulate(bounds.center + bounds.extents);
         }
 
-        // Grows the size by amount on every axis (half on each side).
-        public void Expand(float amount)
-        {
-            amount *= 0.5f;
-            m_Extents += new Vector3(amount, amount, amount);
-        }
-
-        public void Expand(Vector3 amount)
-        {
-            m_Extents += amount * 0.5f;
-        }
-
         // Faces count as inside.
         public bool Contains(Vector3 point)
         {
@@ -95,80 +83,6 @@ namespace UnityEngine
             return lo.x <= otherHi.x && hi.x >= otherLo.x
                 && lo.y <= otherHi.y && hi.y >= otherLo.y
                 && lo.z <= otherHi.z && hi.z >= otherLo.z;
-        }
-
-        public bool IntersectRay(Ray ray)
-        {
-            float distance;
-            return IntersectRay(ray, out distance);
-        }
-
-        // distance is where the ray enters the box; it is negative when the ray starts inside.
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            Vector3 origin = ray.origin;
-            Vector3 direction = ray.direction;
-            Vector3 lo = min;
-            Vector3 hi = max;
-            float tNear = float.NegativeInfinity;
-            float tFar = float.PositiveInfinity;
-            distance = 0f;
-
-            for (int axis = 0; axis < 3; axis++)
-            {
-                float o = axis == 0 ? origin.x : axis == 1 ? origin.y : origin.z;
-                float d = axis == 0 ? direction.x : axis == 1 ? direction.y : direction.z;
-                float l = axis == 0 ? lo.x : axis == 1 ? lo.y : lo.z;
-                float h = axis == 0 ? hi.x : axis == 1 ? hi.y : hi.z;
-
-                if (Math.Abs(d) < 1e-12f)
-                {
-                    // Parallel to this pair of faces: it must already lie between them.
-                    if (o < l || o > h)
-                    {
-                        return false;
-                    }
-                    continue;
-                }
-
-                float t1 = (l - o) / d;
-                float t2 = (h - o) / d;
-                if (t1 > t2)
-                {
-                    float swap = t1;
-                    t1 = t2;
-                    t2 = swap;
-                }
-                tNear = Math.Max(tNear, t1);
-                tFar = Math.Min(tFar, t2);
-                if (tNear > tFar)
-                {
-                    return false;
-                }
-            }
-
-            if (tFar < 0f)
-            {
-                return false;
-            }
-            distance = float.IsNegativeInfinity(tNear) ? 0f : tNear;
-            return true;
-        }
-
-        // The point itself when inside, else the nearest point on the box.
-        public Vector3 ClosestPoint(Vector3 point)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            return new Vector3(
-                Mathf.Clamp(point.x, lo.x, hi.x),
-                Mathf.Clamp(point.y, lo.y, hi.y),
-                Mathf.Clamp(point.z, lo.z, hi.z));
-        }
-
-        public float SqrDistance(Vector3 point)
-        {
-            return (ClosestPoint(point) - point).sqrMagnitude;
         }
 
         public static bool operator ==(Bounds lhs, Bounds rhs)
@@ -270,42 +184,6 @@ namespace UnityEngine
             set { m_XMin = value.x - m_Width * 0.5f; m_YMin = value.y - m_Height * 0.5f; }
         }
 
-        // Setting a min edge keeps the opposite edge where it was.
-        public float xMin
-        {
-            get { return m_XMin; }
-            set { float oldXMax = xMax; m_XMin = value; m_Width = oldXMax - m_XMin; }
-        }
-
-        public float yMin
-        {
-            get { return m_YMin; }
-            set { float oldYMax = yMax; m_YMin = value; m_Height = oldYMax - m_YMin; }
-        }
-
-        public float xMax
-        {
-            get { return m_XMin + m_Width; }
-            set { m_Width = value - m_XMin; }
-        }
-
-        public float yMax
-        {
-            get { return m_YMin + m_Height; }
-            set { m_Height = value - m_YMin; }
-        }
-
-        // The min edges are inside, the max edges are not.
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            return Contains(new Vector2(point.x, point.y));
-        }
-
         public static bool operator ==(Rect lhs, Rect rhs)
         {
             return lhs.m_XMin == rhs.m_XMin && lhs.m_YMin == rhs.m_YMin
@@ -359,11 +237,6 @@ namespace UnityEngine
         {
             get { return m_Direction; }
             set { m_Direction = value.normalized; }
-        }
-
-        public Vector3 GetPoint(float distance)
-        {
-            return m_Origin + m_Direction * distance;
         }
 
         public override string ToString()

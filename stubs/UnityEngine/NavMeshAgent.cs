@@ -51,11 +51,6 @@ namespace UnityEngine
             get { return pathSet; }
         }
 
-        public float remainingDistance
-        {
-            get { return pathSet ? Vector3.Distance(go.transform.position, target) : 0f; }
-        }
-
         public void ResetPath()
         {
             pathSet = false;

@@ -249,11 +249,6 @@ namespace UnityEngine
             level = index;
             Debug.Print("quality", "level " + index);
         }
-
-        public static int GetQualityLevel()
-        {
-            return level;
-        }
     }
 
     /// <summary>No mouse or keyboard on the headset: the pointer stays at the origin.</summary>

@@ -33,52 +33,6 @@ namespace UnityEngine
             return minInclusive;
         }
 
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 p = new Vector3(SignedUnit(), SignedUnit(), SignedUnit());
-                    if (p.sqrMagnitude <= 1f)
-                    {
-                        return p;
-                    }
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector2 p = new Vector2(SignedUnit(), SignedUnit());
-                    if (p.sqrMagnitude <= 1f)
-                    {
-                        return p;
-                    }
-                }
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 p = new Vector3(SignedUnit(), SignedUnit(), SignedUnit());
-                    float sqrMag = p.sqrMagnitude;
-                    if (sqrMag <= 1f && sqrMag > 1e-6f)
-                    {
-                        return p / (float)System.Math.Sqrt(sqrMag);
-                    }
-                }
-            }
-        }
-
         private static float SignedUnit()
         {
             return (float)(generator.NextDouble() * 2.0 - 1.0);

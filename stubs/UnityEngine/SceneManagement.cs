@@ -63,11 +63,6 @@ namespace UnityEngine.SceneManagement
             get { return data == null ? 0 : data.Handle; }
         }
 
-        public bool IsValid()
-        {
-            return data != null;
-        }
-
         public GameObject[] GetRootGameObjects()
         {
             List<GameObject> roots = new List<GameObject>();
@@ -79,11 +74,6 @@ namespace UnityEngine.SceneManagement
                 }
             }
             return roots.ToArray();
-        }
-
-        public int rootCount
-        {
-            get { return GetRootGameObjects().Length; }
         }
 
         public static bool operator ==(Scene a, Scene b)
@@ -127,8 +117,6 @@ namespace UnityEngine.SceneManagement
         internal static float LevelLoadTime;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         static SceneManager()
         {
@@ -152,8 +140,6 @@ namespace UnityEngine.SceneManagement
             loaded.Clear();
             pending.Clear();
             sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
             building = null;
             LevelLoadTime = 0f;
             DontDestroyScene = new SceneData { Name = "DontDestroyOnLoad" };
@@ -171,11 +157,6 @@ namespace UnityEngine.SceneManagement
             get { return loaded.Count; }
         }
 
-        public static int sceneCountInBuildSettings
-        {
-            get { return buildOrder.Count; }
-        }
-
         public static Scene GetActiveScene()
         {
             return new Scene(active);
@@ -187,12 +168,7 @@ namespace UnityEngine.SceneManagement
             {
                 return false;
             }
-            Scene previous = new Scene(active);
             active = scene.Data;
-            if (activeSceneChanged != null)
-            {
-                activeSceneChanged(previous, scene);
-            }
             return true;
         }
 
@@ -231,11 +207,6 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
         {
             Queue(buildOrder[sceneBuildIndex], mode);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            return Queue(sceneName, mode);
         }
 
         static AsyncOperation Queue(string sceneName, LoadSceneMode mode)
@@ -287,10 +258,6 @@ namespace UnityEngine.SceneManagement
             if (active == data && loaded.Count > 0)
             {
                 active = loaded[0];
-            }
-            if (sceneUnloaded != null)
-            {
-                sceneUnloaded(new Scene(data));
             }
         }
 

@@ -9,7 +9,6 @@ namespace UnityEngine
 
         public static float timeScale = 1f;
         public static float fixedDeltaTime = 0.02f;
-        public static float maximumDeltaTime = 0.3333333f;
         public static int frameCount;
 
         public static float time
@@ -32,19 +31,9 @@ namespace UnityEngine
             get { return unscaledDelta; }
         }
 
-        public static float fixedTime
-        {
-            get { return fixedTimeValue; }
-        }
-
         public static float realtimeSinceStartup
         {
             get { return unscaledTimeValue; }
-        }
-
-        public static float timeSinceLevelLoad
-        {
-            get { return scaledTime - SceneManagement.SceneManager.LevelLoadTime; }
         }
 
         internal static void BeginFrame(float realDelta)
