@@ -74,16 +74,7 @@ public static class MainMenuScene
         leaderboard.SetActive(false);
         display.EndlessLeaderboard = leaderboard.AddComponent<Leaderboard>();
 
-        // The start button: looked at and held, it loads the chosen mission's level.
-        GameObject start = Editor.Object("StartMission", panel, new Vector3(1f, 0f, 0f));
-        start.SetActive(false);
-        Host.Watch(start, "menu");
-        start.AddComponent<Outline>();
-        GameObject fill = Editor.Object("Fill", start);
-        fill.AddComponent<RectTransform>().sizeDelta = new Vector2(1f, 0.5f);
-        LookEventPanel hold = start.AddComponent<LookEventPanel>();
-        Editor.Set(hold, "FillImage", fill.AddComponent<Image>());
-        Editor.On(hold, "OnFinishedLookEvent", () => mainMenu.LoadScene(MissionScene.Name));
+        GameObject start = StartButton("StartMission", panel, new Vector3(1f, 0f, 0f), mainMenu, MissionScene.Name);
 
         MissionItem(Missions.Story, menu, new Vector3(-2f, 0f, 0f), display, start, true);
         // Locked until the area's first mission is finished; it has no level to start yet.
@@ -94,6 +85,21 @@ public static class MainMenuScene
     }
 
     /// <summary>Choosing a mission shows its panel with its data, and its start button if it has a level.</summary>
+    /// <summary>A mission's start button: looked at and held, it loads the mission's level.</summary>
+    internal static GameObject StartButton(string name, GameObject parent, Vector3 localPosition, MainMenu mainMenu, string level)
+    {
+        GameObject start = Editor.Object(name, parent, localPosition);
+        start.SetActive(false);
+        Host.Watch(start, "menu");
+        start.AddComponent<Outline>();
+        GameObject fill = Editor.Object("Fill", start);
+        fill.AddComponent<RectTransform>().sizeDelta = new Vector2(1f, 0.5f);
+        LookEventPanel hold = start.AddComponent<LookEventPanel>();
+        Editor.Set(hold, "FillImage", fill.AddComponent<Image>());
+        Editor.On(hold, "OnFinishedLookEvent", () => mainMenu.LoadScene(level));
+        return start;
+    }
+
     static GameObject MissionItem(string mission, GameObject menu, Vector3 localPosition, MissionDisplay display, GameObject start, bool startable)
     {
         GameObject item = Item(mission, menu, localPosition);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The area submenu's endless and tutorial missions, a row below the story missions (Endless under
@@ -11,8 +10,8 @@ public static class ModeItems
     internal static void Build(GameObject menu, MissionDisplay display, GameObject storyStart, MainMenu mainMenu)
     {
         EndlessScene.Board(display.EndlessLeaderboard);
-        GameObject endlessStart = Start("StartEndless", storyStart, mainMenu, EndlessScene.Name);
-        GameObject tutorialStart = Start("StartTutorial", storyStart, mainMenu, TutorialScene.Name);
+        GameObject endlessStart = MainMenuScene.StartButton("StartEndless", storyStart.transform.parent.gameObject, storyStart.transform.localPosition, mainMenu, EndlessScene.Name);
+        GameObject tutorialStart = MainMenuScene.StartButton("StartTutorial", storyStart.transform.parent.gameObject, storyStart.transform.localPosition, mainMenu, TutorialScene.Name);
         GameObject[] starts = { storyStart, endlessStart, tutorialStart };
         // The story missions' items hide these starts.
         foreach (SelectableUIObject story in menu.GetComponentsInChildren<SelectableUIObject>(true))
@@ -34,20 +33,5 @@ public static class ModeItems
         {
             Editor.On(selectable, "OnSecondaryInputPressedEvent", () => other.SetActive(other == start));
         }
-    }
-
-    /// <summary>Looked at and held, it loads the level.</summary>
-    static GameObject Start(string name, GameObject storyStart, MainMenu mainMenu, string level)
-    {
-        GameObject start = Editor.Object(name, storyStart.transform.parent, storyStart.transform.localPosition);
-        start.SetActive(false);
-        Host.Watch(start, "menu");
-        start.AddComponent<Outline>();
-        GameObject fill = Editor.Object("Fill", start);
-        fill.AddComponent<RectTransform>().sizeDelta = new Vector2(1f, 0.5f);
-        LookEventPanel hold = start.AddComponent<LookEventPanel>();
-        Editor.Set(hold, "FillImage", fill.AddComponent<Image>());
-        Editor.On(hold, "OnFinishedLookEvent", () => mainMenu.LoadScene(level));
-        return start;
     }
 }
