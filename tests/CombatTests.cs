@@ -39,7 +39,7 @@ public class CombatTests
                 Host.Input("wait 4");
 
                 Play.InOrder("[anim] Brawler(Clone) Chase", "[sound] CombatStartStinger", "[camera] on BattleCamera", "[enemy] Thug(Clone) hidden",
-                    "[anim] ThirdPersonBatman Punch", "[qte] BatmanQTE success", "[anim] ThirdPersonBatman FinisherKill", "[sound] CombatEndStinger",
+                    "[anim] ThirdPersonBatman Punch", "[sound] QTEStinger", "[qte] BatmanQTE success", "[anim] ThirdPersonBatman FinisherKill", "[sound] CombatEndStinger",
                     "[camera] on StartCamera", "[enemy] Thug(Clone) shown");
                 Assert.Contains("[anim] Brawler(Clone) HitReact", Debug.Lines);
                 Assert.Contains("[anim] Lookout(Clone) HitReact", Debug.Lines);

@@ -30,6 +30,10 @@ public static class BatmanCombat
         attack.FinisherDeathVariantName = FinisherVariant;
         attack.NumFinisherVariants = 1;
         attack.CharacterQTEEventPrefab = WaggleQTE("BatmanQTE", Attacker(), Defender(), 1.5f, false);
+        // The music stinger of Batman's strikes.
+        AudioStinger stinger = attack.CharacterQTEEventPrefab.gameObject.AddComponent<AudioStinger>();
+        Editor.Set(stinger, "StingerIdentifier", "QTEStinger");
+        Editor.Set(attack.CharacterQTEEventPrefab, "Stinger", stinger);
         attack.DefenseSuccessQTE = MashQTE("BatmanMashQTE");
         Editor.Set(attack, "UIAttackReminder", Reminder(controller.gameObject));
     }
