@@ -122,7 +122,7 @@ public class AnimTween : MonoBehaviour
 
 	private void MoveTo(Direction direction, float _time, iTween.EaseType _easeType)
 	{
-		Vector3 position = (!GetCoordinateSpaceBoolean()) ? goToThisPosition.localPosition : goToThisPosition.position;
+		Vector3 position = (GetCoordinateSpaceBoolean()) ? goToThisPosition.localPosition : goToThisPosition.position;
 		iTween.MoveTo(targetObject, iTween.Hash("position", position, "time", _time, "easeType", _easeType, "isLocal", GetCoordinateSpaceBoolean()));
 	}
 

@@ -408,13 +408,14 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
     }
 
     /// <summary>
-    /// Time is restored before teardown so the level is not left frozen during the fade and load
-    /// that follow.
+    /// Time and the paused buses are restored before teardown so the level is not left frozen
+    /// during the fade and load that follow.
     /// </summary>
     public void EndCurrentLevel()
     {
         if (IsGamePaused())
         {
+            UnPauseAllAudioBuses();
             ResumeExecution();
         }
         if (Singleton<CombatManager>.DoesExist() && Singleton<CombatManager>.Instance.IsCombatInProgess())

@@ -66,11 +66,11 @@ public class BatonSlot : MonoBehaviour
     {
         if (toRegister)
         {
-
+            InputEvents.SuscribeButtonInput(true, Buttons.B_Secondary, true, SecondaryButtonPressedListener);
         }
         else
         {
-
+            InputEvents.UnSuscribeButtonInput(true, Buttons.B_Secondary, true, SecondaryButtonPressedListener);
         }
     }
 

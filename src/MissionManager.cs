@@ -265,10 +265,6 @@ public class MissionManager : Singleton<MissionManager>
         // Stores the scene name up to its first underscore, so "Gotham_Night" becomes "Gotham".
         Singleton<GameController>.Instance.SetLastLevelString( SceneManager.GetActiveScene().name.Split( '_') [0] );
 
-        string LevelName = Singleton<BatmanStateManager>.Instance.GetLevelBaseName();
-        BatmanAnalytics.SendMissionCompleteEvent(LevelName, !Singleton<PeristantManager>.Instance.CheckIfItemIsUnlocked(LevelName));
-        Singleton<PeristantManager>.Instance.LevelFinished(LevelName);
-
         // The stamp stays on screen until the voice-over finishes.
         yield return WaitForMissionEnd(VOEndDelay);
 

@@ -36,7 +36,7 @@ public class MobileLogger : CacheBehaviour
             // show; newest first.
             while (RecentMessages.Count > (MaxMessageCount - 1))
             {
-                RecentMessages.Remove(RecentMessages.Last());
+                RecentMessages.RemoveAt(RecentMessages.Count - 1);
             }
 
             RecentMessages.Insert(0, (InLogType.ToString() + ": " + InMessage));

@@ -134,7 +134,7 @@ public class OTAController : MonoBehaviour
             case OTAPluginState.State_scanForDevicesInProgress:
             case OTAPluginState.State_scanForDevicesFinished:
                     string devName = OTAPlugin.Instance.GetDeviceName();
-                    if (UsingUI && !deviceInfoText.Equals(string.Empty))
+                    if (UsingUI && !devName.Equals(string.Empty))
                     {
                         SetDeviceInfoText("Found Device: " + OTAPlugin.Instance.GetDeviceName() + " - " + OTAPlugin.Instance.GetDeviceHardwareAddress());
                     }

@@ -47,6 +47,7 @@ public class SaveManager : Singleton<SaveManager> {
     private void EraseSaveData() {
         SaveData = null;
         Save(false);
+        Singleton<PeristantManager>.Instance.SetSaveData( SaveData );
 	}
 
 	/// <summary>

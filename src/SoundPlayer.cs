@@ -68,4 +68,13 @@ public class SoundPlayer : MonoBehaviour
         // Unhooks after one callback, so each Play chains the follow-up once.
         soundGroupVariation.SoundFinished -= SoundFinishedListener;
     }
+
+    // A sound that outlives this player (its level left while it plays) must not start the follow-up.
+    void OnDestroy()
+    {
+        if (soundGroupVariation != null)
+        {
+            soundGroupVariation.SoundFinished -= SoundFinishedListener;
+        }
+    }
 }

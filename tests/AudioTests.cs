@@ -107,6 +107,21 @@ wait 1";
     }
 
     [Fact]
+    public void TurningAtTheChatterZonesEdgeDoesNotStartItsLineAgain()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                Play.Input("press down\nwait 0.8\nrelease down\nwait 0.5\npress right\nwait 3.18\nrelease right\nwait 0.5\npress up\nwait 0.3\nrelease up\nwait 3");
+                Assert.Single(Debug.Lines.FindAll(l => l == "[sound] VO_Radio_Chatter"));
+            });
+        }
+    }
+
+    [Fact]
     public void TheMissionChimesOnEachObjectiveAndEndsAfterItsClosingLine()
     {
         using (TestWorld world = new TestWorld())
@@ -197,6 +212,32 @@ wait 1";
                 Assert.Equal(new[] { "[tween] Shutter at 1.0", "[tween] Shutter at 2.0", "[tween] Shutter at 2.0", "[tween] Shutter at 1.0" }, Tagged("[tween]"));
                 Assert.True(GameObject.Find("Shutter").transform.localPosition.magnitude < 0.001f);
                 Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void ATweenToAMarkerEndsOnItInEitherCoordinateSpace()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                foreach (AnimTween.CoordinateSpace space in new[] { AnimTween.CoordinateSpace.Local, AnimTween.CoordinateSpace.Global })
+                {
+                    GameObject holder = Editor.Object("Holder", (Transform)null, new Vector3(5f, 0f, 0f));
+                    GameObject target = Editor.Object("Target", holder);
+                    GameObject marker = Editor.Object("Marker", holder, new Vector3(0f, 2f, 0f));
+                    AnimTween tween = holder.AddComponent<AnimTween>();
+                    Editor.Set(tween, "targetObject", target);
+                    Editor.Set(tween, "goToThisPosition", marker.transform);
+                    Editor.Set(tween, "timeToComplete", 1f);
+                    Editor.Set(tween, "coordinateSpace", space);
+                    tween._Move();
+                    Host.Input("wait 1.5");
+                    Assert.True(Vector3.Distance(marker.transform.position, target.transform.position) < 0.001f);
+                }
             });
         }
     }

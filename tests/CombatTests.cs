@@ -8,6 +8,9 @@ public class CombatTests
     /// <summary>From the start point south, then east into the warehouse, where the two thugs see Batman and come at him.</summary>
     const string ToWarehouse = "press down\nwait 4.4\nrelease down\npress right\nwait 3\nrelease right\nwait 3";
 
+    /// <summary>South-east, stopping short of the warehouse, where the lookout sees Batman and comes at him.</summary>
+    const string ToWarehouseEdge = "press down\nwait 1\nrelease down\npress right\nwait 2.6\nrelease right\npress down\nwait 1.8\nrelease down";
+
     /// <summary>North, east past the cable and north again, into the patrolling thug's way.</summary>
     const string ToPatrol = "press up\nwait 0.75\nrelease up\npress right\nwait 3\nrelease right\npress up\nwait 0.5\nrelease up";
 
@@ -62,7 +65,7 @@ public class CombatTests
             {
                 Host.Start();
                 Play.Input(Play.ToLevel);
-                Play.Input(ToWarehouse);
+                Play.Input(ToWarehouseEdge);
                 Host.Input("wait 60");
 
                 Play.InOrder("[camera] on BattleCamera", "[health] Batman(Clone) 90/100", "[health] Batman(Clone) 0/100", "[anim] ThirdPersonBatman FinisherDeath",
@@ -74,7 +77,7 @@ public class CombatTests
     }
 
     [Fact]
-    public void AThugPatrolsAnotherSearchesWhereABatarangCameFromAndThePatrolChasesBatmanOnceItSeesHim()
+    public void AThugPatrolsAnotherSearchesWhereABatarangCameFromAndThePatrolChasesFirstPersonBatmanOnceItSeesHim()
     {
         using (TestWorld world = new TestWorld())
         {
@@ -93,8 +96,9 @@ public class CombatTests
                 Assert.True(guard.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Search"));
                 Assert.True(guard.transform.position.x > -13f && guard.transform.position.y == 0f);
 
-                Play.Input(ToPatrol);
-                Host.Input("wait 15");
+                // In first person, as his body is what the thug sees and touches.
+                Play.Input(ToPatrol + "\nchoose secondary");
+                Host.Input("wait 20");
                 Play.InOrder("[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Chase", "[camera] on BattleCamera");
                 Assert.True(patrol.InCombat());
                 Assert.Empty(Engine.Errors);

@@ -162,6 +162,15 @@ public class CoreTests
                 Debug.LogException(new InvalidOperationException("second"));
                 Debug.Log("not shown");
                 Assert.Equal("Exception: InvalidOperationException: second\nException: InvalidOperationException: first\n", GameObject.Find("LogText").GetComponent<UnityEngine.UI.Text>().text);
+
+                // Full at 25 lines, the oldest line goes, not the newest of its repeats.
+                for (int i = 0; i < 22; i++)
+                {
+                    Debug.LogException(new InvalidOperationException("second"));
+                }
+                Debug.LogException(new InvalidOperationException("first"));
+                Debug.LogException(new InvalidOperationException("third"));
+                Assert.StartsWith("Exception: InvalidOperationException: third\nException: InvalidOperationException: first\nException: InvalidOperationException: second\n", GameObject.Find("LogText").GetComponent<UnityEngine.UI.Text>().text);
             });
         }
     }
@@ -190,7 +199,7 @@ public class CoreTests
                 Play.Input("wait 3\nlook -26.57 0\nwait 0.5\n" + Play.ToLevel.Substring(Play.ToLevel.IndexOf("choose")));
                 Play.Input(Play.Objectives);
                 Assert.Contains("[analytics] LoadScene {SceneName: Docks_Mission_1}", Debug.Lines);
-                Assert.Equal("[analytics] MissionComplete {MissionName: Docks_Mission_1_Base, FirstTime: True}", Debug.Lines.Find(l => l.StartsWith("[analytics] MissionComplete")));
+                Assert.Equal(new[] { "[analytics] MissionComplete {MissionName: Docks_Mission_1_Base, FirstTime: True}" }, Debug.Lines.FindAll(l => l.StartsWith("[analytics] MissionComplete")));
                 Assert.Contains("[analytics] GameComplete {}", Debug.Lines);
 
                 Play.Input(Play.ToLevel.Substring(Play.ToLevel.IndexOf("look")));
@@ -206,7 +215,7 @@ public class CoreTests
     }
 
     [Fact]
-    public void APoppedBalloonStaysGoneOnceTheGameIsSaved()
+    public void APoppedBalloonStaysGoneOnceTheGameIsSavedUntilANewGame()
     {
         using (TestWorld world = new TestWorld())
         {
@@ -226,6 +235,13 @@ public class CoreTests
                 Play.Input("wait 3\nlook -26.57 0\nwait 0.5\n" + Play.ToLevel.Substring(Play.ToLevel.IndexOf("choose")));
                 Assert.Contains("[balloon] Balloon hidden", Debug.Lines);
                 Assert.Empty(Engine.Errors);
+            });
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                Assert.Contains("[scene] Docks_Mission_1_Base loaded", Debug.Lines);
+                Assert.DoesNotContain("[balloon] Balloon hidden", Debug.Lines);
             });
         }
     }

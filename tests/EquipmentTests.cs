@@ -134,7 +134,7 @@ public class EquipmentTests
     }
 
     [Fact]
-    public void TheTurretLocksOnAndFiresAndLoweredForTheBatonTheBatonGoesLiveOnce()
+    public void TheTurretLocksOnAndFiresAndLoweredForTheBatonTheBatonLeavesItsSlotGoesLiveOnceAndGoesBack()
     {
         using (TestWorld world = new TestWorld())
         {
@@ -148,9 +148,14 @@ public class EquipmentTests
                 Play.Input("choose primary\nwait 2");
                 Play.InOrder("[particle] MuzzleFlash", "[turret] ReadyLight hidden", "[spawn] TurretShell(Clone)", "[particle] MisfireSmoke", "[turret] ReadyLight shown");
 
-                Play.Input("choose secondary\nwait 2\npress primary\nwait 4.5\nrelease primary\nwait 3");
-                Play.InOrder("[turret] TurretDownForBaton", "[baton] Activating", "[baton] LiveHigh", "[baton] live", "[baton] LiveLow", "[baton] Disengaging", "[baton] RechargingLow");
+                Play.Input("choose secondary\nwait 2");
+                Assert.NotEqual("BatonSlot", Object.FindObjectOfType<StunBaton>().transform.parent.name);
+                Play.Input("press primary\nwait 4.5\nrelease primary\nwait 3");
+                Play.InOrder("[turret] TurretDownForBaton", "[turret] Barrel hidden", "[baton] Activating", "[baton] LiveHigh", "[baton] live", "[baton] LiveLow", "[baton] Disengaging", "[baton] RechargingLow");
                 Assert.Single(Debug.Lines.FindAll(l => l == "[baton] live"));
+                Play.Input("choose secondary\nwait 1");
+                Assert.Equal("BatonSlot", Object.FindObjectOfType<StunBaton>().transform.parent.name);
+                Assert.Equal("[turret] Barrel shown", Debug.Lines.FindLast(l => l.StartsWith("[turret] Barrel")));
                 Assert.Empty(Engine.Errors);
             });
         }

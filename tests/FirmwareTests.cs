@@ -52,6 +52,7 @@ public class FirmwareTests
 
                 Play.InOrder("[ota] scanning", "[ota] error 1 device not found", "[ui] OutputText: No valid device was found.", "[ui] OutputText: Scanning for device in DFU Mode", "[ota] scanning");
                 Assert.DoesNotContain("[controller] boot mode", Debug.Lines);
+                Assert.DoesNotContain(Debug.Lines, l => l.StartsWith("[ui] DeviceInfoText: Found Device"));
                 Assert.False(Object.FindObjectOfType<OTAController>().IsFinished());
 
                 // Switched on again, the next try finds it and updates it.

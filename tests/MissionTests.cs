@@ -67,6 +67,9 @@ public class MissionTests
                 Play.Input("choose home\nwait 1\nchoose secondary\nwait 4");
                 Assert.Equal(2, Debug.Lines.FindAll(l => l == "[scene] Docks_Mission_1_Base loaded").Count);
                 Assert.Equal(1f, Time.timeScale);
+                Play.Input("choose home\nwait 1\nchoose home\nwait 2");
+                Assert.Equal(4, Debug.Lines.FindAll(l => l == "[bus] SFX paused").Count);
+                Assert.Equal(4, Debug.Lines.FindAll(l => l == "[bus] SFX resumed").Count);
 
                 Play.Input("choose home\nwait 1\nlook 21.8 0\nwait 0.5\nchoose secondary\nlook 0 0\nwait 4");
                 Assert.Equal("[scene] MainMenu loaded", Debug.Lines.FindLast(l => l.StartsWith("[scene]")));

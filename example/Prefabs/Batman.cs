@@ -78,8 +78,10 @@ public static class BatmanPrefab
     {
         GameObject body = Editor.Object("FirstPersonBatman", root, new Vector3(0f, 1.67f, 0f));
         body.SetActive(false);
+        // The body from the ground up, as the third-person one; the eyes' rays start inside it and miss it.
+        body.AddComponent<CharacterController>().center = new Vector3(0f, -0.67f, 0f);
         BatmanFirstPersonActor actor = body.AddComponent<BatmanFirstPersonActor>();
-        actor.GunTarget = Editor.Object("GunTarget", body, new Vector3(0f, 0f, 10f));
+        actor.GunTarget = Editor.Object("GunTarget", body, new Vector3(0f, -0.47f, 0f));
         BatScanner scanner = body.AddComponent<BatScanner>();
         Editor.Set(scanner, "ScannerObject", ScannerDisplay(body, scanner));
         body.AddComponent<Batarang>().enabled = false;

@@ -3,9 +3,9 @@ using UnityEngine;
 /// <summary>
 /// The mission level's fights and enemy AI, east and west of the objective path: the combat
 /// manager's stingers; a thug patrolling two nodes north-east (x 12, z 10..18); a warehouse fight
-/// south-east, a combat volume (x 8..18, z -21..-13) with two linked thugs; a steam vent south-west
-/// (-6, -9) that scalds Batman; and a crane north-west whose switch (-9, 16) drops its load on the
-/// thug standing under it (-12, 16).
+/// south-east, a combat volume (x 3..23, z -27..-7, the ground its thugs see) with two linked
+/// thugs; a steam vent south-west (-6, -9) that scalds Batman; and a crane north-west whose switch
+/// (-9, 16) drops its load on the thug standing under it (-12, 16).
 /// </summary>
 public static class MissionCombat
 {
@@ -66,7 +66,7 @@ public static class MissionCombat
     static void Warehouse()
     {
         GameObject volume = Editor.Object("WarehouseFight", (Transform)null, new Vector3(13f, 1f, -17f));
-        Editor.Box(volume, new Vector3(10f, 2f, 8f)).isTrigger = true;
+        Editor.Box(volume, new Vector3(20f, 2f, 20f)).isTrigger = true;
         CombatVolume combat = volume.AddComponent<CombatVolume>();
         GameObject spot = Editor.Object("BatmanSpot", volume, new Vector3(-1f, -1f, 0f));
         spot.transform.rotation = Quaternion.Euler(0f, 90f, 0f);

@@ -562,22 +562,20 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>The shape's centre in local space and its half-size along the local axes in world units.</summary>
-        internal virtual void Shape(Vector3 lossyScale, out Vector3 localCenter, out Vector3 halfSize)
+        /// <summary>The shape's centre in local space and the half-size of its world axis-aligned box when turned by rotation.</summary>
+        internal virtual void Shape(Vector3 lossyScale, Quaternion rotation, out Vector3 localCenter, out Vector3 extents)
         {
             localCenter = Vector3.zero;
-            halfSize = Vector3.zero;
+            extents = Vector3.zero;
         }
 
         internal Bounds WorldBounds()
         {
             Transform t = go.transform;
             Vector3 localCenter;
-            Vector3 halfSize;
-            Shape(t.lossyScale, out localCenter, out halfSize);
-            Bounds box = new Bounds(t.TransformPoint(localCenter), Vector3.zero);
-            box.extents = Physics.RotatedExtents(t.rotation, halfSize);
-            return box;
+            Vector3 extents;
+            Shape(t.lossyScale, t.rotation, out localCenter, out extents);
+            return new Bounds(t.TransformPoint(localCenter), extents * 2f);
         }
 
         internal static Vector3 Abs(Vector3 v)
@@ -585,15 +583,17 @@ namespace UnityEngine
             return new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
         }
 
-        // A capsule along axis: the radius scales with the larger of the other two scales.
-        internal static Vector3 CapsuleHalfSize(Vector3 scale, float radius, float height, int axis)
+        // A capsule along axis: the radius scales with the larger of the other two scales; its box is
+        // the turned axis segment plus the radius on every axis.
+        internal static Vector3 CapsuleExtents(Vector3 scale, Quaternion rotation, float radius, float height, int axis)
         {
             scale = Abs(scale);
             float along = axis == 0 ? scale.x : axis == 1 ? scale.y : scale.z;
             float across = axis == 0 ? Math.Max(scale.y, scale.z) : axis == 1 ? Math.Max(scale.x, scale.z) : Math.Max(scale.x, scale.y);
             float r = radius * across;
-            float half = Math.Max(height * along * 0.5f, r);
-            return new Vector3(axis == 0 ? half : r, axis == 1 ? half : r, axis == 2 ? half : r);
+            float half = Math.Max(height * along * 0.5f, r) - r;
+            Vector3 segment = rotation * new Vector3(axis == 0 ? half : 0f, axis == 1 ? half : 0f, axis == 2 ? half : 0f);
+            return Abs(segment) + new Vector3(r, r, r);
         }
     }
 
@@ -602,10 +602,10 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
 
-        internal override void Shape(Vector3 lossyScale, out Vector3 localCenter, out Vector3 halfSize)
+        internal override void Shape(Vector3 lossyScale, Quaternion rotation, out Vector3 localCenter, out Vector3 extents)
         {
             localCenter = center;
-            halfSize = Abs(Vector3.Scale(size, lossyScale)) * 0.5f;
+            extents = Physics.RotatedExtents(rotation, Abs(Vector3.Scale(size, lossyScale)) * 0.5f);
         }
     }
 
@@ -614,12 +614,13 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
 
-        internal override void Shape(Vector3 lossyScale, out Vector3 localCenter, out Vector3 halfSize)
+        // A sphere's box does not turn.
+        internal override void Shape(Vector3 lossyScale, Quaternion rotation, out Vector3 localCenter, out Vector3 extents)
         {
             Vector3 scale = Abs(lossyScale);
             float r = radius * Math.Max(scale.x, Math.Max(scale.y, scale.z));
             localCenter = center;
-            halfSize = new Vector3(r, r, r);
+            extents = new Vector3(r, r, r);
         }
     }
 
@@ -631,10 +632,10 @@ namespace UnityEngine
         // 0, 1, 2: the capsule runs along local X, Y or Z.
         public int direction = 1;
 
-        internal override void Shape(Vector3 lossyScale, out Vector3 localCenter, out Vector3 halfSize)
+        internal override void Shape(Vector3 lossyScale, Quaternion rotation, out Vector3 localCenter, out Vector3 extents)
         {
             localCenter = center;
-            halfSize = CapsuleHalfSize(lossyScale, radius, height, direction);
+            extents = CapsuleExtents(lossyScale, rotation, radius, height, direction);
         }
     }
 
@@ -651,10 +652,10 @@ namespace UnityEngine
             get { return grounded; }
         }
 
-        internal override void Shape(Vector3 lossyScale, out Vector3 localCenter, out Vector3 halfSize)
+        internal override void Shape(Vector3 lossyScale, Quaternion rotation, out Vector3 localCenter, out Vector3 extents)
         {
             localCenter = center;
-            halfSize = CapsuleHalfSize(lossyScale, radius, height, 1);
+            extents = CapsuleExtents(lossyScale, rotation, radius, height, 1);
         }
 
         /// <summary>
