@@ -21,4 +21,3 @@ public struct StingerSoundGroup
 	/// </summary>
 	public string SoundGroupName;
 }
-

@@ -14,9 +14,6 @@ public class ButtonPressTracker : GameEventTracker
 
 	public override void InitializeEventTracker()
 	{
-		// Unsubscribes first so re-initializing drops presses no longer monitored.
-		UnsubscribeDelegates();
-
 		if (MonitorDPadUp)
 		{
 			InputEvents.SuscribeButtonInput(true, Buttons.B_DPadUp, true, ButtonPressed);

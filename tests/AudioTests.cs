@@ -63,7 +63,7 @@ wait 1";
     }
 
     [Fact]
-    public void TheLevelsSoundPlayersTriggersAndContactsPlayTheirSounds()
+    public void AlongTheQuayIntoTheWarehouseTheSoundsTheStingerTheMixerAndTheYardsWhimsyPlay()
     {
         using (TestWorld world = new TestWorld())
         {
@@ -72,11 +72,20 @@ wait 1";
                 Host.Start();
                 Play.Input(Play.ToLevel);
                 Play.Input(ToYard);
+                Host.Input("wait 4");
                 Play.Input(ToWarehouse);
 
                 Play.InOrder("[sound] Ship_Horn", "[sound] Ship_Horn_Echo");
                 Play.InOrder("[sound] Puddle_Splash volume 0.6", "[sound] Gull_Cry", "[sound] Crane_Creak", "[sound] Gate_Rattle");
                 Assert.Same(Singleton<BatmanController>.Instance.GetFirstPersonBatman().transform, GameObject.Find("Yard").GetComponent<SoundEventPlayer>().Location);
+
+                Play.InOrder("[sound] Door_Creak", "[sound] Stinger_Discovery");
+                Assert.Equal(new[] { "[mixer] DocksMixer: Outdoor over 0.1 s", "[mixer] DocksMixer: Warehouse 0.75, Reverb 0.25 over 0.5 s", "[mixer] DocksMixer: Outdoor 1 over 0.5 s" }, Tagged("[mixer]"));
+
+                Play.InOrder("[sound] Door_Creak", "[particle] Dust", "[sound] FloodLight_On", "[sound] Alarm_Siren", "[music] Combat_Music", "[haptic] 2",
+                    "[whimsy] OldCrate destroyed", "[whimsy] Dust shown", "[whimsy] FloodLight shown", "[whimsy] Fog hidden", "[spawn] Beacon(Clone) at (15.0, 3.0, -1.0)",
+                    "[sound] Crane_Creak", "[sound] VO_Alfred_Warning", "[whimsy] Dust hidden", "[whimsy] FloodLight hidden", "[music] Exploration_Music");
+                Assert.Null(GameObject.Find("OldCrate"));
                 Assert.Empty(Engine.Errors);
             });
         }
@@ -139,47 +148,6 @@ wait 1";
                 Assert.Equal("[scene] Docks_Mission_1_Art loaded", Debug.Lines.FindLast(l => l.StartsWith("[scene]")));
                 Host.Input("wait 2");
                 Assert.Equal("[scene] MainMenu loaded", Debug.Lines.FindLast(l => l.StartsWith("[scene]")));
-                Assert.Empty(Engine.Errors);
-            });
-        }
-    }
-
-    [Fact]
-    public void AStingerPlaysAndTheMixerBlendsItsSnapshotsAroundTheWarehouse()
-    {
-        using (TestWorld world = new TestWorld())
-        {
-            world.Run(() =>
-            {
-                Host.Start();
-                Play.Input(Play.ToLevel);
-                Play.Input(ToYard);
-                Play.Input(ToWarehouse);
-                Play.InOrder("[sound] Door_Creak", "[sound] Stinger_Discovery");
-
-                Assert.Equal(new[] { "[mixer] DocksMixer: Outdoor over 0.1 s", "[mixer] DocksMixer: Warehouse 0.75, Reverb 0.25 over 0.5 s", "[mixer] DocksMixer: Outdoor 1 over 0.5 s" }, Tagged("[mixer]"));
-                Assert.Empty(Engine.Errors);
-            });
-        }
-    }
-
-    [Fact]
-    public void TheYardsWhimsyDoesEachOfItsActions()
-    {
-        using (TestWorld world = new TestWorld())
-        {
-            world.Run(() =>
-            {
-                Host.Start();
-                Play.Input(Play.ToLevel);
-                Play.Input(ToYard);
-                Host.Input("wait 4");
-                Play.Input(ToWarehouse);
-
-                Play.InOrder("[sound] Door_Creak", "[particle] Dust", "[sound] FloodLight_On", "[sound] Alarm_Siren", "[music] Combat_Music", "[haptic] 2",
-                    "[whimsy] OldCrate destroyed", "[whimsy] Dust shown", "[whimsy] FloodLight shown", "[whimsy] Fog hidden", "[spawn] Beacon(Clone) at (15.0, 3.0, -1.0)",
-                    "[sound] Crane_Creak", "[sound] VO_Alfred_Warning", "[whimsy] Dust hidden", "[whimsy] FloodLight hidden", "[music] Exploration_Music");
-                Assert.Null(GameObject.Find("OldCrate"));
                 Assert.Empty(Engine.Errors);
             });
         }

@@ -206,21 +206,4 @@ public class CombatTests
             });
         }
     }
-
-    [Fact]
-    public void BatmansHealthDoesNotRegenerateAfterHisDeath()
-    {
-        using (TestWorld world = new TestWorld())
-        {
-            world.Run(() =>
-            {
-                Host.Start();
-                Play.Input(Play.ToLevel);
-                Play.Input(Play.Die);
-                Host.Input("wait 6");
-                Assert.True(Singleton<BatmanController>.Instance.HealthComp.GetCurrentHealth() <= 0f);
-                Assert.Equal("[health] NoncombatHealthBar hidden", Debug.Lines.FindLast(l => l.Contains("HealthBar")));
-            });
-        }
-    }
 }

@@ -81,7 +81,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void BatmansDeathShowsTheDeathMenuWhoseChoicesRetryOrReturnToTheMenu()
+    public void BatmansDeathShowsTheDeathMenuWithoutRegeneratingAndItsChoicesRetryOrReturnToTheMenu()
     {
         using (TestWorld world = new TestWorld())
         {
@@ -92,6 +92,9 @@ public class MissionTests
                 Play.Input(Play.Die);
                 Assert.True(Play.Shown("DeathMenu"));
                 Assert.Contains("[analytics] MissionFailed {MissionName: Docks_Mission_1}", Debug.Lines);
+                Host.Input("wait 6");
+                Assert.True(Singleton<BatmanController>.Instance.HealthComp.GetCurrentHealth() <= 0f);
+                Assert.Equal("[health] NoncombatHealthBar hidden", Debug.Lines.FindLast(l => l.Contains("HealthBar")));
 
                 Play.Input("look -14.04 0\nwait 0.5\nchoose secondary\nlook 0 0\nwait 5");
                 Assert.Equal(2, Debug.Lines.FindAll(l => l == "[scene] Docks_Mission_1_Base loaded").Count);

@@ -20,37 +20,11 @@ release secondary
 look 0 0
 wait 4";
 
+    /// <summary>Scan again (first person), walk up to the next objective and use it.</summary>
+    const string UseNext = "choose secondary\nwait 2\npress up\nwait 1.25\nrelease up\nwait 0.5\nchoose primary\n";
+
     /// <summary>Scan (first person), then each objective in turn: walk up to it, use it, scan again.</summary>
-    public const string Objectives = @"choose secondary
-wait 6
-choose secondary
-wait 2
-press up
-wait 1.25
-release up
-wait 0.5
-choose primary
-wait 1
-choose secondary
-wait 5
-choose secondary
-wait 2
-press up
-wait 1.25
-release up
-wait 0.5
-choose primary
-wait 1
-choose secondary
-wait 5
-choose secondary
-wait 2
-press up
-wait 1.25
-release up
-wait 0.5
-choose primary
-wait 8";
+    public const string Objectives = "choose secondary\nwait 6\n" + UseNext + "wait 1\nchoose secondary\nwait 5\n" + UseNext + "wait 1\nchoose secondary\nwait 5\n" + UseNext + "wait 8";
 
     /// <summary>Walks right into the live cable.</summary>
     public const string Die = @"press right

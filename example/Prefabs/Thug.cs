@@ -33,16 +33,23 @@ public static class ThugPrefab
         body.center = new Vector3(0f, 1f, 0f);
         body.isTrigger = true;
 
-        EnemySight sight = Editor.Object("Sight", root, new Vector3(0f, 1.6f, 0f)).AddComponent<EnemySight>();
-        sight.SightDistanceMax = 8f;
-        sight.SightDistanceMid = 5f;
-        sight.SightDistanceAutoSee = 2f;
-        sight.MaxDistTime = 2f;
-        sight.MidDistTime = 1f;
-        sight.ConeAngleForward = 60f;
-        sight.ConeAngleUpDown = 30f;
+        Sight(root, 8f, 5f, 2f, 2f, 1f, 30f);
         ThugCombat.Build(enemy);
         BatmanEquipment.Thug(enemy);
         return enemy;
+    }
+
+    /// <summary>An enemy's eyes, 1.6 m up, looking 60 degrees either side of ahead.</summary>
+    internal static EnemySight Sight(GameObject root, float max, float mid, float autoSee, float maxTime, float midTime, float upDown)
+    {
+        EnemySight sight = Editor.Object("Sight", root, new Vector3(0f, 1.6f, 0f)).AddComponent<EnemySight>();
+        sight.SightDistanceMax = max;
+        sight.SightDistanceMid = mid;
+        sight.SightDistanceAutoSee = autoSee;
+        sight.MaxDistTime = maxTime;
+        sight.MidDistTime = midTime;
+        sight.ConeAngleForward = 60f;
+        sight.ConeAngleUpDown = upDown;
+        return sight;
     }
 }

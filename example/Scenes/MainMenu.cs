@@ -84,7 +84,6 @@ public static class MainMenuScene
         return menu;
     }
 
-    /// <summary>Choosing a mission shows its panel with its data, and its start button if it has a level.</summary>
     /// <summary>A mission's start button: looked at and held, it loads the mission's level.</summary>
     internal static GameObject StartButton(string name, GameObject parent, Vector3 localPosition, MainMenu mainMenu, string level)
     {
@@ -100,7 +99,8 @@ public static class MainMenuScene
         return start;
     }
 
-    static GameObject MissionItem(string mission, GameObject menu, Vector3 localPosition, MissionDisplay display, GameObject start, bool startable)
+    /// <summary>Choosing a mission shows its panel with its data, and its start button if it has a level.</summary>
+    internal static GameObject MissionItem(string mission, GameObject menu, Vector3 localPosition, MissionDisplay display, GameObject start, bool startable)
     {
         GameObject item = Item(mission, menu, localPosition);
         SelectableUIObject selectable = item.GetComponent<SelectableUIObject>();

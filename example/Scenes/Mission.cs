@@ -116,27 +116,34 @@ public static class MissionScene
         return parameter;
     }
 
-    /// <summary>
-    /// An objective Batman walks up to: entering its volume shows the prompt, primary uses it (the
-    /// caller wires what using it does).
-    /// </summary>
+    /// <summary>An objective Batman walks up to and uses.</summary>
     static MissionObjective Objective(string name, EObjectiveType type, Vector3 position)
     {
         GameObject go = Editor.Object(name, (Transform)null, position);
         MissionObjective objective = go.AddComponent<MissionObjective>();
         Editor.Set(objective, "EOT_ObjectiveType", type);
+        Interact(go, go);
+        return objective;
+    }
+
+    /// <summary>
+    /// A volume Batman walks up to: entering it shows the prompt, primary uses it (the caller wires
+    /// what using it does).
+    /// </summary>
+    internal static InteractVolume Interact(GameObject go, GameObject triggerObject)
+    {
         BoxCollider volume = Editor.Box(go, new Vector3(2f, 2f, 2f));
         volume.center = new Vector3(0f, 1f, 0f);
         volume.isTrigger = true;
         InteractVolume interact = go.AddComponent<InteractVolume>();
-        interact.TriggerObject = go;
+        interact.TriggerObject = triggerObject;
         interact.InteractAnimTrigger = string.Empty;
-        GameObject prompt = Editor.Object(name + " prompt", go, new Vector3(0f, 2f, 0f));
+        GameObject prompt = Editor.Object(go.name + " prompt", go, new Vector3(0f, 2f, 0f));
         prompt.SetActive(false);
         Host.Watch(prompt, "prompt");
         Editor.On(interact, "OnInteractVolumeEntered", () => prompt.SetActive(true));
         Editor.On(interact, "OnInteractVolumeExited", () => prompt.SetActive(false));
         Editor.On(interact, "OnInteractUsed", () => prompt.SetActive(false));
-        return objective;
+        return interact;
     }
 }

@@ -105,18 +105,6 @@ public static class MissionCombat
         Editor.Set(drop, "DmgAmount", 100f);
 
         GameObject craneSwitch = Editor.Object("CraneSwitch", (Transform)null, new Vector3(-9f, 0f, 16f));
-        BoxCollider reach = Editor.Box(craneSwitch, new Vector3(2f, 2f, 2f));
-        reach.center = new Vector3(0f, 1f, 0f);
-        reach.isTrigger = true;
-        InteractVolume interact = craneSwitch.AddComponent<InteractVolume>();
-        interact.TriggerObject = zone;
-        interact.InteractAnimTrigger = string.Empty;
-        GameObject prompt = Editor.Object("CraneSwitch prompt", craneSwitch, new Vector3(0f, 2f, 0f));
-        prompt.SetActive(false);
-        Host.Watch(prompt, "prompt");
-        Editor.On(interact, "OnInteractVolumeEntered", () => prompt.SetActive(true));
-        Editor.On(interact, "OnInteractVolumeExited", () => prompt.SetActive(false));
-        Editor.On(interact, "OnInteractUsed", () => prompt.SetActive(false));
-        Editor.On(interact, "OnInteractUsed", drop.CauseDamage);
+        Editor.On(MissionScene.Interact(craneSwitch, zone), "OnInteractUsed", drop.CauseDamage);
     }
 }

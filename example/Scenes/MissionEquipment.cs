@@ -228,14 +228,7 @@ public static class MissionEquipment
         body.GetComponent<BoxCollider>().isTrigger = true;
         body.AddComponent<Batarangable>().CombatComponent = sniper;
 
-        EnemySight sight = Editor.Object("Sight", root, new Vector3(0f, 1.6f, 0f)).AddComponent<EnemySight>();
-        sight.SightDistanceMax = 20f;
-        sight.SightDistanceMid = 10f;
-        sight.SightDistanceAutoSee = 3f;
-        sight.MaxDistTime = 1f;
-        sight.MidDistTime = 0.5f;
-        sight.ConeAngleForward = 60f;
-        sight.ConeAngleUpDown = 45f;
+        ThugPrefab.Sight(root, 20f, 10f, 3f, 1f, 0.5f, 45f);
         return sniper;
     }
 

@@ -25,10 +25,7 @@ public static class ModeItems
 
     static void Item(string mission, GameObject menu, Vector3 localPosition, MissionDisplay display, GameObject start, GameObject[] starts)
     {
-        SelectableUIObject selectable = MainMenuScene.Item(mission, menu, localPosition).GetComponent<SelectableUIObject>();
-        GameObject panel = display.gameObject;
-        Editor.On(selectable, "OnSecondaryInputPressedEvent", () => panel.SetActive(true));
-        Editor.On(selectable, "OnSecondaryInputPressedEvent", () => display.DisplayNewMissionData(Missions.Get(mission)));
+        SelectableUIObject selectable = MainMenuScene.MissionItem(mission, menu, localPosition, display, start, true).GetComponent<SelectableUIObject>();
         foreach (GameObject other in starts)
         {
             Editor.On(selectable, "OnSecondaryInputPressedEvent", () => other.SetActive(other == start));

@@ -12,7 +12,7 @@ namespace UnityEngine
         }
     }
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         const string PlayerClass = "com.unity3d.player.UnityPlayer";
         const string OtaClass = "com.pellato.otaplugin.OTA";
@@ -60,10 +60,6 @@ namespace UnityEngine
                 return (FieldType)(object)currentActivity;
             }
             throw new AndroidJavaException("java.lang.NoSuchFieldError: " + fieldName + " in " + javaClass);
-        }
-
-        public void Dispose()
-        {
         }
 
         object Invoke(string methodName, object[] args)

@@ -113,16 +113,6 @@ namespace UnityEngine
         {
             return go.GetComponentInParent<T>();
         }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            return go.GetComponentsInParent<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            go.SendMessage(methodName, value);
-        }
     }
 
     public class Behaviour : Component
@@ -180,16 +170,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Engine.Invoke(this, methodName, time);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvoke(this, methodName);
         }
 
         public static void print(object message)

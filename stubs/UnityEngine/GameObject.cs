@@ -247,30 +247,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            List<T> found = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                if (includeInactive || t.go.activeInHierarchy)
-                {
-                    t.go.CollectComponents(typeof(T), found, true, true);
-                }
-            }
-            return found.ToArray();
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            foreach (Component component in components.ToArray())
-            {
-                if (component is MonoBehaviour)
-                {
-                    Engine.SendMessage(component, methodName, value);
-                }
-            }
-        }
-
         public static GameObject Find(string name)
         {
             foreach (GameObject go in Engine.AllGameObjects())

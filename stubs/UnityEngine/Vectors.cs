@@ -101,11 +101,6 @@ namespace UnityEngine
             return current + toTarget / dist * maxDistanceDelta;
         }
 
-        public static Vector2 Scale(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x * b.x, a.y * b.y);
-        }
-
         public static Vector2 Max(Vector2 lhs, Vector2 rhs)
         {
             return new Vector2(Math.Max(lhs.x, rhs.x), Math.Max(lhs.y, rhs.y));
@@ -114,16 +109,6 @@ namespace UnityEngine
         public static Vector2 Min(Vector2 lhs, Vector2 rhs)
         {
             return new Vector2(Math.Min(lhs.x, rhs.x), Math.Min(lhs.y, rhs.y));
-        }
-
-        public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
-        {
-            float sqrMag = vector.sqrMagnitude;
-            if (sqrMag > maxLength * maxLength)
-            {
-                return vector / (float)Math.Sqrt(sqrMag) * maxLength;
-            }
-            return vector;
         }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
