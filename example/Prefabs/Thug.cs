@@ -40,7 +40,7 @@ public static class ThugPrefab
     }
 
     /// <summary>An enemy's eyes, 1.6 m up, looking 60 degrees either side of ahead.</summary>
-    internal static EnemySight Sight(GameObject root, float max, float mid, float autoSee, float maxTime, float midTime, float upDown)
+    internal static void Sight(GameObject root, float max, float mid, float autoSee, float maxTime, float midTime, float upDown)
     {
         EnemySight sight = Editor.Object("Sight", root, new Vector3(0f, 1.6f, 0f)).AddComponent<EnemySight>();
         sight.SightDistanceMax = max;
@@ -50,6 +50,5 @@ public static class ThugPrefab
         sight.MidDistTime = midTime;
         sight.ConeAngleForward = 60f;
         sight.ConeAngleUpDown = upDown;
-        return sight;
     }
 }
