@@ -118,6 +118,7 @@ public class ControlSaber : Singleton<ControlSaber>
         //timeSinceLast is how much time has passed since the most recent packet was received
         //Therefore, we return a rotation somewhere between our two known values.
         //This has absolutely no cost if we get regular packets.
+        Quaternion ShownGyroRotation = GyroRotation;
         if( UseInterpolation &&
             LastPacketTime > LastLastPacketTime &&
             LastPacketTime < LastLastPacketTime + RecentPacketTimeThreshold )
@@ -127,7 +128,7 @@ public class ControlSaber : Singleton<ControlSaber>
             // when the gap is under RecentPacketTimeThreshold.
             float timeSinceLast = Time.time - LastPacketTime;
             float LerpAmt = timeSinceLast / ( LastPacketTime - LastLastPacketTime );
-            GyroRotation = Quaternion.Slerp( PrevGyroRotation, GyroRotation, LerpAmt );
+            ShownGyroRotation = Quaternion.Slerp( PrevGyroRotation, GyroRotation, LerpAmt );
         }
 
 		//Spherical Surface Offset
@@ -135,7 +136,7 @@ public class ControlSaber : Singleton<ControlSaber>
 		//Take gyro rotation (which is camera relative) and remove the camera's rotation so it's absolute
 		Quaternion HeadRelativeGyroRotation = Quaternion.identity;
 
-		HeadRelativeGyroRotation = Quaternion.Euler( 0f, -BaseHeading, 0f ) * GyroRotation;	//<-- Now it's head relative
+		HeadRelativeGyroRotation = Quaternion.Euler( 0f, -BaseHeading, 0f ) * ShownGyroRotation;	//<-- Now it's head relative
 
 		// Dot the saber's -blade up with World Up
 		Vector3 BatonDirection = HeadRelativeGyroRotation * Vector3.up;

@@ -37,6 +37,27 @@ public class ControllerLevelTests
     }
 
     [Fact]
+    public void WithInterpolationOnTheSaberFollowsTheTiltRightAfterAPause()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                ControlSaber saber = Singleton<ControlSaber>.Instance;
+                Editor.Set(saber, "UseInterpolation", true);
+
+                // Packets go on while the pause stops game time.
+                Play.Input("choose home\nwait 3\nchoose home\ntilt -30 0 0\nwait 1");
+                Assert.Equal(1f, Time.timeScale);
+                Assert.True(Vector3.Angle(saber.GetGyroRotation() * Vector3.up, new Vector3(0f, 0.5f, 0.866f)) < 1f);
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
     public void InALevelTheRecalibrateMenuLeadsToCalibrationAfterFiveSecondsOfRealTime()
     {
         using (TestWorld world = new TestWorld())
