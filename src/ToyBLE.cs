@@ -868,14 +868,17 @@ public class ToyBLE : Singleton<ToyBLE>
         PlayerPrefs.SetString(lastDeviceKey, last_ble_device_name);
 
         BluetoothLEHardwareInterface.OnDisconnectPeripheral(idnum, BleDisconnectAction);
+        bDataReceived = false;
         StartCoroutine(WaitForBLEData());
     }
 
     IEnumerator WaitForBLEData()
     {
-        // Waits for the first packet: last_ble_time stays 0 until BleSubscribeDataAction sets it,
-        // and only then are the calibration listeners and bDataReceived updated.
-        while (GetLastCharacteristicsUpdateTime() == 0.0f)
+        // Waits for the link's first packet: last_ble_time keeps the earlier link's last stamp (0
+        // before any) until BleSubscribeDataAction sets it, and only then are the calibration
+        // listeners and bDataReceived updated.
+        float earlierLinkTime = GetLastCharacteristicsUpdateTime();
+        while (GetLastCharacteristicsUpdateTime() == earlierLinkTime)
         {
             yield return 0;
         }

@@ -129,8 +129,9 @@ public class ControllerTests
                 Host.Input("wait 5");
                 int disconnects = 0;
                 int calibratable = 0;
+                float calibratableFrom = 0f;
                 Singleton<ToyBLE>.Instance.OnControllerDisconnected += () => disconnects++;
-                Singleton<ToyBLE>.Instance.OnControllerCanBeCalibrated += () => calibratable++;
+                Singleton<ToyBLE>.Instance.OnControllerCanBeCalibrated += () => { calibratable++; calibratableFrom = Singleton<ToyBLE>.Instance.GetLastCharacteristicsUpdateTime(); };
 
                 Host.Input("battery 0");
                 Host.Input("wait 0.5");
@@ -145,10 +146,13 @@ public class ControllerTests
                 Assert.Contains("[menu] DisconnectMenu shown", Debug.Lines);
                 Assert.Contains("[menu] BatteryMenu hidden", Debug.Lines);
 
+                float connectedAt = Time.time;
                 Host.Input("connect");
                 Host.Input("wait 6");
                 Assert.True(Singleton<ToyBLE>.Instance.isDeviceConnected);
                 Assert.Equal(1, calibratable);
+                // Called on the new link's first packet, not the one from before the disconnect.
+                Assert.True(calibratableFrom > connectedAt);
                 Assert.Contains("[menu] DisconnectMenu hidden", Debug.Lines);
                 Assert.Equal(2, Debug.Lines.Count(line => line == "[controller] notifications on"));
                 Assert.Empty(Engine.Errors);
