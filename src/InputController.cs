@@ -17,8 +17,8 @@ public class InputController : Singleton<InputController>
         get { return _inputIsBlocked; }
         set
         {
-            if (value)
-                dPadIsBlocked = true;
+            _inputIsBlocked = value;
+            dPadIsBlocked = value;
         }
     }
 }
