@@ -39,11 +39,7 @@ public class InputDelegates
         }
     }
 
-    /// <summary>
-    /// This is static, so it is shared by every instance, and setting it on the gameplay scheme
-    /// also suppresses the menu scheme.
-    /// </summary>
-    static private bool SuppressEvents = false;
+    private bool SuppressEvents = false;
 
     //THrow and Release
 

@@ -49,6 +49,10 @@ public class ControllerTests
                     InputEvents.SuscribeButtonInput(false, button, true, () => menu.Add(name + "+"));
                 }
 
+                // A d-pad blocked and then unblocked answers again.
+                InputController input = Editor.Object("InputController").AddComponent<InputController>();
+                input.InputIsBlocked = true;
+                input.InputIsBlocked = false;
                 foreach (string button in new[] { "primary", "secondary", "home", "up", "down", "left", "right" })
                 {
                     Host.Input("press " + button);
@@ -66,7 +70,9 @@ public class ControllerTests
                 }
                 Assert.Equal("Primary+ Primary- Secondary-", string.Join(" ", gameplay));
 
+                // Suppressing the gameplay scheme leaves the menu scheme answering.
                 gameplay.Clear();
+                InputEvents.SetInputEventSuppression(true, true);
                 InputEvents.ToggleControlSchemes(true);
                 Host.Input("press home");
                 Host.Input("wait 0.1");
