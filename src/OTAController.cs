@@ -187,7 +187,10 @@ public class OTAController : MonoBehaviour
 					EnableButtons(true);
 					OTAPlugin.Instance.ResetErrorCode();
 
-                    percentBar.fillAmount = 0;
+                    if (UsingUI)
+                    {
+                        percentBar.fillAmount = 0;
+                    }
 				}
                 break;
 
@@ -206,9 +209,12 @@ public class OTAController : MonoBehaviour
 		if (amountDone > UpdatePercentDone)
 		{
 			UpdatePercentDone = amountDone;
-			// Shows whole percent rounded down, so 0.456 displays as "45%".
-			amountCompleteText.text = Mathf.Floor(UpdatePercentDone*100) + "%";
-			percentBar.fillAmount = UpdatePercentDone;
+			if (UsingUI)
+			{
+				// Shows whole percent rounded down, so 0.456 displays as "45%".
+				amountCompleteText.text = Mathf.Floor(UpdatePercentDone*100) + "%";
+				percentBar.fillAmount = UpdatePercentDone;
+			}
 		}
 	}
 
@@ -217,7 +223,10 @@ public class OTAController : MonoBehaviour
         OTAPlugin.Instance.ResetErrorCode();
         SetDeviceInfoText(string.Empty);
         state = OTAPluginState.State_doNothing;
-        amountCompleteText.text = "0" + "%";
+        if (UsingUI)
+        {
+            amountCompleteText.text = "0" + "%";
+        }
     }
 
     void EnableButtons(bool enabled = true)

@@ -65,6 +65,29 @@ public class FirmwareTests
     }
 
     [Fact]
+    public void WithoutItsUITheUpdateIsToldInTheLog()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Host.Input("wait 5");
+                SceneManager.LoadScene(FirmwareScene.Name);
+                Host.Input("wait 1");
+                OTAController ota = Editor.Object("PlainOTAController").AddComponent<OTAController>();
+
+                ota.EnableOTAUpdate();
+                ota.ScanAndUpdateController();
+                Host.Input("wait 15");
+                Play.InOrder("[log] SetOutputText: Scanning for device in DFU Mode", "[ota] found BRIDAVIK_B1", "[log] SetOutputText: Firmware update complete");
+                Assert.True(ota.DidFinishSuccesfully());
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
     public void TheImageIsChosenByTheBootloaderAndTheGameId()
     {
         using (TestWorld world = new TestWorld())
