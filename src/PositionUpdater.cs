@@ -77,14 +77,17 @@ public class PositionUpdater : MonoBehaviour
     void MatchSaberRotation()
     {
         PreviousRotations.Enqueue(Singleton<ControlSaber>.Instance.GetGyroRotation());
-        // The averaged rotation is applied only after more than 3 samples, and the raw gyro
-        // rotation on the next line overwrites it in the same frame.
+        // The averaged rotation is applied only after more than 3 samples; until then the raw gyro
+        // rotation is used.
         if(PreviousRotations.Count > MaxQuaternionsToStore)
         {
             PreviousRotations.Dequeue();
             transform.rotation = AverageQuaternions(PreviousRotations);
         }
-        gameObject.transform.rotation = Singleton<ControlSaber>.Instance.GetGyroRotation();
+        else
+        {
+            gameObject.transform.rotation = Singleton<ControlSaber>.Instance.GetGyroRotation();
+        }
     }
     //Taken from unity forums that use the slerp method
     private Quaternion AverageQuaternions(Queue Rotations)
@@ -94,8 +97,9 @@ public class PositionUpdater : MonoBehaviour
         int index = Rotations.Count;
         while (index > 1)
         {
+            index = index - 1;
             int index2 = 0;
-            while (index2 < (index = index - 1))
+            while (index2 < index)
             {
                 arr[index2] = Quaternion.Slerp(arr[index2], arr[index2 + 1], 0.5f);
                 index2++;
