@@ -102,19 +102,19 @@ public class SaberPointController : MonoBehaviour {
   private void SwipePrediction()
   {
     if (currentPosition == Position.Left) {
-      if (positionFromOrientation.y > predictionPosition.y + predictionRange.y) {
+      if (positionFromOrientation.y > predictionPosition.y + predictionRange.y && positionFromOrientation.x > predictionPosition.x + predictionRange.x) {
+        predictedEndPosition = Position.UpRight;
+      } else if (positionFromOrientation.y > predictionPosition.y + predictionRange.y) {
         predictedEndPosition = Position.UpLeft;
       } else if (positionFromOrientation.x > predictionPosition.x + predictionRange.x) {
         predictedEndPosition = Position.Right;
-      } else if (positionFromOrientation.y > predictionPosition.y + predictionRange.y && positionFromOrientation.x > predictionPosition.x + predictionRange.x) {
-        predictedEndPosition = Position.UpRight;
       }
     }
 
     if (currentPosition == Position.Right) {
       if (positionFromOrientation.y > predictionPosition.y + predictionRange.y) {
         predictedEndPosition = Position.UpRight;
-      } else if (positionFromOrientation.x < predictionPosition.x + predictionRange.x) {
+      } else if (positionFromOrientation.x < predictionPosition.x - predictionRange.x) {
         predictedEndPosition = Position.Left;
       } else if (positionFromOrientation.y < predictionPosition.y + predictionRange.y && positionFromOrientation.x > predictionPosition.x + predictionRange.x)
       {
