@@ -38,7 +38,8 @@ public class CoreLoader : Singleton<CoreLoader>
 
 	private void OnSceneLoaded (Scene scene, LoadSceneMode mode){
 		// If the Core scene has loaded, we need to execute certain tasks that need assets in Core
-		if (scene.name == coreSceneLocation) {
+		// A scene's name has no folder, unlike the location it was loaded by.
+		if (scene.name == System.IO.Path.GetFileName (coreSceneLocation)) {
 			this.CoreIsLoaded = true;
 			SceneManager.sceneLoaded -= OnSceneLoaded;
 		}

@@ -18,6 +18,7 @@ public class CoreTests
                 Assert.False(GameObject.Find("MainMenuCamera").GetComponent<Camera>().enabled);
                 AudioListener listener = Assert.Single(UnityEngine.Object.FindObjectsOfType<AudioListener>());
                 Assert.Same(CoreManager.Instance.masterAudioListener, listener);
+                Assert.True(Singleton<CoreLoader>.Instance.GetCoreIsLoaded());
                 SceneManager.LoadScene("MainMenu");
                 Host.Input("wait 2");
 
