@@ -50,8 +50,8 @@ public class MissionManager : Singleton<MissionManager>
 
         MissionObjective[] ObjectivesOnMap = FindObjectsOfType<MissionObjective>();
 
-        // The scanner stays null when there is no BatmanController, so SubscribeObjectiveToScanner
-        // below needs one to exist.
+        // The scanner stays null when there is no BatmanController; objectives then wait in the
+        // backlog until the scanner registers them.
         if(Singleton<BatmanController>.DoesExist())
             ScannerObject = Singleton<BatmanController>.Instance.GetFirstPersonBatman().GetComponent<BatScanner>();
             
@@ -62,7 +62,14 @@ public class MissionManager : Singleton<MissionManager>
             if(!ObjectivesOnMap[i].HasBeenRegisteredWithMissionManager())
             {
                 ObjectivesOnMap[i].bActive = true;
-                SubscribeObjectiveToScanner(ObjectivesOnMap[i]);
+                if (ScannerObject != null)
+                {
+                    SubscribeObjectiveToScanner(ObjectivesOnMap[i]);
+                }
+                else
+                {
+                    ScannerObjectiveBacklog.Add(ObjectivesOnMap[i]);
+                }
 
                 int ParameterIndex = GetParameterFromObjectiveType(ObjectivesOnMap[i].GetObjectiveType());
 
@@ -300,6 +307,11 @@ public class MissionManager : Singleton<MissionManager>
     /// </summary>
     public void RegisterBackloggedObjectivesWithScanner()
     {
+        // In a level that started before Batman was there, the scanner is found on its first use.
+        if (ScannerObject == null)
+        {
+            ScannerObject = Singleton<BatmanController>.Instance.GetFirstPersonBatman().GetComponent<BatScanner>();
+        }
         for(int i = 0; i < ScannerObjectiveBacklog.Count; ++i)
         {
             SubscribeObjectiveToScanner(ScannerObjectiveBacklog[i]);

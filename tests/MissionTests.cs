@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class MissionTests
@@ -127,6 +128,30 @@ public class MissionTests
                 Assert.True(mission.IsMissionComplete());
                 Host.Input("wait 5");
                 Assert.Equal("[scene] MainMenu loaded", Debug.Lines.FindLast(l => l.StartsWith("[scene]")));
+            });
+        }
+    }
+
+    [Fact]
+    public void ObjectivesAreCountedInALevelWithNoBatmanYet()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                SceneManager.Register("Objectives", () =>
+                {
+                    MissionParameter uplinks = Editor.Set(new MissionParameter(), "EOT_ObjectiveType", EObjectiveType.EOT_Uplink);
+                    Editor.Set(new GameObject("MissionManager").AddComponent<MissionManager>(), "CurrentMission", new Mission { Parameters = new[] { uplinks } });
+                    Editor.Set(new GameObject("Radio_1").AddComponent<MissionObjective>(), "EOT_ObjectiveType", EObjectiveType.EOT_Uplink);
+                    Editor.Set(new GameObject("Radio_2").AddComponent<MissionObjective>(), "EOT_ObjectiveType", EObjectiveType.EOT_Uplink);
+                });
+                Host.Input("wait 1");
+                SceneManager.LoadScene("Objectives");
+                Host.Input("wait 1");
+                Assert.Equal(2, Singleton<MissionManager>.Instance.GetCurrentMission().Parameters[0].GetNumRemaining());
+                Assert.Empty(Engine.Errors);
             });
         }
     }
