@@ -15,6 +15,8 @@ public class BatmanThirdPersonMovement : MonoBehaviour
 
     public float Gravity = 20f;
 
+    private float FallSpeed;
+
     BatmanAttackComponent attackComp;
 
     public float PlayerForwardSpeed;
@@ -321,9 +323,10 @@ public class BatmanThirdPersonMovement : MonoBehaviour
             // turning.
             Velocity = gameObject.transform.forward * PlayerForwardSpeed;
         }
-        // Velocity is rebuilt every frame, so gravity adds no fall speed over time: the drop is
-        // Gravity*dt*dt per frame, e.g. 20*0.016*0.016 ≈ 0.005 at 60 fps.
-        Velocity.y -= Gravity * Time.deltaTime;
+        // The fall speed builds up in the air; on the ground it is one frame's pull, which keeps
+        // the character grounded.
+        FallSpeed = (characterController.isGrounded ? 0f : FallSpeed) + Gravity * Time.deltaTime;
+        Velocity.y -= FallSpeed;
         characterController.Move(Velocity * Time.deltaTime);
     }
 }

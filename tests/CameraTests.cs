@@ -77,6 +77,22 @@ wait 1";
     }
 
     [Fact]
+    public void BatmanWalkingOffTheDocksEdgeFallsFasterAndFaster()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                // The ground ends 25 m south of the start, 6.25 s away.
+                Play.Input("press down\nwait 7\nrelease down\nwait 1");
+                Assert.True(Singleton<BatmanController>.Instance.GetThirdPersonBatman().transform.position.y < -10f);
+            });
+        }
+    }
+
+    [Fact]
     public void TheCinematicTriggerHoldsThePlayerThroughItsShotsAndGivesHimBack()
     {
         using (TestWorld world = new TestWorld())
