@@ -316,9 +316,9 @@ public class BatmanThirdPersonMovement : MonoBehaviour
             Vector3 VectorToMove = (VerticalVector + HorizontalVector).normalized;
             Quaternion LookDirection = Quaternion.LookRotation(VectorToMove, transform.up);
             Vector3 GoalEuler = new Vector3(0, LookDirection.eulerAngles.y, 0);
-            // The slerp factor uses fixedDeltaTime inside Update, so turn speed does not follow
-            // the frame rate.
-            transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(GoalEuler), RotationSpeed* Time.fixedDeltaTime);
+            // The slerp factor scales with the frame's time, so turn speed does not follow the
+            // frame rate.
+            transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(GoalEuler), RotationSpeed* Time.deltaTime);
             // The player always moves along its own facing, which trails the input direction while
             // turning.
             Velocity = gameObject.transform.forward * PlayerForwardSpeed;

@@ -70,7 +70,7 @@ wait 1";
 
                 int from = Debug.Lines.Count;
                 Play.Input("look 27 0\nwait 0.5\nchoose primary\nwait 1.5\nlook 0 0\nwait 0.5\nchoose primary\nwait 1.5\nlook 90 0\nwait 0.5\nchoose primary\nwait 1.5");
-                Assert.Equal(new[] { "[camera] on YardPlayerCamera_1, yaw 272", "[camera] on YardPlayerCamera_2, yaw 58", "[camera] on YardCamera, yaw 258" }, Seen(from).FindAll(l => l.StartsWith("[camera]")));
+                Assert.Equal(new[] { "[camera] on YardPlayerCamera_1, yaw 271", "[camera] on YardPlayerCamera_2, yaw 57", "[camera] on YardCamera, yaw 258" }, Seen(from).FindAll(l => l.StartsWith("[camera]")));
                 Assert.Empty(Engine.Errors);
             });
         }
