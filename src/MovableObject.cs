@@ -128,8 +128,9 @@ public class MovableObject : MonoBehaviour
         TravelTime = TravelDistance / Speed;
  
         // Distance is added at full speed even when MoveTowards clamps at the target, so the
-        // fraction can go past 1 on the last step.
-        while (DistanceTravelled < TravelDistance)
+        // fraction can go past 1 on the last step. The loop goes on at the target until every
+        // event has fired.
+        while (DistanceTravelled < TravelDistance || NextEventIndex < Events.Count)
         {
             transform.position = Vector3.MoveTowards(transform.position, To.position, Speed * Time.deltaTime);
             DistanceTravelled += Speed * Time.deltaTime;
