@@ -178,9 +178,11 @@ public class CameraController : MonoBehaviour
 	public void SwitchToBattleCamera( GameObject BattleCamera, CameraSwitchDelegate InFuncFadeToBlack, CameraSwitchDelegate InFuncCompleted)
 	{
 		// Stops any running switch mid-fade. Its completed callback never fires and input stays
-		// suppressed until this switch finishes.
+		// suppressed until this switch finishes; its priority goes too, so this one's callbacks
+		// replace its own.
 		StopAllCoroutines();
         Switching = false;
+        CurrentSwitchPriority = CameraSwitchPriority.CSP_None;
 		StartCoroutine( SwitchCamera( BattleCamera, CameraSwitchPriority.CSP_High, InFuncFadeToBlack,InFuncCompleted,false ) );
 	}
 	
@@ -188,6 +190,7 @@ public class CameraController : MonoBehaviour
 	{
 		StopAllCoroutines();
         Switching = false;
+        CurrentSwitchPriority = CameraSwitchPriority.CSP_None;
 		StartCoroutine( SwitchCamera( CurrentThirdPersonCamera, CameraSwitchPriority.CSP_High, InFuncFadeToBlack,InFuncCompleted,true ) );	
 	}
 	

@@ -133,6 +133,31 @@ wait 1";
     }
 
     [Fact]
+    public void ABattleCameraAskedForWhileTheLastBattleCameraEndsRunsItsOwnCallbacks()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                BatmanController batman = Singleton<BatmanController>.Instance;
+                GameObject battle = batman.BatmanAttackComp.BattleCamera;
+                int ended = 0;
+                int started = 0;
+                batman.StartBattle(battle, null, null);
+                Play.Input("wait 2");
+                batman.EndBattleCamera(() => ended++, () => ended++);
+                Play.Input("wait 0.2");
+                batman.StartBattle(battle, () => started++, () => started++);
+                Play.Input("wait 2");
+                Assert.Equal(0, ended);
+                Assert.Equal(2, started);
+            });
+        }
+    }
+
+    [Fact]
     public void MoveToTargetCarriesTheThugToItsSpotThenAfterBatman()
     {
         using (TestWorld world = new TestWorld())
