@@ -8,7 +8,7 @@ public class SelectAndHoldUIObject : SelectableUIObject
 {
 	protected override void OnSecondaryPressed()
 	{
-		if( OnSecondaryInputPressedEvent != null && ObjectUnlocked && HighlightObject.activeSelf)
+		if( OnSecondaryInputPressedEvent != null && ObjectUnlocked && HighlightObject && HighlightObject.activeSelf)
 		{
 			OnSecondaryInputPressedEvent.Invoke ();
 		}

@@ -116,7 +116,7 @@ public class SelectableUIObject : MonoBehaviour {
 
 	protected virtual void OnSecondaryPressed()
 	{
-		if( OnSecondaryInputPressedEvent != null && ObjectUnlocked && HighlightObject.activeSelf)
+		if( OnSecondaryInputPressedEvent != null && ObjectUnlocked && HighlightObject && HighlightObject.activeSelf)
 		{
 			OnSecondaryInputPressedEvent.Invoke ();
 		}
@@ -124,7 +124,7 @@ public class SelectableUIObject : MonoBehaviour {
 
 	protected virtual void OnSecondaryReleased()
 	{
-		if( OnSecondaryInputReleasedEvent != null && ObjectUnlocked && HighlightObject.activeSelf)
+		if( OnSecondaryInputReleasedEvent != null && ObjectUnlocked && HighlightObject && HighlightObject.activeSelf)
 		{
 			OnSecondaryInputReleasedEvent.Invoke ();
 		}

@@ -12,6 +12,8 @@ public class MenuTests
             {
                 Host.Start();
                 Host.Input("wait 3");
+                // An item with no highlight object is never chosen, and pressing does it no harm.
+                new GameObject("Unlit").AddComponent<SelectableUIObject>();
                 Assert.Contains("[menu] Continue hidden", Debug.Lines);
                 Assert.Contains("[menu] NewGameOverwrite hidden", Debug.Lines);
                 Assert.Contains("[look] NewGameClean highlight shown", Debug.Lines);
