@@ -58,10 +58,14 @@ public class DebugOutput : MonoBehaviour
 		InitDebugTextElement();
 	}
 
+	void OnDestroy()
+	{
+		RegisterEvents(false);
+	}
+
 	private void InitDebugTextElement()
 	{
-		// Guards against being called on a destroyed component, since the listener stays
-		// registered.
+		// Guards against being called on a destroyed component.
 		if (this != null)
 		{
 			debugText = GetComponent<Text>();
