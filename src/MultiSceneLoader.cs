@@ -86,7 +86,7 @@ public class MultiSceneLoader : MonoBehaviour
 
     public SystemLanguage GetCurrentLanguage()
     {
-        SystemLanguage CurLanguage = Application.systemLanguage;
+        SystemLanguage CurLanguage = DebugLanguage ? DebugSystemLanguage : Application.systemLanguage;
         return CurLanguage;
     }
 
