@@ -15,6 +15,8 @@ public class BatmanThirdPersonMovement : MonoBehaviour
 
     public float Gravity = 20f;
 
+    private float FallSpeed;
+
     BatmanAttackComponent attackComp;
 
     public float PlayerForwardSpeed;
@@ -314,16 +316,17 @@ public class BatmanThirdPersonMovement : MonoBehaviour
             Vector3 VectorToMove = (VerticalVector + HorizontalVector).normalized;
             Quaternion LookDirection = Quaternion.LookRotation(VectorToMove, transform.up);
             Vector3 GoalEuler = new Vector3(0, LookDirection.eulerAngles.y, 0);
-            // The slerp factor uses fixedDeltaTime inside Update, so turn speed does not follow
-            // the frame rate.
-            transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(GoalEuler), RotationSpeed* Time.fixedDeltaTime);
+            // The slerp factor scales with the frame's time, so turn speed does not follow the
+            // frame rate.
+            transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(GoalEuler), RotationSpeed* Time.deltaTime);
             // The player always moves along its own facing, which trails the input direction while
             // turning.
             Velocity = gameObject.transform.forward * PlayerForwardSpeed;
         }
-        // Velocity is rebuilt every frame, so gravity adds no fall speed over time: the drop is
-        // Gravity*dt*dt per frame, e.g. 20*0.016*0.016 ≈ 0.005 at 60 fps.
-        Velocity.y -= Gravity * Time.deltaTime;
+        // The fall speed builds up in the air; on the ground it is one frame's pull, which keeps
+        // the character grounded.
+        FallSpeed = (characterController.isGrounded ? 0f : FallSpeed) + Gravity * Time.deltaTime;
+        Velocity.y -= FallSpeed;
         characterController.Move(Velocity * Time.deltaTime);
     }
 }

@@ -70,8 +70,24 @@ wait 1";
 
                 int from = Debug.Lines.Count;
                 Play.Input("look 27 0\nwait 0.5\nchoose primary\nwait 1.5\nlook 0 0\nwait 0.5\nchoose primary\nwait 1.5\nlook 90 0\nwait 0.5\nchoose primary\nwait 1.5");
-                Assert.Equal(new[] { "[camera] on YardPlayerCamera_1, yaw 272", "[camera] on YardPlayerCamera_2, yaw 58", "[camera] on YardCamera, yaw 258" }, Seen(from).FindAll(l => l.StartsWith("[camera]")));
+                Assert.Equal(new[] { "[camera] on YardPlayerCamera_1, yaw 271", "[camera] on YardPlayerCamera_2, yaw 57", "[camera] on YardCamera, yaw 258" }, Seen(from).FindAll(l => l.StartsWith("[camera]")));
                 Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void BatmanWalkingOffTheDocksEdgeFallsFasterAndFaster()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                // The ground ends 25 m south of the start, 6.25 s away.
+                Play.Input("press down\nwait 7\nrelease down\nwait 1");
+                Assert.True(Singleton<BatmanController>.Instance.GetThirdPersonBatman().transform.position.y < -10f);
             });
         }
     }
@@ -112,6 +128,31 @@ wait 1";
                 Play.Input("press up\nwait 0.5\nrelease up\nwait 0.5");
                 Assert.InRange(Vector3.Distance(before, batman.GetThirdPersonBatman().transform.position), 1.5f, 2.5f);
                 Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void ABattleCameraAskedForWhileTheLastBattleCameraEndsRunsItsOwnCallbacks()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                BatmanController batman = Singleton<BatmanController>.Instance;
+                GameObject battle = batman.BatmanAttackComp.BattleCamera;
+                int ended = 0;
+                int started = 0;
+                batman.StartBattle(battle, null, null);
+                Play.Input("wait 2");
+                batman.EndBattleCamera(() => ended++, () => ended++);
+                Play.Input("wait 0.2");
+                batman.StartBattle(battle, () => started++, () => started++);
+                Play.Input("wait 2");
+                Assert.Equal(0, ended);
+                Assert.Equal(2, started);
             });
         }
     }
