@@ -37,8 +37,7 @@ public class Grapnel : MonoBehaviour {
 
 	public IEnumerator CancelGrapple()
 	{
-		GunModel.GetComponent<GrapnelGun>().CancelGrapple();
-		yield return StartCoroutine(GunModel.RetrieveGrapplingLine());
+		yield return GunModel.GetComponent<GrapnelGun>().CancelGrapple();
 		ResetPositions();
     }
 

@@ -184,10 +184,10 @@ public class GrapnelGun : MonoBehaviour {
 		GrapplingLine.enabled = false;
 	}
 
-	public void CancelGrapple()
+	public Coroutine CancelGrapple()
 	{
 		GrappleCancelled = true;
-		StartCoroutine(RetrieveGrapplingLine());
+		return StartCoroutine(RetrieveGrapplingLine());
 	}
 
 	public void ResetGrapnel()

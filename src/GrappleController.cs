@@ -467,9 +467,9 @@ public class GrappleController : Equipment
     public override void SetPausedState(bool NowPaused)
     {
         base.SetPausedState(NowPaused);
-        // Unpausing counts as a confirmation, so the trigger wait cannot hang if the release
-        // happened while the game was paused.
-        if(!NowPaused){ ConfirmGrapple();}
+        // Unpausing during Fire counts as a confirmation, so the trigger wait cannot hang if the
+        // release happened while the game was paused; a cancel already asked for still stands.
+        if(!NowPaused && CurrentState == GrappleStates.Fire){ SetMoveBatmanAllowed();}
     }
 	public void ExecuteFinishGrapple()
 	{

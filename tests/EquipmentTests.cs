@@ -98,10 +98,13 @@ public class EquipmentTests
                 Assert.Null(grapple.FocusedObject);
 
                 Play.Input("look -157.9 -16.8\nwait 0.5\npress primary\nwait 0.1\nrelease primary\npress secondary\nwait 0.3\nrelease secondary\nwait 2");
-                Assert.Contains("[sound] GrapnelUntether_Start", Debug.Lines);
+                Assert.Single(Debug.Lines.FindAll(l => l == "[sound] GrapnelUntether_Start"));
                 Assert.DoesNotContain("[grapple] Batman travels", Debug.Lines);
 
-                Play.Input(Grapple);
+                // A pause and resume between grapples confirms nothing: the next one waits for the trigger's release.
+                Play.Input("look 0 0\nchoose home\nwait 1\nchoose home\nwait 2\nlook -157.9 -16.8\nwait 0.5\npress primary\nwait 2");
+                Assert.DoesNotContain("[grapple] Batman travels", Debug.Lines);
+                Play.Input("release primary\nwait 5");
                 Play.InOrder("[haptic] 17", "[line] GrapnelGun on", "[haptic] 16", "[fade] to black", "[grapple] Batman travels", "[equipment] SpeedLinesCapsule shown", "[grapple] Batman landed at (-6.0, 7.7, -15.2), perched");
                 Play.Input("look -24 16.9\n" + Grapple);
                 Play.InOrder("[enemy] KnockoutIndicator shown", "[grapple] Batman landed at (-15.5, 4.4, 4.9)");
