@@ -540,7 +540,7 @@ public class GrappleController : Equipment
     {
         base.OnEnable();
         InputEvents.SuscribeButtonInput(true, Buttons.B_Primary, true, EquipmentAction);
-        GrapplePointManager.TransitionToGrapple(transform);
+        if(IsGrapplePointManagerRegistered()){GrapplePointManager.TransitionToGrapple(transform);}
         Grapnel.gameObject.SetActive(true);
         if(EnableGrappleEvent != null){EnableGrappleEvent();}
     }
