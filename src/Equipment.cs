@@ -161,13 +161,10 @@ public abstract class Equipment : MonoBehaviour
         {
             if (outHitInfo.transform.gameObject.GetComponent<Focusable>() != null)
             { 
-                // The check compares the hit object, but the parent is what gets stored as
-                // focused, so a parented target is refocused every frame.
                 if ((this.FocusedObject != outHitInfo.transform.gameObject) && CanFocusObject(outHitInfo.transform.gameObject))
                 {
                     UnfocusLastObject();
-                    // The hit object must have a parent or this throws.
-                    FocusObject(outHitInfo.transform.parent.gameObject, outHitInfo.transform.gameObject.GetComponent<Focusable>());
+                    FocusObject(outHitInfo.transform.gameObject, outHitInfo.transform.gameObject.GetComponent<Focusable>());
                 }
             }
             else

@@ -118,6 +118,29 @@ public class EquipmentTests
     }
 
     [Fact]
+    public void TheFistsFocusAFocusableChildOnceWhileBatmanKeepsLookingAtIt()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                ToLevel(FirstPerson);
+                Transform eye = Singleton<GameController>.Instance.gameCameraTransform;
+                GameObject crate = new GameObject("Crate");
+                crate.transform.position = eye.position + Singleton<GameController>.Instance.GetLeadCamera().transform.forward * 3f;
+                GameObject lid = new GameObject("Lid");
+                lid.transform.SetParent(crate.transform, false);
+                lid.AddComponent<BoxCollider>();
+                int[] focused = { 0 };
+                Editor.On(lid.AddComponent<Focusable>(), "OnFocusedEvent", () => focused[0]++);
+                new GameObject("Fists").AddComponent<Fists>();
+                Play.Input("wait 1");
+                Assert.Equal(1, focused[0]);
+            });
+        }
+    }
+
+    [Fact]
     public void TheScannerShowsTheMissionAndLightsTheObjectivesWhileItIsOn()
     {
         using (TestWorld world = new TestWorld())
