@@ -175,8 +175,8 @@ public class BatonSlot : MonoBehaviour
 
     void MoveBatonToSlot()
     {
-        stunBaton.transform.localPosition = this.transform.localPosition;
-        stunBaton.transform.localRotation = this.transform.localRotation;
+        stunBaton.transform.localPosition = Vector3.zero;
+        stunBaton.transform.localRotation = Quaternion.identity;
     }
 
     void UnslotBaton()

@@ -260,6 +260,8 @@ public class TurretController : SlotReceiver {
 		RaycastHit hit;
 		if (Physics.Raycast(ray, out hit, 500f)){
 			EvaluateHitTarget(hit, useHeadTracking);
+		} else {
+			TargetLocked = false;
 		}
 		return;
 	}

@@ -169,10 +169,14 @@ public class EquipmentTests
                 ToLevel(ToTurret + "\ntilt 0 -52.4 0\nwait 1");
                 Play.InOrder("[turret] LiveTurret", "[turret] Barrel shown", "[spawn] StunBaton(Clone)", "[baton] FullyCharged", "[turret] LockLight shown");
                 Assert.Equal("BatonSlot", Object.FindObjectOfType<StunBaton>().transform.parent.name);
+                Assert.True(Vector3.Distance(GameObject.Find("BatonSlot").transform.position, Object.FindObjectOfType<StunBaton>().transform.position) < 0.01f);
                 Play.Input("choose primary");
                 Assert.True(GameObject.Find("TurretShell(Clone)").GetComponent<Rigidbody>().velocity.magnitude > 10f);
                 Play.Input("choose primary\nwait 2");
                 Play.InOrder("[particle] MuzzleFlash", "[turret] ReadyLight hidden", "[spawn] TurretShell(Clone)", "[particle] MisfireSmoke", "[turret] ReadyLight shown");
+                // Aimed up at the empty sky it loses the lock.
+                Play.Input("tilt -60 -52.4 0\nwait 2");
+                Assert.Equal("[turret] LockLight hidden", Debug.Lines.FindLast(l => l.StartsWith("[turret] LockLight")));
 
                 Play.Input("choose secondary\nwait 2");
                 Assert.NotEqual("BatonSlot", Object.FindObjectOfType<StunBaton>().transform.parent.name);
