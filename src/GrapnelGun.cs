@@ -165,7 +165,7 @@ public class GrapnelGun : MonoBehaviour {
 
 		while (CurrentDistance > 0.0f)
 		{			
-			CurrentDistance -= (Time.fixedDeltaTime * HookCancelSpeed);			
+			CurrentDistance -= (Time.deltaTime * HookCancelSpeed);			
 			fracJourney = Mathf.Clamp(1.0f - (CurrentDistance / GrappleProgressAtCancel), 0.0f, 1.0f);
 			ChildHook.transform.position = Vector3.Lerp(ChildHook.transform.position, gameObject.transform.position, fracJourney);
 

@@ -156,7 +156,7 @@ public class GrappleObject : MonoBehaviour {
 	{
 		// Speedlines automatically check NoramlizedProgress to see if it has exceeded a threshold. If it has, it starts and finishes animations.
 		Speedlines.UpdateSpeedLinesProgress(NormalizedProgress);
-		transform.position = Vector3.Lerp(SplinePoints[0], SplinePoints[SplinePoints.Length - 1], NormalizedProgress);
+		transform.position = GetPointAlongSpline(NormalizedProgress, SplinePoints);
 	}
 
 	public void ResetSpeedLines()

@@ -266,6 +266,7 @@ public class GrapplePointStateManager : MonoBehaviour
         }
         else
         {
+            Point.SetColliderActive(OldCollliderState);
             Point.SetDebugCastFailed();
         }
 
