@@ -165,7 +165,7 @@ public class GrapnelGun : MonoBehaviour {
 
 		while (CurrentDistance > 0.0f)
 		{			
-			CurrentDistance -= (Time.fixedDeltaTime * HookCancelSpeed);			
+			CurrentDistance -= (Time.deltaTime * HookCancelSpeed);			
 			fracJourney = Mathf.Clamp(1.0f - (CurrentDistance / GrappleProgressAtCancel), 0.0f, 1.0f);
 			ChildHook.transform.position = Vector3.Lerp(ChildHook.transform.position, gameObject.transform.position, fracJourney);
 
@@ -184,10 +184,10 @@ public class GrapnelGun : MonoBehaviour {
 		GrapplingLine.enabled = false;
 	}
 
-	public void CancelGrapple()
+	public Coroutine CancelGrapple()
 	{
 		GrappleCancelled = true;
-		StartCoroutine(RetrieveGrapplingLine());
+		return StartCoroutine(RetrieveGrapplingLine());
 	}
 
 	public void ResetGrapnel()

@@ -98,10 +98,13 @@ public class EquipmentTests
                 Assert.Null(grapple.FocusedObject);
 
                 Play.Input("look -157.9 -16.8\nwait 0.5\npress primary\nwait 0.1\nrelease primary\npress secondary\nwait 0.3\nrelease secondary\nwait 2");
-                Assert.Contains("[sound] GrapnelUntether_Start", Debug.Lines);
+                Assert.Single(Debug.Lines.FindAll(l => l == "[sound] GrapnelUntether_Start"));
                 Assert.DoesNotContain("[grapple] Batman travels", Debug.Lines);
 
-                Play.Input(Grapple);
+                // A pause and resume between grapples confirms nothing: the next one waits for the trigger's release.
+                Play.Input("look 0 0\nchoose home\nwait 1\nchoose home\nwait 2\nlook -157.9 -16.8\nwait 0.5\npress primary\nwait 2");
+                Assert.DoesNotContain("[grapple] Batman travels", Debug.Lines);
+                Play.Input("release primary\nwait 5");
                 Play.InOrder("[haptic] 17", "[line] GrapnelGun on", "[haptic] 16", "[fade] to black", "[grapple] Batman travels", "[equipment] SpeedLinesCapsule shown", "[grapple] Batman landed at (-6.0, 7.7, -15.2), perched");
                 Play.Input("look -24 16.9\n" + Grapple);
                 Play.InOrder("[enemy] KnockoutIndicator shown", "[grapple] Batman landed at (-15.5, 4.4, 4.9)");
@@ -110,6 +113,29 @@ public class EquipmentTests
                 Play.InOrder("[grapple] Ground reticle shown", "[grapple] Batman landed at (-15.0, 1.8, -8.5)");
                 Assert.False(Singleton<BatmanController>.Instance.IsOnPerch());
                 Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void TheFistsFocusAFocusableChildOnceWhileBatmanKeepsLookingAtIt()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                ToLevel(FirstPerson);
+                Transform eye = Singleton<GameController>.Instance.gameCameraTransform;
+                GameObject crate = new GameObject("Crate");
+                crate.transform.position = eye.position + Singleton<GameController>.Instance.GetLeadCamera().transform.forward * 3f;
+                GameObject lid = new GameObject("Lid");
+                lid.transform.SetParent(crate.transform, false);
+                lid.AddComponent<BoxCollider>();
+                int[] focused = { 0 };
+                Editor.On(lid.AddComponent<Focusable>(), "OnFocusedEvent", () => focused[0]++);
+                new GameObject("Fists").AddComponent<Fists>();
+                Play.Input("wait 1");
+                Assert.Equal(1, focused[0]);
             });
         }
     }
@@ -143,10 +169,14 @@ public class EquipmentTests
                 ToLevel(ToTurret + "\ntilt 0 -52.4 0\nwait 1");
                 Play.InOrder("[turret] LiveTurret", "[turret] Barrel shown", "[spawn] StunBaton(Clone)", "[baton] FullyCharged", "[turret] LockLight shown");
                 Assert.Equal("BatonSlot", Object.FindObjectOfType<StunBaton>().transform.parent.name);
+                Assert.True(Vector3.Distance(GameObject.Find("BatonSlot").transform.position, Object.FindObjectOfType<StunBaton>().transform.position) < 0.01f);
                 Play.Input("choose primary");
                 Assert.True(GameObject.Find("TurretShell(Clone)").GetComponent<Rigidbody>().velocity.magnitude > 10f);
                 Play.Input("choose primary\nwait 2");
                 Play.InOrder("[particle] MuzzleFlash", "[turret] ReadyLight hidden", "[spawn] TurretShell(Clone)", "[particle] MisfireSmoke", "[turret] ReadyLight shown");
+                // Aimed up at the empty sky it loses the lock.
+                Play.Input("tilt -60 -52.4 0\nwait 2");
+                Assert.Equal("[turret] LockLight hidden", Debug.Lines.FindLast(l => l.StartsWith("[turret] LockLight")));
 
                 Play.Input("choose secondary\nwait 2");
                 Assert.NotEqual("BatonSlot", Object.FindObjectOfType<StunBaton>().transform.parent.name);
