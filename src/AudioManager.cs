@@ -110,7 +110,8 @@ public class AudioManager : Singleton<AudioManager>
             // gives 1.25 after one second.
             lerpVal = (Time.time - startingTime) / time;
             lerpVal = Mathf.Clamp(lerpVal, 0f, 1f);
-            currentPitch = Mathf.Lerp(fromPitch, toPitch, lerpVal);
+            // At full progress the target itself, which the lerp can miss by a bit and never end.
+            currentPitch = lerpVal < 1f ? Mathf.Lerp(fromPitch, toPitch, lerpVal) : toPitch;
             // A null result is ignored by ChangePitch, so the loop still runs but changes nothing.
             ChangePitch(playSoundResult, currentPitch);
             yield return null;

@@ -51,8 +51,8 @@ public class SoundPlayer : MonoBehaviour
             playSoundResult = AudioManager.PlaySound(soundGroupName, trans);
         }
 
-        // playSoundResult is null if no sound was played, so a follow-up needs soundGroupName set.
-        if (FollowUpSound != null)
+        // playSoundResult is null if no sound was played, and then no end to chain the follow-up to.
+        if (FollowUpSound != null && playSoundResult != null)
         {
             soundGroupVariation = playSoundResult.ActingVariation;
             soundGroupVariation.SoundFinished += SoundFinishedListener;

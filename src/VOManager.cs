@@ -108,7 +108,7 @@ public class VOManager : Singleton<VOManager>
 		//Play the sound
 		string LineName = Lines[CurrentLineIndex].LineName;
 		SoundResult = AudioManager.PlaySound(LineName, GetCurrentTransform());
-		if(SoundResult.ActingVariation == null)
+		if(SoundResult == null || SoundResult.ActingVariation == null)
 		{
 			Debug.LogError("Sound result was null for sound: " + LineName);
 		}
@@ -116,8 +116,8 @@ public class VOManager : Singleton<VOManager>
 		//Wait for one frame for the variation to be playing
 		yield return null;
 		
-		//Wait for it to finish
-		while(BatmanStateManager.Instance.IsGamePaused() || SoundResult.ActingVariation.VarAudio.isPlaying)
+		//Wait for it to finish; a line that did not play goes on to its post delay
+		while(BatmanStateManager.Instance.IsGamePaused() || (SoundResult != null && SoundResult.ActingVariation != null && SoundResult.ActingVariation.VarAudio.isPlaying))
 		{
 			yield return null;
 		}

@@ -304,4 +304,62 @@ wait 1";
             });
         }
     }
+
+    [Fact]
+    public void SoundsThatCannotPlayArePassedOverAndAPitchChangeEndsOnItsTarget()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                Host.Input("wait 5");
+                int finished = 0;
+                List<VOLine> lines = new List<VOLine> { new VOLine { LineName = string.Empty }, new VOLine { LineName = "VO_Alfred_Warning" } };
+                Assert.True(Singleton<VOManager>.Instance.PlayLines(lines, () => finished++));
+                // A player whose group name was left empty, with its follow-up set.
+                SoundPlayer horn = GameObject.Find("Horn").GetComponent<SoundPlayer>();
+                horn.soundGroupName = string.Empty;
+                horn.Play();
+                Host.Input("wait 3");
+
+                Assert.Equal(1, finished);
+                Assert.False(Singleton<VOManager>.Instance.CurrentlyPlaying());
+                Assert.Contains("[sound] VO_Alfred_Warning", Debug.Lines);
+                Assert.Equal(new[] { "Sound result was null for sound: " }, Engine.Errors);
+
+                // From 1 to 0.4 the lerp's last step lands a bit off 0.4; the change still ends there.
+                PlaySoundResult hum = AudioManager.PlaySound("Ship_Horn", horn.transform);
+                AudioSource source = hum.ActingVariation.GetComponent<AudioSource>();
+                horn.StartCoroutine(AudioManager.ChangePitchOverTimeCoroutine(hum, 1f, 0.4f, 0.5f));
+                Host.Input("wait 1");
+                Assert.Equal(0.4f, source.pitch);
+                source.pitch = 1f;
+                Host.Input("wait 0.1");
+                Assert.Equal(1f, source.pitch);
+            });
+        }
+    }
+
+    [Fact]
+    public void ThePuddleSplashesForABodyOfItsPhysicMaterialWhateverItsTag()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                PhysicMaterial boots = new PhysicMaterial("Boots");
+                GameObject.Find("ThirdPersonBatman").GetComponent<CharacterController>().sharedMaterial = boots;
+                ContactEffects.ContactSoundGroup splash = GameObject.Find("Puddle").GetComponent<ContactEffects>().soundGroups[0];
+                splash.incomingTag = "Dog";
+                splash.incomingPhysicMaterial = boots;
+                Play.Input(ToYard);
+
+                Assert.Contains("[sound] Puddle_Splash volume 0.6", Debug.Lines);
+            });
+        }
+    }
 }
