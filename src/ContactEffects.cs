@@ -38,8 +38,9 @@ public class ContactEffects: MonoBehaviour {
         {
             if (csg.type == CollisionType.OnTriggerEnter)
             {
-				// An empty tag matches every collider.
-				if (otherCollider.tag == csg.incomingTag || csg.incomingTag == string.Empty ||  csg.incomingPhysicMaterial == otherCollider.material)
+				// An empty tag matches every collider. A material matches by name, since the collider's
+				// material is an instanced copy.
+				if (otherCollider.tag == csg.incomingTag || csg.incomingTag == string.Empty || (csg.incomingPhysicMaterial != null && otherCollider.material.name.Contains(csg.incomingPhysicMaterial.name)))
                 {
                     // Sounds in the first second are suppressed, which keeps objects settling at
                     // load from playing sounds.
@@ -82,7 +83,7 @@ public class ContactEffects: MonoBehaviour {
 					}
 				}
 				else if(GetComponent<Rigidbody>() != null){
-					if (c.collider.tag == csg.incomingTag || csg.incomingTag == string.Empty ||( csg.incomingPhysicMaterial == c.collider.material)){
+					if (c.collider.tag == csg.incomingTag || csg.incomingTag == string.Empty ||( csg.incomingPhysicMaterial != null && c.collider.material.name.Contains(csg.incomingPhysicMaterial.name))){
 						float volumeFactor = 1;
 						if(csg.volumeOverride > 0)
 						{
