@@ -89,9 +89,9 @@ public struct LABColor {
 		float g = c.g;
 		float b = c.b;
 	
-		float _r = (r > 0.04045f) ? Mathf.Pow((r + 0.055f) / 1.055f, 2.2f) : (r / 12.92f);
-		float _g = (g > 0.04045f) ? Mathf.Pow((g + 0.055f) / 1.055f, 2.2f) : (g / 12.92f);
-		float _b = (b > 0.04045f) ? Mathf.Pow((b + 0.055f) / 1.055f, 2.2f) : (b / 12.92f);
+		float _r = (r > 0.04045f) ? Mathf.Pow((r + 0.055f) / 1.055f, 2.4f) : (r / 12.92f);
+		float _g = (g > 0.04045f) ? Mathf.Pow((g + 0.055f) / 1.055f, 2.4f) : (g / 12.92f);
+		float _b = (b > 0.04045f) ? Mathf.Pow((b + 0.055f) / 1.055f, 2.4f) : (b / 12.92f);
 		
 		float X = _r * 0.4124f + _g * 0.3576f + _b * 0.1805f;
 		float Y = _r * 0.2126f + _g * 0.7152f + _b * 0.0722f;
@@ -142,7 +142,7 @@ public struct LABColor {
 		float fZ = Z > epsilon ? refZ * (Z*Z*Z) : (Z - (16.0f/116.0f)) * 3 * (epsilon*epsilon) * refZ;			
 	
 		float r =  3.2410f * fX - 1.5374f * fY - 0.4986f * fZ;
-		float g = -0.9692f * fX + 1.8760f * fY - 0.0416f * fZ;
+		float g = -0.9692f * fX + 1.8760f * fY + 0.0416f * fZ;
 		float b =  0.0556f * fX - 0.2040f * fY + 1.0570f * fZ;	
 	
 		r = r <= 0.0031308f ? 12.92f * r : 1.055f * Mathf.Pow(r,5.0f/12.0f) - 0.055f;

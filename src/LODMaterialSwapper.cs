@@ -34,7 +34,13 @@ public class LODMaterialSwapper : MonoBehaviour
         {
             TryCollectLODs();
         }
-        
+
+        // Still no LOD group: there is nothing to swap.
+        if (LODs == null)
+        {
+            return;
+        }
+
         // Originals are captured before every swap, so a second swap without a restore stores the
         // swapped material as the original.
         StoreMaterials();

@@ -48,8 +48,8 @@ public class PhoGameplayUtilities
         myLine.AddComponent<LineRenderer>();
 
         LineRenderer lr = myLine.GetComponent<LineRenderer>();
-        // Every call makes a new material and object; the object is destroyed after duration
-        // (about one frame at 60 fps).
+        // Every call makes a new material and object; both are destroyed after duration (about one
+        // frame at 60 fps).
         lr.material = new Material(Shader.Find("Particles/Alpha Blended Premultiply"));
         lr.SetColors(color, color);
         lr.SetWidth(Width, Width);
@@ -57,6 +57,7 @@ public class PhoGameplayUtilities
         lr.SetPosition(1, end);
 
         Object.Destroy(myLine, duration);
+        Object.Destroy(lr.material, duration);
 
     }
 }

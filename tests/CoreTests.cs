@@ -245,4 +245,45 @@ public class CoreTests
             });
         }
     }
+
+    [Fact]
+    public void ColoursComeBackFromLABAndALookupStripIsEvenlySpaced()
+    {
+        Color colour = new Color(0.2f, 0.6f, 0.4f);
+        Color back = new LABColor(colour).ToColor();
+        Assert.Equal(colour.r, back.r, 0.002);
+        Assert.Equal(colour.g, back.g, 0.002);
+        Assert.Equal(colour.b, back.b, 0.002);
+
+        AnimationCurve rise = new AnimationCurve { keys = new[] { new Keyframe(0f, 0f), new Keyframe(1f, 1f) } };
+        Texture2D strip = null;
+        BrateLor.Scripting.Effects.CreateLUT.fromAnimationCurve(5, rise, ref strip);
+        for (int i = 0; i < 5; i++)
+        {
+            Assert.Equal(i / 4f, strip.GetPixel(i, 0).a, 0.001);
+        }
+    }
+
+    [Fact]
+    public void ADebugLineTakesItsMaterialAlongAndASwapWithNoLODGroupChangesNothing()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Host.Input("wait 1");
+                PhoGameplayUtilities.DrawLine(Vector3.zero, Vector3.up, Color.red);
+                Material line = GameObject.Find("New Game Object").GetComponent<LineRenderer>().material;
+                Host.Input("wait 0.1");
+                Assert.True(line == null);
+
+                LODMaterialSwapper swapper = new GameObject("Statue").AddComponent<LODMaterialSwapper>();
+                Host.Input("wait 0.1");
+                swapper.SwapMat(new Material((Shader)null));
+                swapper.RestoreOriginalMaterial();
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
 }

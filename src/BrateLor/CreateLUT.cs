@@ -24,10 +24,10 @@ namespace BrateLor
                     // end color wins.
                     texture.SetPixel(steps - 1, 0, gradient.Evaluate(1.0f));
 
-                    // Example: with steps 4 the interior pixels 1 and 2 sample at 0.25 and 0.5.
+                    // Example: with steps 5 the interior pixels 1 to 3 sample at 0.25, 0.5 and 0.75.
                     for (int i = 1; i < steps - 1; i++)
                     {
-                        Color color = gradient.Evaluate((float)i / (float)steps);
+                        Color color = gradient.Evaluate((float)i / (float)(steps - 1));
                         texture.SetPixel(i, 0, color);
                     }
 
@@ -50,7 +50,7 @@ namespace BrateLor
 
                     for (int i = 1; i < steps - 1; i++)
                     {
-                        float value = curve.Evaluate((float)i / (float)steps);
+                        float value = curve.Evaluate((float)i / (float)(steps - 1));
                         texture.SetPixel(i, 0, new Color(0.0f, 0.0f, 0.0f, value));
                     }
 

@@ -219,6 +219,11 @@ namespace UnityEngine
             pixels[y * width + x] = color;
         }
 
+        public Color GetPixel(int x, int y)
+        {
+            return pixels[y * width + x];
+        }
+
         public void Apply()
         {
         }
