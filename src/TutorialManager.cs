@@ -18,7 +18,7 @@ public class TutorialManager : MonoBehaviour
 	//this keeps track of all tutorial finishes
 	private List<GlobalTutorialState> TutorialStates = new List<GlobalTutorialState>();
 
-	void Start()
+	void Awake()
 	{
 		Instance = this;
 	}

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class TutorialTests
@@ -85,6 +86,31 @@ public class TutorialTests
                 Play.Input("wait 0.1\nlook 0 16\nwait 1.5");
                 Assert.Contains("[tutorial] LookPromptText hidden", Debug.Lines);
                 Assert.DoesNotContain("[tutorial] WalkPromptText shown", Debug.Lines);
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void APromptStartedInTheSameFrameAsItsManagerRegistersWithIt()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                SceneManager.Register("Prompts", () =>
+                {
+                    Prompt(100f);
+                    new GameObject("TutorialManager").AddComponent<TutorialManager>();
+                    Prompt(0.5f);
+                });
+                Host.Input("wait 1");
+                SceneManager.LoadScene("Prompts");
+                Host.Input("wait 1");
+
+                // The quick prompt's finish ends "Extra", which stops the slow one.
+                Assert.DoesNotContain(Object.FindObjectsOfType<TutorialPrompt>(), p => p.IsActive());
                 Assert.Empty(Engine.Errors);
             });
         }
