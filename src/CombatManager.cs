@@ -245,11 +245,17 @@ public class CombatManager : Singleton<CombatManager>
 	
 	/// <summary>
 	/// The state field changes only after the exit handling and the per-state side effects, so
-	/// those still see the previous state.
+	/// those still see the previous state. A forced change out of a QTE is left to ForceBreakQTE,
+	/// which applies it once the QTE has broken.
 	/// </summary>
 	public void SetCombatState(ECombatState InCombatState, bool bForceChange = false)
 	{
+		bool bBreaksQTE = bForceChange && (IsPlayerQTE() || IsPlayerInDefensiveQTE());
 		OnCombatStateEnds(InCombatState, bForceChange);
+		if(bBreaksQTE)
+		{
+			return;
+		}
 
 		switch(InCombatState)
 		{
@@ -651,10 +657,11 @@ public class CombatManager : Singleton<CombatManager>
 	void CombatQTEManager_OnQTEManagerUpdated (bool bHasAnotherSequence, bool Counter)
 	{
 		// A further sequence switches to the matching QTE state once; with none left, the fight
-		// returns to normal combat or moves to the finisher if the focus enemy is dead.
+		// returns to normal combat or moves to the finisher if the focus enemy is dead, unless a
+		// forced break is about to apply its own state.
 		if(bHasAnotherSequence)
 		{
-			if(CurrentCombatManagerState != ECombatState.ECS_QTECombat)
+			if(CurrentCombatManagerState != (Counter ? ECombatState.ECS_QTECombatCounter : ECombatState.ECS_QTECombat))
 			{
 				if(Counter == false)
 				{
@@ -666,7 +673,7 @@ public class CombatManager : Singleton<CombatManager>
 				}
 			}
 		}
-		else
+		else if(CombatQTEManager.bSequencesHaveBeenForcefullyFinished == false)
 		{
 			//go back to combat or 
 			if(FocusEnemyComp.IsAlive())

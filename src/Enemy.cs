@@ -214,8 +214,10 @@ public class Enemy : CombatActor {
         // Stops pending search, lost-hero or hit-react coroutines so they cannot turn movement or
         // sight back on mid-fight.
         StopAllCoroutines();
-        // The patrol death handler is swapped for the combat one so a death is handled only once.
+        // The patrol death handler is swapped for the combat one so a death is handled only once,
+        // also when a second StartCombat hands the same one again.
         Health.OnActorDied -= NonCombatDeath;
+        Health.OnActorDied -= InDeathDelegate;
         Health.OnActorDied += InDeathDelegate;
         ClearOnAttacked();
         OnAttacked += InAttackDelegate;

@@ -29,14 +29,14 @@ public class QTEManager
   {
     CurrentQTESequence.FinishSequence();
     CurrentQTESequence = null;
-    StartNextQTESequence();
 
-    // Marks the forced finish only after the next sequence has been started, and only when a
-    // forced end was requested earlier.
+    // Marked before the next sequence starts, so listeners already know a forced end is done.
     if (bForcedEnd == true)
     {
       bSequencesHaveBeenForcefullyFinished = true;
     }
+
+    StartNextQTESequence();
   }
 
   public void ResetQTEManager()
@@ -48,6 +48,10 @@ public class QTEManager
   //Force Clear all not been started QTE sequences currently queued, and if wanted clears ends current sequence.
   public void ForceEndCurrentQTESequences(bool ForceEndCurrent)
   {
+    // Set first, as ending the current sequence finishes it at once. Stays set until
+    // ResetQTEManager is called.
+    bForcedEnd = true;
+
     QTESequences.Clear();
     if (CurrentQTESequence != null)
     {
@@ -60,9 +64,6 @@ public class QTEManager
         CurrentQTESequence.ClearOutOtherEvents();
       }
     }
-
-    // Stays set until ResetQTEManager is called.
-    bForcedEnd = true;
   }
 
   public void StartNextQTESequence()

@@ -202,6 +202,18 @@ public class CombatTests
                     Assert.False(forcedBreak.MoveNext());
                     Assert.True(manager.InNormalCombat());
                 }
+
+                // A forced change, as a dying enemy makes it, waits for the QTE to break; a break that
+                // ends the current QTE at once is over at once.
+                Fight.Until("[qte] BatmanQTE waggle", 20f, true);
+                manager.SetCombatState(ECombatState.ECS_Combat, true);
+                Assert.True(manager.IsPlayerQTE());
+                Fight.Until("[qte] BatmanQTE success", 5f, true);
+                Host.Input("wait 1");
+                Assert.True(manager.InNormalCombat());
+                Fight.Until("[qte] BatmanQTE waggle", 20f, true);
+                Assert.False(manager.ForceBreakQTE(ECombatState.ECS_Combat, true).MoveNext());
+                Assert.True(manager.InNormalCombat());
                 Assert.Empty(Engine.Errors);
             });
         }
