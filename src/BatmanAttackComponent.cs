@@ -184,9 +184,9 @@ public class BatmanAttackComponent : CombatActor
     }
 
     /// <summary>
-    /// The lookup is filled only on the first enable, so repeated enables reuse one cache, but the
-    /// handlers below are added again each time, so an object enabled twice calls each handler
-    /// twice.
+    /// The lookup is filled only on the first enable, so repeated enables reuse one cache; the
+    /// handlers below are removed before they are added, so each is bound once however often the
+    /// object is enabled.
     /// </summary>
     void SuscribeStateMachineEvents()
     {
@@ -210,6 +210,8 @@ public class BatmanAttackComponent : CombatActor
         {
             // Indexing throws if a behaviour's BehaviorType has no entry in the lookup, so every
             // behaviour type on the animator needs one of the entries above.
+            Behavior.OnStateMachinedEnteredEvent -= StateMachineBehaviorData[Behavior.BehaviorType].EnteredDelegate;
+            Behavior.OnStateMachinedExitedEvent -= StateMachineBehaviorData[Behavior.BehaviorType].ExitededDelegate;
             Behavior.OnStateMachinedEnteredEvent += StateMachineBehaviorData[Behavior.BehaviorType].EnteredDelegate;
             Behavior.OnStateMachinedExitedEvent += StateMachineBehaviorData[Behavior.BehaviorType].ExitededDelegate;
         }

@@ -144,8 +144,8 @@ public class Enemy : CombatActor {
 
     private void SuscribeStateMachineEvents()
     {
-        // The lookup table is filled once; later calls only add the animator behaviour hooks. Each
-        // call adds them again, so repeated StartCombat calls stack the same callbacks.
+        // The lookup table is filled once; later calls only add the animator behaviour hooks,
+        // removed first so repeated StartCombat calls do not stack the same callbacks.
         if (StateMachineBehaviorData.Count == 0)
         {
             StateMachineBehaviorData.Add(StateMachineType.SMT_Attack, new StateMachineData(null, OnAttackEnded));
@@ -159,6 +159,8 @@ public class Enemy : CombatActor {
         {
             // Every BaseStateMachineBehavior on the animator must have its BehaviorType in the
             // table, or the dictionary lookup throws.
+            CurrentState.OnStateMachinedEnteredEvent -= StateMachineBehaviorData[CurrentState.BehaviorType].EnteredDelegate;
+            CurrentState.OnStateMachinedExitedEvent -= StateMachineBehaviorData[CurrentState.BehaviorType].ExitededDelegate;
             CurrentState.OnStateMachinedEnteredEvent += StateMachineBehaviorData[CurrentState.BehaviorType].EnteredDelegate;
             CurrentState.OnStateMachinedExitedEvent += StateMachineBehaviorData[CurrentState.BehaviorType].ExitededDelegate;
         }
