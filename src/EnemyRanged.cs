@@ -167,7 +167,7 @@ public class EnemyRanged : CombatActor
 
 	public void EnemySawBatman(GameObject SeenObject)
 	{
-		if (CurrentState == EEnemyStateRanged.EESR_Searching){
+		if (CurrentState == EEnemyStateRanged.EESR_Searching && !Health.bIsDead){
 			StartTargeting();
 		}
 	}
@@ -443,18 +443,19 @@ public class EnemyRanged : CombatActor
 
 	public void OnTriggerEnter(Collider InCollider)
 	{
-		if (CurrentState == EEnemyStateRanged.EESR_Idle && IsBatman(InCollider))
+		if (CurrentState == EEnemyStateRanged.EESR_Idle && !Health.bIsDead && IsBatman(InCollider))
 		{
 			SetCurrentState(EEnemyStateRanged.EESR_Searching);
 		}
 	}
 
 	/// <summary>
-	/// The hero leaving the trigger from any state returns the sniper to Idle and hides the laser.
+	/// The hero leaving the trigger from any state returns a living sniper to Idle and hides the
+	/// laser.
 	/// </summary>
 	public void OnTriggerExit(Collider InCollider)
 	{
-		if (CurrentState != EEnemyStateRanged.EESR_Idle && IsBatman(InCollider))
+		if (CurrentState != EEnemyStateRanged.EESR_Idle && !Health.bIsDead && IsBatman(InCollider))
 		{
 			SetCurrentState(EEnemyStateRanged.EESR_Idle);
 		}

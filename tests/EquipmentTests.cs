@@ -170,7 +170,8 @@ public class EquipmentTests
             {
                 ToLevel(ToSniper);
                 Play.InOrder("[spawn] Sniper(Clone) at (-21.0, 0.0, -17.0)", "[line] Laser on (LaserSearching)", "[line] Laser on (LaserTargeting)", "[haptic] 10", "[damage] Batman(Clone) 10, 90 left");
-                Play.Input(FirstPerson + "\nchoose right\nlook -137.4 18.5\nwait 0.5\n" + Throw + "\nwait 4");
+                // Batman walks out of its range while it falls, and it is gone all the same.
+                Play.Input(FirstPerson + "\nchoose right\nlook -137.4 18.5\nwait 0.5\n" + Throw + "\nlook 0 0\nchoose secondary\nwait 1\npress right\nwait 1.5\nrelease right\nwait 2");
                 Play.InOrder("[sound] BatarangThrow", "[damage] Sniper(Clone) 10, 0 left, dead", "[line] Laser off");
                 Assert.Null(Object.FindObjectOfType<EnemyRanged>());
                 Assert.Empty(Engine.Errors);
