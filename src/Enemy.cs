@@ -312,8 +312,12 @@ public class Enemy : CombatActor {
     private IEnumerator HitReactMoveStop(HitDirection InDirection)
     {
         // The agent is held still for 1.5 seconds during the hit react, then gets its earlier
-        // speed back.
+        // speed back. A hit while an earlier one holds it leaves the restore to that one.
         float PrevSpeed = gameObject.GetComponent<NavMeshAgent>().speed;
+        if (PrevSpeed == 0.0f)
+        {
+            yield break;
+        }
         gameObject.GetComponent<NavMeshAgent>().speed = 0.0f;
         yield return new WaitForSeconds(1.5f);
         gameObject.GetComponent<NavMeshAgent>().speed = PrevSpeed;

@@ -96,8 +96,16 @@ public class CombatTests
                 Assert.True(guard.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Search"));
                 Assert.True(guard.transform.position.x > -13f && guard.transform.position.y == 0f);
 
-                // In first person, as his body is what the thug sees and touches.
+                // In first person, as his body is what the thug sees and touches; two batarangs
+                // in a row only hold the chase up.
                 Play.Input(ToPatrol + "\nchoose secondary");
+                for (int wait = 0; wait < 100 && !patrol.IsEnemyChasingBatman(); wait++)
+                {
+                    Host.Input("wait 0.1");
+                }
+                patrol.OnRangedHit(HitDirection.front, null);
+                Host.Input("wait 0.5");
+                patrol.OnRangedHit(HitDirection.front, null);
                 Host.Input("wait 20");
                 Play.InOrder("[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Chase", "[camera] on BattleCamera");
                 Assert.True(patrol.InCombat());
