@@ -113,13 +113,14 @@ public class PatrolPathComponent : MonoBehaviour
 			}
 		}
 		
+        Quaternion StartRotation = transform.rotation;
         float CurrentTime = 0;
         while (CurrentTime < RotationTime)
         {
-            // Lerping from the current rotation each frame eases toward the target, so the facing
-            // may not fully reach FinalRotation when the time runs out.
-            transform.rotation = Quaternion.Lerp(transform.rotation, FinalRotation, Time.deltaTime * RotationTime);
+            // Lerping from the starting facing by the share of the time gone reaches FinalRotation
+            // when the time runs out.
             CurrentTime = CurrentTime + Time.deltaTime;
+            transform.rotation = Quaternion.Lerp(StartRotation, FinalRotation, CurrentTime / RotationTime);
             yield return null;
         }
 		
@@ -129,13 +130,13 @@ public class PatrolPathComponent : MonoBehaviour
 
     /// <summary>
     /// Bidirectional paths ping-pong, for example 0,1,2,1,0,1. Others wrap, for example 0,1,2,0. A
-    /// path with one point on a bidirectional route steps to index -1.
+    /// path with one point stays on it either way.
     /// </summary>
     private void FindNextPatrolPoint() 
     {
         if (AIPath && AIPath.HasPath())
         {
-            if (AIPath.IsBidirectional() == true)
+            if (AIPath.IsBidirectional() == true && AIPath.PatrolPoints.Count > 1)
             {
                 if (GoingBackOnPath == false)
                 {
@@ -199,6 +200,8 @@ public class PatrolPathComponent : MonoBehaviour
 	        if (AIPath && AIPath.HasPath())
 	        {
 	            //enable a function which rotates then moves and then lineups again.
+	            // A leg already started is dropped first, so one loop runs.
+	            StopAllCoroutines();
 	            StartCoroutine(WaitAndGoOnToNextPoint());
 	
 	        }
@@ -211,8 +214,8 @@ public class PatrolPathComponent : MonoBehaviour
     }
     
 	/// <summary>
-	/// OnEnable also runs before Start on the first activation, so the first leg may be started
-	/// from both.
+	/// OnEnable also runs before Start on the first activation; StartPath then keeps only the leg
+	/// Start begins.
 	/// </summary>
 	void OnEnable()
     {

@@ -86,7 +86,18 @@ public class CombatTests
                 Host.Start();
                 Play.Input(Play.ToLevel);
                 Enemy patrol = GameObject.Find("PatrolThug(Clone)").GetComponent<Enemy>();
-                Host.Input("wait 6");
+                // The turn at the north node ends facing back south, before he walks on.
+                float turned = 0f;
+                for (int step = 0; step < 120; step++)
+                {
+                    bool turning = patrol.GetComponent<Animator>().GetBool("IsRotating");
+                    Host.Input("wait 0.05");
+                    if (turning && !patrol.GetComponent<Animator>().GetBool("IsRotating"))
+                    {
+                        turned = patrol.transform.forward.z;
+                    }
+                }
+                Assert.True(turned < -0.99f);
                 Play.InOrder("[anim] PatrolThug(Clone) Patrol", "[anim] PatrolThug(Clone) Idle", "[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Patrol");
                 Assert.True(patrol.transform.position.z < 18f && patrol.transform.forward.z < -0.9f);
 
@@ -109,6 +120,36 @@ public class CombatTests
                 Host.Input("wait 20");
                 Play.InOrder("[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Chase", "[camera] on BattleCamera");
                 Assert.True(patrol.InCombat());
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void AThugShownOnlyAfterItsSpawnPatrolsOnceAndOneOnAOnePointPathStaysThere()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                EnemySpawnComponent spawn = GameObject.Find("PatrolThugSpawn").GetComponent<EnemySpawnComponent>();
+                // Hidden, as the enemy manager hides idle enemies, before its first frame.
+                CombatActor late = spawn.SpawnAI();
+                late.gameObject.SetActive(false);
+                Host.Input("wait 0.5");
+                late.gameObject.SetActive(true);
+                Host.Input("wait 1.5");
+                Assert.True(late.transform.position.z > 10.5f);
+
+                PatrolPath post = new GameObject("Post").AddComponent<PatrolPath>();
+                post.BiDirectionalPath = true;
+                post.PatrolPoints.Add(GameObject.Find("PatrolNode").GetComponent<PatrolNode>());
+                spawn.Path = post;
+                CombatActor guard = spawn.SpawnAI();
+                Host.Input("wait 8");
+                Assert.InRange(Vector3.Distance(guard.transform.position, post.PatrolPoints[0].transform.position), 0f, 0.5f);
                 Assert.Empty(Engine.Errors);
             });
         }
