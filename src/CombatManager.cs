@@ -107,6 +107,7 @@ public class CombatManager : Singleton<CombatManager>
 			}			
 
 			ActiveCombatVolumes.Clear();
+			CombatVolumePendingRemove = false;
 		}
 
 		ActiveCombatVolumes.AddUnique(Entered);

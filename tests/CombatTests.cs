@@ -30,6 +30,14 @@ public class CombatTests
                 Host.Start();
                 Random.InitState(3);
                 Play.Input(Play.ToLevel);
+                // Batman has been in the warehouse and out again, and a yard volume overlaps the
+                // warehouse's west side: in both, he fights on the nearer spot, the warehouse's.
+                CombatVolume warehouse = GameObject.Find("WarehouseFight").GetComponent<CombatVolume>();
+                Singleton<CombatManager>.Instance.AddCombatLocation(warehouse);
+                Singleton<CombatManager>.Instance.RemoveCombatLocation(warehouse);
+                GameObject yard = Editor.Object("Yard", (Transform)null, new Vector3(11f, 1f, -17.5f));
+                Editor.Box(yard, new Vector3(10f, 2f, 5f)).isTrigger = true;
+                yard.AddComponent<CombatVolume>().VolumeData.BatmanTransform = Editor.Object("YardSpot", yard, new Vector3(-3f, -1f, 0.5f)).transform;
                 Play.Input(ToWarehouse);
                 // Batman at the volume's spot, the thugs on theirs 2 m from him.
                 Vector3 spot = Singleton<BatmanController>.Instance.GetThirdPersonBatman().transform.position;
