@@ -66,6 +66,12 @@ public class CombatRow
 			}
 		}
 
+		//a row with no enemy left has none to give
+		if(NonNullIndices.Count == 0)
+		{
+			return null;
+		}
+
 		//if we found more than one living enemy, then we pick a random enemy from the remaining bunch
 		int NullInt =  NonNullIndices[Random.Range(0, NonNullIndices.Count)];
 

@@ -326,7 +326,10 @@ public class Enemy : CombatActor {
     public void NonCombatDeath(EDmgType DmgType)
     {
         gameObject.GetComponent<NavMeshAgent>().speed = 0.0f;
-        gameObject.GetComponent<GrappleEnemy>().enabled = false;
+        if (Grappleable)
+        {
+            GrappleComponent.enabled = false;
+        }
         MoveComp.enabled = false;
         PathComponent.enabled = false;
         // Dies after 4 seconds; the knockout animation is triggered by the flags set below.

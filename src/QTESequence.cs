@@ -65,9 +65,9 @@ public class QTESequence
 
     bDefensive = InDefensive;
 
-    if (this is QTECounterSequence == false)
+    // A sequence with no events, e.g. from a QTEOverride of 0, has no stinger to play.
+    if (this is QTECounterSequence == false && QTEEvents.Count > 0)
     {
-      // Peek throws when the sequence has no events, e.g. a QTEOverride of 0.
       QTEEvent qte = QTEEvents.Peek();
       if (qte.HasStinger()) qte.GetStinger().PlayQTEStinger(Intiator.transform);
     }

@@ -164,6 +164,18 @@ public class CombatTests
     }
 
     [Fact]
+    public void ACombatRowWithNoEnemyLeftGivesNone()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Assert.Null(new CombatRow(3, EEnemyStateCombat.EESC_Patrol).FindRandomEnemy());
+            });
+        }
+    }
+
+    [Fact]
     public void HealthFallsToASteamVentRegeneratesOutsideFightsAndTheCraneKillsTheThugUnderIt()
     {
         using (TestWorld world = new TestWorld())
@@ -271,6 +283,11 @@ public class CombatTests
                 Fight.Until("[qte] BatmanQTE waggle", 20f, true);
                 Assert.False(manager.ForceBreakQTE(ECombatState.ECS_Combat, true).MoveNext());
                 Assert.True(manager.InNormalCombat());
+
+                // With no strike QTEs to make, an earned QTE ends at once.
+                batman.NumOfQTEsPerDefenseMin = 0;
+                batman.NumOfQTEsPerDefenseMax = 0;
+                Play.Input("choose secondary\nchoose secondary\nchoose secondary\nwait 1");
                 Assert.Empty(Engine.Errors);
             });
         }
