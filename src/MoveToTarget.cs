@@ -63,6 +63,8 @@ public class MoveToTarget : MonoBehaviour
 
 	void SetCurrentState(EEnemyStateCombat EnemyState)
 	{
+		// The previous state's flag is dropped so only the new one plays.
+		ClearFlags();
 		switch(EnemyState)
 		{
 		case EEnemyStateCombat.EESC_Chase:

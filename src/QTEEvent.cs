@@ -38,15 +38,7 @@ public class QTEEvent : MonoBehaviour
     SuccessDirection = InDirection;
     SequenceOwner = InOwner;
 
-    // Events flagged StartedByAnim wait for the sequence's AnimStartQTEEvent call instead of
-    // starting here.
-    if (StartedByAnim == false)
-    {
-      // StartQTE's first frame runs synchronously and reads QTESlowdownValue before it is set
-      // below, so the first lerp step may use the previous value.
-      StartQTEEvent();
-    }
-
+    // Rolled before StartQTE, whose first frame runs synchronously and reads it.
     if (SequenceOwner.GetDefendantQTEOverride())
     {
       // The defendant's override range, when enabled, replaces this event's own slowdown range.
@@ -55,6 +47,13 @@ public class QTEEvent : MonoBehaviour
     else
     {
       QTESlowdownValue = Random.Range(QTESlowdownValueMin, QTESlowdownValueMax);
+    }
+
+    // Events flagged StartedByAnim wait for the sequence's AnimStartQTEEvent call instead of
+    // starting here.
+    if (StartedByAnim == false)
+    {
+      StartQTEEvent();
     }
   }
 

@@ -139,6 +139,11 @@ wait 1";
                 Play.Input("wait 1");
                 Assert.InRange(Vector3.Distance(move.transform.position, Vector3.zero), 11f, 12f);
                 Assert.True(move.GetComponent<Animator>().GetBool("IsChasing"));
+
+                // Sent searching from the chase, he plays the search.
+                move.SetMoveToLocation(new Vector3(-15f, 0f, -1f), EEnemyStateCombat.EESC_Search);
+                Play.Input("wait 0.5");
+                Assert.True(move.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Search"));
                 Assert.Empty(Engine.Errors);
             });
         }
