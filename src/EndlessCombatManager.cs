@@ -155,12 +155,19 @@ public class EndlessCombatManager : CombatManager
 
     void ToggleEndlessModePaused(bool IsPaused)
     {
+        // The wave dialog is made only when the first fight starts.
+        if(WaveUIObject == null)
+        {
+            return;
+        }
+
         if(IsPaused)
         {
             WaveUIObject.SetActive(false);
         }
-        else
+        else if(CurrentWaveState != WaveState.EWS_WaveOnGoing)
         {
+            // The dialog stays hidden while a wave is fought.
             WaveUIObject.SetActive(true);
         }
     }

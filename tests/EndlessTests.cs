@@ -22,6 +22,10 @@ public class EndlessTests
                 Host.Start();
                 Random.InitState(5);
                 Play.Input(ToEndless);
+                // Paused and resumed before the first wave.
+                Play.Input("choose home\nwait 1");
+                Assert.True(Play.Shown("PauseMenu"));
+                Play.Input("choose home\nwait 2");
                 Play.Input("press up\nwait 1.5\nrelease up");
                 int score = 0;
                 for (int wave = 1; wave <= 2; wave++)
