@@ -240,7 +240,7 @@ public class BatmanAttackComponent : CombatActor
 
     public void ResetMeshObject()
     {
-        MeshGameObject.transform.rotation = new Quaternion(0, 0, 0, 0);
+        MeshGameObject.transform.rotation = Quaternion.identity;
     }
 
     private void OnDestroy()
@@ -450,7 +450,7 @@ public class BatmanAttackComponent : CombatActor
                 break;
             case ECombatState.ECS_EndCombat:
                 {
-                    MeshGameObject.transform.rotation = new Quaternion(0, 0, 0, 0);
+                    MeshGameObject.transform.rotation = Quaternion.identity;
                     EndAttack();
                     SetCanAttack(false);
                     bAttackableState = false;

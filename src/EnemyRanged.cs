@@ -127,6 +127,10 @@ public class EnemyRanged : CombatActor
 	{
 		if (InNewState != CurrentState || bForceRestart){
 
+			// Firing may stop in the strobe's clear phase; the beam is shown again.
+			if (CurrentState == EEnemyStateRanged.EESR_Firing){
+				UpdateStrobeState(true);
+			}
 			CurrentState = InNewState;
 			StopAllCoroutines();
 			switch(InNewState)
