@@ -64,6 +64,11 @@ public class QTEManager
         CurrentQTESequence.ClearOutOtherEvents();
       }
     }
+    else
+    {
+      // With nothing running the forced end is done at once.
+      bSequencesHaveBeenForcefullyFinished = true;
+    }
   }
 
   public void StartNextQTESequence()

@@ -273,7 +273,7 @@ public class CombatTests
                 }
 
                 // A forced change, as a dying enemy makes it, waits for the QTE to break; a break that
-                // ends the current QTE at once is over at once.
+                // ends the current QTE at once, or finds none running, is over at once.
                 Fight.Until("[qte] BatmanQTE waggle", 20f, true);
                 manager.SetCombatState(ECombatState.ECS_Combat, true);
                 Assert.True(manager.IsPlayerQTE());
@@ -283,6 +283,7 @@ public class CombatTests
                 Fight.Until("[qte] BatmanQTE waggle", 20f, true);
                 Assert.False(manager.ForceBreakQTE(ECombatState.ECS_Combat, true).MoveNext());
                 Assert.True(manager.InNormalCombat());
+                Assert.False(manager.ForceBreakQTE(ECombatState.ECS_Combat, false).MoveNext());
 
                 // With no strike QTEs to make, an earned QTE ends at once.
                 batman.NumOfQTEsPerDefenseMin = 0;
