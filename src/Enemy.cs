@@ -144,8 +144,8 @@ public class Enemy : CombatActor {
 
     private void SuscribeStateMachineEvents()
     {
-        // The lookup table is filled once; later calls only add the animator behaviour hooks. Each
-        // call adds them again, so repeated StartCombat calls stack the same callbacks.
+        // The lookup table is filled once; later calls only add the animator behaviour hooks,
+        // removed first so repeated StartCombat calls do not stack the same callbacks.
         if (StateMachineBehaviorData.Count == 0)
         {
             StateMachineBehaviorData.Add(StateMachineType.SMT_Attack, new StateMachineData(null, OnAttackEnded));
@@ -159,6 +159,8 @@ public class Enemy : CombatActor {
         {
             // Every BaseStateMachineBehavior on the animator must have its BehaviorType in the
             // table, or the dictionary lookup throws.
+            CurrentState.OnStateMachinedEnteredEvent -= StateMachineBehaviorData[CurrentState.BehaviorType].EnteredDelegate;
+            CurrentState.OnStateMachinedExitedEvent -= StateMachineBehaviorData[CurrentState.BehaviorType].ExitededDelegate;
             CurrentState.OnStateMachinedEnteredEvent += StateMachineBehaviorData[CurrentState.BehaviorType].EnteredDelegate;
             CurrentState.OnStateMachinedExitedEvent += StateMachineBehaviorData[CurrentState.BehaviorType].ExitededDelegate;
         }
@@ -214,8 +216,10 @@ public class Enemy : CombatActor {
         // Stops pending search, lost-hero or hit-react coroutines so they cannot turn movement or
         // sight back on mid-fight.
         StopAllCoroutines();
-        // The patrol death handler is swapped for the combat one so a death is handled only once.
+        // The patrol death handler is swapped for the combat one so a death is handled only once,
+        // also when a second StartCombat hands the same one again.
         Health.OnActorDied -= NonCombatDeath;
+        Health.OnActorDied -= InDeathDelegate;
         Health.OnActorDied += InDeathDelegate;
         ClearOnAttacked();
         OnAttacked += InAttackDelegate;
@@ -308,8 +312,12 @@ public class Enemy : CombatActor {
     private IEnumerator HitReactMoveStop(HitDirection InDirection)
     {
         // The agent is held still for 1.5 seconds during the hit react, then gets its earlier
-        // speed back.
+        // speed back. A hit while an earlier one holds it leaves the restore to that one.
         float PrevSpeed = gameObject.GetComponent<NavMeshAgent>().speed;
+        if (PrevSpeed == 0.0f)
+        {
+            yield break;
+        }
         gameObject.GetComponent<NavMeshAgent>().speed = 0.0f;
         yield return new WaitForSeconds(1.5f);
         gameObject.GetComponent<NavMeshAgent>().speed = PrevSpeed;
@@ -318,7 +326,10 @@ public class Enemy : CombatActor {
     public void NonCombatDeath(EDmgType DmgType)
     {
         gameObject.GetComponent<NavMeshAgent>().speed = 0.0f;
-        gameObject.GetComponent<GrappleEnemy>().enabled = false;
+        if (Grappleable)
+        {
+            GrappleComponent.enabled = false;
+        }
         MoveComp.enabled = false;
         PathComponent.enabled = false;
         // Dies after 4 seconds; the knockout animation is triggered by the flags set below.

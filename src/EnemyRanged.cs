@@ -127,6 +127,10 @@ public class EnemyRanged : CombatActor
 	{
 		if (InNewState != CurrentState || bForceRestart){
 
+			// Firing may stop in the strobe's clear phase; the beam is shown again.
+			if (CurrentState == EEnemyStateRanged.EESR_Firing){
+				UpdateStrobeState(true);
+			}
 			CurrentState = InNewState;
 			StopAllCoroutines();
 			switch(InNewState)
@@ -167,7 +171,7 @@ public class EnemyRanged : CombatActor
 
 	public void EnemySawBatman(GameObject SeenObject)
 	{
-		if (CurrentState == EEnemyStateRanged.EESR_Searching){
+		if (CurrentState == EEnemyStateRanged.EESR_Searching && !Health.bIsDead){
 			StartTargeting();
 		}
 	}
@@ -443,18 +447,19 @@ public class EnemyRanged : CombatActor
 
 	public void OnTriggerEnter(Collider InCollider)
 	{
-		if (CurrentState == EEnemyStateRanged.EESR_Idle && IsBatman(InCollider))
+		if (CurrentState == EEnemyStateRanged.EESR_Idle && !Health.bIsDead && IsBatman(InCollider))
 		{
 			SetCurrentState(EEnemyStateRanged.EESR_Searching);
 		}
 	}
 
 	/// <summary>
-	/// The hero leaving the trigger from any state returns the sniper to Idle and hides the laser.
+	/// The hero leaving the trigger from any state returns a living sniper to Idle and hides the
+	/// laser.
 	/// </summary>
 	public void OnTriggerExit(Collider InCollider)
 	{
-		if (CurrentState != EEnemyStateRanged.EESR_Idle && IsBatman(InCollider))
+		if (CurrentState != EEnemyStateRanged.EESR_Idle && !Health.bIsDead && IsBatman(InCollider))
 		{
 			SetCurrentState(EEnemyStateRanged.EESR_Idle);
 		}

@@ -30,6 +30,14 @@ public class CombatTests
                 Host.Start();
                 Random.InitState(3);
                 Play.Input(Play.ToLevel);
+                // Batman has been in the warehouse and out again, and a yard volume overlaps the
+                // warehouse's west side: in both, he fights on the nearer spot, the warehouse's.
+                CombatVolume warehouse = GameObject.Find("WarehouseFight").GetComponent<CombatVolume>();
+                Singleton<CombatManager>.Instance.AddCombatLocation(warehouse);
+                Singleton<CombatManager>.Instance.RemoveCombatLocation(warehouse);
+                GameObject yard = Editor.Object("Yard", (Transform)null, new Vector3(11f, 1f, -17.5f));
+                Editor.Box(yard, new Vector3(10f, 2f, 5f)).isTrigger = true;
+                yard.AddComponent<CombatVolume>().VolumeData.BatmanTransform = Editor.Object("YardSpot", yard, new Vector3(-3f, -1f, 0.5f)).transform;
                 Play.Input(ToWarehouse);
                 // Batman at the volume's spot, the thugs on theirs 2 m from him.
                 Vector3 spot = Singleton<BatmanController>.Instance.GetThirdPersonBatman().transform.position;
@@ -86,7 +94,18 @@ public class CombatTests
                 Host.Start();
                 Play.Input(Play.ToLevel);
                 Enemy patrol = GameObject.Find("PatrolThug(Clone)").GetComponent<Enemy>();
-                Host.Input("wait 6");
+                // The turn at the north node ends facing back south, before he walks on.
+                float turned = 0f;
+                for (int step = 0; step < 120; step++)
+                {
+                    bool turning = patrol.GetComponent<Animator>().GetBool("IsRotating");
+                    Host.Input("wait 0.05");
+                    if (turning && !patrol.GetComponent<Animator>().GetBool("IsRotating"))
+                    {
+                        turned = patrol.transform.forward.z;
+                    }
+                }
+                Assert.True(turned < -0.99f);
                 Play.InOrder("[anim] PatrolThug(Clone) Patrol", "[anim] PatrolThug(Clone) Idle", "[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Patrol");
                 Assert.True(patrol.transform.position.z < 18f && patrol.transform.forward.z < -0.9f);
 
@@ -96,12 +115,62 @@ public class CombatTests
                 Assert.True(guard.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Search"));
                 Assert.True(guard.transform.position.x > -13f && guard.transform.position.y == 0f);
 
-                // In first person, as his body is what the thug sees and touches.
+                // In first person, as his body is what the thug sees and touches; two batarangs
+                // in a row only hold the chase up.
                 Play.Input(ToPatrol + "\nchoose secondary");
+                for (int wait = 0; wait < 100 && !patrol.IsEnemyChasingBatman(); wait++)
+                {
+                    Host.Input("wait 0.1");
+                }
+                patrol.OnRangedHit(HitDirection.front, null);
+                Host.Input("wait 0.5");
+                patrol.OnRangedHit(HitDirection.front, null);
                 Host.Input("wait 20");
                 Play.InOrder("[anim] PatrolThug(Clone) Turn", "[anim] PatrolThug(Clone) Chase", "[camera] on BattleCamera");
                 Assert.True(patrol.InCombat());
                 Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void AThugShownOnlyAfterItsSpawnPatrolsOnceAndOneOnAOnePointPathStaysThere()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Host.Start();
+                Play.Input(Play.ToLevel);
+                EnemySpawnComponent spawn = GameObject.Find("PatrolThugSpawn").GetComponent<EnemySpawnComponent>();
+                // Hidden, as the enemy manager hides idle enemies, before its first frame.
+                CombatActor late = spawn.SpawnAI();
+                late.gameObject.SetActive(false);
+                Host.Input("wait 0.5");
+                late.gameObject.SetActive(true);
+                Host.Input("wait 1.5");
+                Assert.True(late.transform.position.z > 10.5f);
+
+                PatrolPath post = new GameObject("Post").AddComponent<PatrolPath>();
+                post.BiDirectionalPath = true;
+                post.PatrolPoints.Add(GameObject.Find("PatrolNode").GetComponent<PatrolNode>());
+                spawn.Path = post;
+                CombatActor guard = spawn.SpawnAI();
+                Host.Input("wait 8");
+                Assert.InRange(Vector3.Distance(guard.transform.position, post.PatrolPoints[0].transform.position), 0f, 0.5f);
+                Assert.Empty(Engine.Errors);
+            });
+        }
+    }
+
+    [Fact]
+    public void ACombatRowWithNoEnemyLeftGivesNone()
+    {
+        using (TestWorld world = new TestWorld())
+        {
+            world.Run(() =>
+            {
+                Assert.Null(new CombatRow(3, EEnemyStateCombat.EESC_Patrol).FindRandomEnemy());
             });
         }
     }
@@ -202,6 +271,24 @@ public class CombatTests
                     Assert.False(forcedBreak.MoveNext());
                     Assert.True(manager.InNormalCombat());
                 }
+
+                // A forced change, as a dying enemy makes it, waits for the QTE to break; a break that
+                // ends the current QTE at once, or finds none running, is over at once.
+                Fight.Until("[qte] BatmanQTE waggle", 20f, true);
+                manager.SetCombatState(ECombatState.ECS_Combat, true);
+                Assert.True(manager.IsPlayerQTE());
+                Fight.Until("[qte] BatmanQTE success", 5f, true);
+                Host.Input("wait 1");
+                Assert.True(manager.InNormalCombat());
+                Fight.Until("[qte] BatmanQTE waggle", 20f, true);
+                Assert.False(manager.ForceBreakQTE(ECombatState.ECS_Combat, true).MoveNext());
+                Assert.True(manager.InNormalCombat());
+                Assert.False(manager.ForceBreakQTE(ECombatState.ECS_Combat, false).MoveNext());
+
+                // With no strike QTEs to make, an earned QTE ends at once.
+                batman.NumOfQTEsPerDefenseMin = 0;
+                batman.NumOfQTEsPerDefenseMax = 0;
+                Play.Input("choose secondary\nchoose secondary\nchoose secondary\nwait 1");
                 Assert.Empty(Engine.Errors);
             });
         }
