@@ -58,7 +58,7 @@ public class GrapnelGun : MonoBehaviour {
 		}
     }
 
-	IEnumerator LerpGunToPosition(Vector3 To, Vector3 From, float Duration)
+	IEnumerator LerpGunToPosition(Vector3 From, Vector3 To, float Duration)
 	{
 		float TimeElapsed = 0f;
 
@@ -67,7 +67,7 @@ public class GrapnelGun : MonoBehaviour {
 			TimeElapsed += Time.deltaTime;
 			float PercentComplete = TimeElapsed/ Duration;
 			
-			transform.localPosition = Vector3.Lerp(To, From, PercentComplete);
+			transform.localPosition = Vector3.Lerp(From, To, PercentComplete);
 			yield return null;
 		}
 	}
