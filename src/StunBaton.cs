@@ -42,7 +42,7 @@ public class StunBaton : MonoBehaviour
     private float currentCharge = 1.0f;
 
     private float timer;
-    private float timerFlag;
+    private float timerStartTime;
 
     /// <summary>
     /// Never assigned, so it stays 0; the baton dies at or below zero charge.
@@ -111,7 +111,7 @@ public class StunBaton : MonoBehaviour
         // Activation needs at least low charge; RechargingDeadLow and the live states refuse it.
         if (batonState == BatonState.FullyCharged || batonState == BatonState.RechargingHigh || batonState == BatonState.RechargingLow)
         {
-            timerFlag = Time.time;
+            timerStartTime = Time.time;
             TransitionState(BatonState.Activating);
         }
         else
@@ -126,7 +126,7 @@ public class StunBaton : MonoBehaviour
 
         if (batonState == BatonState.LiveHigh || batonState == BatonState.LiveLow || batonState == BatonState.LiveDeadLow)
         {
-            timerFlag = Time.time;
+            timerStartTime = Time.time;
             TransitionState(BatonState.Disengaging);
         }
         else if (batonState == BatonState.Activating)
@@ -185,7 +185,7 @@ public class StunBaton : MonoBehaviour
         {
             SetHitCollider(false);
             // Starts the death wait timed in Update.
-            timerFlag = Time.time;
+            timerStartTime = Time.time;
             Died();
         }
         else
@@ -203,14 +203,14 @@ public class StunBaton : MonoBehaviour
         switch (batonState)
         {
             case BatonState.Activating:
-                timer = Time.time - timerFlag;
+                timer = Time.time - timerStartTime;
                 if (timer >= activatingTimer)
                 {
                     SetNewActiveState();
                 }
                 break;
             case BatonState.Disengaging:
-                timer = Time.time - timerFlag;
+                timer = Time.time - timerStartTime;
                 if (timer >= disengagingTimer)
                 {
                     SetNewChargingState();
@@ -274,7 +274,7 @@ public class StunBaton : MonoBehaviour
                 }
                 break;
             case BatonState.Dead:
-                timer = Time.time - timerFlag;
+                timer = Time.time - timerStartTime;
                 if (timer >= DeadWaitTimer)
                 {
                     SetNewChargingState();
@@ -345,7 +345,7 @@ public class StunBaton : MonoBehaviour
         // wait.
         if (batonState != BatonState.Dead)
         {
-            timerFlag = Time.time;
+            timerStartTime = Time.time;
         }
     }
 
