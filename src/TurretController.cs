@@ -212,8 +212,7 @@ public class TurretController : SlotReceiver {
 	}
 
 	float GetAngleRelativeToView(){
-		float angle = Vector3.Angle(Singleton<GameController>.Instance.GetVisualHeadingHorizontal(), Singleton<GameController>.Instance.GetControllerHeadingHorizontal());
-		return angle;
+		return Vector3.Angle(Singleton<GameController>.Instance.GetVisualHeadingHorizontal(), Singleton<GameController>.Instance.GetControllerHeadingHorizontal());
 	}
 
 	Vector3 GetTurretToHeadingHorizontal(){
@@ -277,8 +276,7 @@ public class TurretController : SlotReceiver {
 
 	bool CheckForEnemy(RaycastHit hit){
 		Enemy enemy = hit.collider.gameObject.GetComponent<Enemy>();
-		bool isEnemy = enemy != null? true : false;
-		return isEnemy;
+		return enemy != null;
 	}
 
 
