@@ -292,10 +292,10 @@ public class TurretController : SlotReceiver {
 
 	Vector3 GetFiringHeading(){
 		//projectile angle!
-		float x = Vector3.Distance(barrelHeading.position, turretRotationVertical.position);
-		// Lift is upAdjust * x^upExponent / 20; with 3 and 1.3 at 10 units, x^1.3 is about 19.95,
-		// so the aim rises about 3 units.
-		return barrelHeading.position + new Vector3(0, upAdjust * (Mathf.Pow(x, upExponent) / 20f), 0);
+		float distance = Vector3.Distance(barrelHeading.position, turretRotationVertical.position);
+		// Lift is upAdjust * distance^upExponent / 20; with 3 and 1.3 at 10 units, 10^1.3 is about
+		// 19.95, so the aim rises about 3 units.
+		return barrelHeading.position + new Vector3(0, upAdjust * (Mathf.Pow(distance, upExponent) / 20f), 0);
 	}
 
 	public float upAdjust = 3f;
