@@ -146,8 +146,8 @@ public class BatonSlot : MonoBehaviour
         // Only one baton is spawned per slot, at the slot's own position and rotation.
         if (stunBaton == null)
         {
-            GameObject st = Instantiate(StunBatonPrefab, transform.position, transform.rotation) as GameObject;
-            stunBaton = st.GetComponent<StunBaton>();
+            GameObject batonObject = Instantiate(StunBatonPrefab, transform.position, transform.rotation) as GameObject;
+            stunBaton = batonObject.GetComponent<StunBaton>();
 
             // The prefab must carry a StunBaton component, or every later slot and unslot only
             // logs an error.
