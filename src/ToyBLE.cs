@@ -563,7 +563,7 @@ public class ToyBLE : Singleton<ToyBLE>
             busy_timeout = 1.0f;
             // A scan must run for scan_timeout before any connect. The scan callback cuts it to
             // zero when the last used device shows up.
-            scan_timeout = 2.0f; // flag that at least one scan is needed before connectiong to aanything.
+            scan_timeout = SCAN_TIMEOUT; // flag that at least one scan is needed before connectiong to aanything.
             var WantedDevicesString = CreateWantedDevicesString();
             BLEdata.bluetoothDeviceScript = BluetoothLEHardwareInterface.Initialize(true, false, BleInitializeAction, BleInitializeErrorAction, WantedDevicesString, BleBluetoothStatusChangedAction);
             GameObject.DontDestroyOnLoad(BLEdata.bluetoothDeviceScript);
@@ -1374,8 +1374,7 @@ public class ToyBLE : Singleton<ToyBLE>
         byte MagStatus = GetLastCharacteristicsByte(18);
 
 
-        // 0x10 and 0x20 match FLAG_MAGS_DEAD and FLAG_MAG_BMM_BAD.
-        return (MagStatus & (byte)0x10) != 0 || (MagStatus & (byte)0x20) != 0;
+        return (MagStatus & FLAG_MAGS_DEAD) != 0 || (MagStatus & FLAG_MAG_BMM_BAD) != 0;
     }
 
     public bool IsSchema6()
