@@ -784,16 +784,16 @@ public class ToyBLE : Singleton<ToyBLE>
             }
         }
     }
-    public void BleSentDataAction(string _str)
+    public void BleSentDataAction(string characteristic)
     {
         nSentCmd++;
         busy_timeout = 0.1f;
         BluetoothLEHardwareInterface.Log("BLE cmd written.");
     }
 
-    public void BleSubscribeNotificationAction(string _str)
+    public void BleSubscribeNotificationAction(string characteristic)
     {
-        BluetoothLEHardwareInterface.Log("BleSubscribeNotificationAction " + _str);
+        BluetoothLEHardwareInterface.Log("BleSubscribeNotificationAction " + characteristic);
     }
 
     public void BleBluetoothStatusChangedAction(BLE_STATE ID)
@@ -810,7 +810,7 @@ public class ToyBLE : Singleton<ToyBLE>
         }
     }
 
-    public void BleSubscribeDataAction(string xx, byte[] _bledata)
+    public void BleSubscribeDataAction(string characteristic, byte[] data)
     {
         // Any packet resets the resubscribe timer and ends the busy wait, so processing goes on as
         // soon as data flows.
@@ -818,11 +818,11 @@ public class ToyBLE : Singleton<ToyBLE>
         ble_data_received = true;
         busy_timeout = 0.0f;
 
-        // _bledata is transient, always copy.
-        uint sz = Math.Min((uint)_bledata.Length, CHARACTERISTICS_BUFFER_SIZE);
+        // data is transient, always copy.
+        uint sz = Math.Min((uint)data.Length, CHARACTERISTICS_BUFFER_SIZE);
         for (uint i = 0; i < sz; ++i)
         {
-            last_ble_characteristics[i] = _bledata[i];
+            last_ble_characteristics[i] = data[i];
         }
 
         last_ble_characteristics_sz = (byte)sz;
@@ -843,7 +843,7 @@ public class ToyBLE : Singleton<ToyBLE>
         }
     }
 
-    public void BleConnectAction(int idnum, string _str)
+    public void BleConnectAction(int idnum, string uuid)
     {
 
         is_connected = true;
@@ -851,19 +851,19 @@ public class ToyBLE : Singleton<ToyBLE>
         busy_timeout = 1.5f;
         // The device name comes from the scan list. If the device is not listed, its UUID is
         // stored as the name, and that UUID is then saved as the last device.
-        BluetoothInfo info = BLEdata.bluetoothDeviceScript.DiscoveredDeviceList.Find(delegate (BluetoothInfo info_) { return info_.uuid == _str; });
+        BluetoothInfo info = BLEdata.bluetoothDeviceScript.DiscoveredDeviceList.Find(delegate (BluetoothInfo info_) { return info_.uuid == uuid; });
         if (info != null)
         {
             connected_name = info.name;
         }
         else
         {
-            connected_name = _str;
+            connected_name = uuid;
         }
 
         last_ble_device_name = connected_name;
-        connected_UUID = _str;
-        BluetoothLEHardwareInterface.Log("BLE connected to " + _str);
+        connected_UUID = uuid;
+        BluetoothLEHardwareInterface.Log("BLE connected to " + uuid);
         // Saved so TryReconnect can favour this device on the next scan.
         PlayerPrefs.SetString(lastDeviceKey, last_ble_device_name);
 
@@ -899,7 +899,7 @@ public class ToyBLE : Singleton<ToyBLE>
     public delegate void OnControllerBatteryIsDyingDelegate();
     public OnControllerBatteryIsDyingDelegate OnControllerBatteryIsDying;
 
-    public void BleDisconnectAction(int idnum, string _str)
+    public void BleDisconnectAction(int idnum, string uuid)
     {
         is_connected = false;
         isSubscribed = false;
@@ -912,7 +912,7 @@ public class ToyBLE : Singleton<ToyBLE>
             OnControllerDisconnected();
         }
         // Dropped from the scan list so the Update scan loop does not pick the stale entry again.
-        RemoveDeviceFromDiscoveredList(_str);
+        RemoveDeviceFromDiscoveredList(uuid);
     }
 
     public void BleInitializeAction()
@@ -922,28 +922,27 @@ public class ToyBLE : Singleton<ToyBLE>
         busy_timeout = 1.0f;
     }
 
-    public void BleInitializeErrorAction(string _str)
+    public void BleInitializeErrorAction(string error)
     {
         busy_timeout = 0.0f;
-        errmsg = "Initialisation Failure:" + _str;
+        errmsg = "Initialisation Failure:" + error;
     }
 
-    public void BleScanForPeripheralsWithServicesAction(int idnum, string _str_a, string _str_b, string _str_c)
+    public void BleScanForPeripheralsWithServicesAction(int idnum, string uuid, string deviceName, string rssi)
     {
         is_scanning = true;
         busy_timeout = 0.0f;
         scan_timeout = SCAN_TIMEOUT;
 
-        // _str_b is the advertised name; when it matches the last device, the connect step runs at
-        // once.
-        if (last_ble_device_name == _str_b)
+        // When the advertised name matches the last device, the connect step runs at once.
+        if (last_ble_device_name == deviceName)
         {
             scan_timeout = 0.0f; // don't wait to scan to find the device we previously connected to, act immediately 
-            BluetoothLEHardwareInterface.Log("BLE scan: " + _str_a + "," + _str_b + " = Previous Device");
+            BluetoothLEHardwareInterface.Log("BLE scan: " + uuid + "," + deviceName + " = Previous Device");
         }
         else
         {
-            BluetoothLEHardwareInterface.Log("BLE scan: " + _str_a + "," + _str_b);
+            BluetoothLEHardwareInterface.Log("BLE scan: " + uuid + "," + deviceName);
         }
     }
 
