@@ -274,10 +274,7 @@ public class ControlSaber : Singleton<ControlSaber>
             // Rotation since last frame; its x and z parts are passed as the waggle strengths.
             Quaternion delta = Quaternion.Inverse(PrevGyroRotation) * GyroRotation;
 
-            float accelZ = delta.z;
-            float accelX = delta.x;
-
-            InputEvents.FireWaggle(accelZ, accelX);
+            InputEvents.FireWaggle(delta.z, delta.x);
 
 			bCanDetectedWaggle = false;
 
