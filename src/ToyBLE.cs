@@ -1315,21 +1315,19 @@ public class ToyBLE : Singleton<ToyBLE>
     public void CheckCalibration()
     {
 
-        // The local name ShouldCalibrate hides the delegate field, so the field is reached through
-        // this.ShouldCalibrate.
-        bool ShouldCalibrate = (!IsMagnetometerCalibrated() || IsMagnetometerSaturated());
+        bool CalibrationNeeded = (!IsMagnetometerCalibrated() || IsMagnetometerSaturated());
 
         // Once true, the recommendation and the sent flag stay set until CalibrationComplete
         // clears them, so listeners are told once per cycle.
-        CalibrationRecommended = CalibrationRecommended || ShouldCalibrate;
+        CalibrationRecommended = CalibrationRecommended || CalibrationNeeded;
 
-        if (ShouldCalibrate && ShouldCalibrateSent == false)
+        if (CalibrationNeeded && ShouldCalibrateSent == false)
         {
             ShouldCalibrateSent = true;
 
-            if (this.ShouldCalibrate != null)
+            if (ShouldCalibrate != null)
             {
-                this.ShouldCalibrate();
+                ShouldCalibrate();
             }
         }
     }
