@@ -91,7 +91,7 @@ public class OTAPlugin : MonoBehaviour, IOTAPlugin
 
     public bool CheckFirmwareVersion(string bleIDfDdevice)
     {
-        return otaPlugin.Call<bool>("CheckFirmwareVersion", bleIDfDdevice); ;
+        return otaPlugin.Call<bool>("CheckFirmwareVersion", bleIDfDdevice);
     }
 
     public bool UpdateFirmware(string bleIDfDdevice, string firmwareFile, int id = 0)
