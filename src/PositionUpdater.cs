@@ -92,20 +92,20 @@ public class PositionUpdater : MonoBehaviour
     //Taken from unity forums that use the slerp method
     private Quaternion AverageQuaternions(Queue Rotations)
     {
-        Quaternion[] arr = new Quaternion[Rotations.Count];
-        Rotations.CopyTo(arr, 0);
-        int index = Rotations.Count;
-        while (index > 1)
+        Quaternion[] Samples = new Quaternion[Rotations.Count];
+        Rotations.CopyTo(Samples, 0);
+        int Remaining = Rotations.Count;
+        while (Remaining > 1)
         {
-            index = index - 1;
-            int index2 = 0;
-            while (index2 < index)
+            Remaining = Remaining - 1;
+            int i = 0;
+            while (i < Remaining)
             {
-                arr[index2] = Quaternion.Slerp(arr[index2], arr[index2 + 1], 0.5f);
-                index2++;
+                Samples[i] = Quaternion.Slerp(Samples[i], Samples[i + 1], 0.5f);
+                i++;
             }
         }
-        return arr[0];
+        return Samples[0];
     }
 
     /// <summary>
