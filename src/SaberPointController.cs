@@ -58,9 +58,9 @@ public class SaberPointController : MonoBehaviour {
   /// <summary>
   /// Both bounds are exclusive.
   /// </summary>
-  private bool IsBetween(float f0, float min, float max)
+  private bool IsBetween(float value, float min, float max)
   {
-    if (f0 > min && f0 < max) {
+    if (value > min && value < max) {
       return true;
     } else {
       return false;
