@@ -25,7 +25,7 @@ public class BatteryDisplay : MonoBehaviour
 	void OnEnable()
 	{
 		// Skips the status check when no SpriteRenderer was found.
-		if ((bool)SpriteRenderer)
+		if (SpriteRenderer)
 		{
 			// Only a critically low battery keeps the indicator visible; every other status
 			// deactivates it.
