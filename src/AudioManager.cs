@@ -39,16 +39,14 @@ public class AudioManager : Singleton<AudioManager>
         return PlaylistController.Instances[0];
     }
 
-    public static PlaySoundResult PlaySound(string str, Transform transform)
+    public static PlaySoundResult PlaySound(string soundName, Transform transform)
     {
-        PlaySoundResult result = MasterAudio.PlaySound3DAtTransform(str, transform);
-        return result;
+        return MasterAudio.PlaySound3DAtTransform(soundName, transform);
     }
 
-    public static PlaySoundResult PlaySound(string str, Transform transform, float vol)
+    public static PlaySoundResult PlaySound(string soundName, Transform transform, float vol)
     {
-        PlaySoundResult result = MasterAudio.PlaySound3DAtTransform(str, transform, vol);
-        return result;
+        return MasterAudio.PlaySound3DAtTransform(soundName, transform, vol);
     }
 
     // For configuring specific level audio ahead of time
@@ -80,23 +78,23 @@ public class AudioManager : Singleton<AudioManager>
         SetPlaylistForState(GameState.GS_GameOver, DeathPlaylist);
     }
 
-    public static void StopSound(string str)
+    public static void StopSound(string soundName)
     {
-        MasterAudio.StopAllOfSound(str);
+        MasterAudio.StopAllOfSound(soundName);
     }
 
-    public void WaitThenStopSound(string str, float waitTime)
+    public void WaitThenStopSound(string soundName, float waitTime)
     {
         // The wait runs on this instance, so disabling or destroying the AudioManager cancels the
         // pending stop.
-        StartCoroutine(WaitThenStopSoundCoroutine(str, waitTime));
+        StartCoroutine(WaitThenStopSoundCoroutine(soundName, waitTime));
     }
 
-    static IEnumerator WaitThenStopSoundCoroutine(string str, float waitTime)
+    static IEnumerator WaitThenStopSoundCoroutine(string soundName, float waitTime)
     {
         yield return new WaitForSeconds(waitTime);
         // Stops every playing instance of this sound name, not one particular voice.
-        MasterAudio.StopAllOfSound(str);
+        MasterAudio.StopAllOfSound(soundName);
     }
 
     public static IEnumerator ChangePitchOverTimeCoroutine(PlaySoundResult playSoundResult, float fromPitch, float toPitch, float time)
