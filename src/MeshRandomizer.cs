@@ -12,7 +12,7 @@ public	class MeshRandomizer : MonoBehaviour
 			int RandomMesh = Random.Range(0,Meshes.MeshPrefabs.Count);
 			// Parenting with worldPositionStays false keeps the prefab's local pose; Rebind then
 			// lets the Animator bind to the new mesh's bones.
-			ActiveMesh = Instantiate(Meshes.MeshPrefabs[RandomMesh], transform, false) as GameObject;
+			ActiveMesh = Instantiate(Meshes.MeshPrefabs[RandomMesh], transform, false);
 
 			Animator AnimComponent = GetComponent<Animator>();
 			if(AnimComponent != null)

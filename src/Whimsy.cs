@@ -93,7 +93,7 @@ public class WhimsyParameters
 				position = InGameObject.transform.position;
 				rotation = InGameObject.transform.rotation;
 			}
-			GameObject go = MonoBehaviour.Instantiate(SpawnObject, position, rotation) as GameObject;
+			GameObject go = MonoBehaviour.Instantiate(SpawnObject, position, rotation);
 			
 			//Setting parents
 			if(SpawnObjectParent != null)
