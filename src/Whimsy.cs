@@ -226,7 +226,7 @@ public class Whimsy : MonoBehaviour
 	/// Only the first matching entry that passes its chance roll fires. Its cooldown then blocks
 	/// every event on this component. An empty name matches any entry.
 	/// </summary>
-	public void TriggerWhimsy(WhimsyEventType WhimsyEventType, string WhimsyName = "")
+	public void TriggerWhimsy(WhimsyEventType InEventType, string WhimsyName = "")
 	{
 		if(!CanWhimsy())
 		{	
@@ -235,7 +235,7 @@ public class Whimsy : MonoBehaviour
 		
 		foreach(WhimsyParameters param in WhimsyParams)
 		{
-			if(param.WhimsyEvent == WhimsyEventType)
+			if(param.WhimsyEvent == InEventType)
 			{
 				if(WhimsyName == string.Empty || param.WhimsyName == WhimsyName)
 				{				
