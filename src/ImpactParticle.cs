@@ -22,20 +22,20 @@ public class ImpactParticle : MonoBehaviour
         {
             if (Other.IsEnemy())
             {
-                Color Color = EnemyHitParticleColor;
-                GetComponent<SpriteRenderer>().color = new Color(Color.r, Color.g, Color.b);
+                Color HitColor = EnemyHitParticleColor;
+                GetComponent<SpriteRenderer>().color = new Color(HitColor.r, HitColor.g, HitColor.b);
                 return;
             }
             else 
             {
-                Color Color = InteractableHitParticleColor;
-                GetComponent<SpriteRenderer>().color = new Color(Color.r, Color.g, Color.b);           
+                Color HitColor = InteractableHitParticleColor;
+                GetComponent<SpriteRenderer>().color = new Color(HitColor.r, HitColor.g, HitColor.b);           
             }
         }
         else
         {
-            Color Color = NeutralHitParticleColor;
-            GetComponent<SpriteRenderer>().color = new Color(Color.r, Color.g, Color.b);
+            Color HitColor = NeutralHitParticleColor;
+            GetComponent<SpriteRenderer>().color = new Color(HitColor.r, HitColor.g, HitColor.b);
         }
     }
 }
