@@ -188,7 +188,7 @@ public struct LABColor {
    
    public static bool operator !=(LABColor item1, LABColor item2)
    {
-      return (item1.l != item2.l || item1.a != item2.a || !(item1.b == item2.b));
+      return (item1.l != item2.l || item1.a != item2.a || item1.b != item2.b);
    }
  
 }
