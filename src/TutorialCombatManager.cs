@@ -191,11 +191,11 @@ public class TutorialCombatManager : CombatManager
 
     void StartCounterEnemies()
     {       
-        for (int a = 0; a < NewCombatEnemies.Count; ++a)
+        for (int i = 0; i < NewCombatEnemies.Count; ++i)
         {
-            NewCombatEnemies[a].enabled = true;
-            NewCombatEnemies[a].gameObject.SetActive(true);
-            NewCombatEnemies[a].StartCombat(BatmanAC, false, StartCounterQTE, EnemyDied);
+            NewCombatEnemies[i].enabled = true;
+            NewCombatEnemies[i].gameObject.SetActive(true);
+            NewCombatEnemies[i].StartCombat(BatmanAC, false, StartCounterQTE, EnemyDied);
         }
     }
 
@@ -222,12 +222,12 @@ public class TutorialCombatManager : CombatManager
 
     void StartOffseniveTutorialQTE(bool force = false)
     {
-        QTESequence QTES = new QTESequence(BatmanAC, FocusEnemyComp, BatmanAC.CharacterQTEEventPrefab, FocusEnemyComp.transform.position, BatmanAC.transform.rotation, false);
-        CombatQTEManager.AddQTESequence(QTES);
+        QTESequence OffenseQTE = new QTESequence(BatmanAC, FocusEnemyComp, BatmanAC.CharacterQTEEventPrefab, FocusEnemyComp.transform.position, BatmanAC.transform.rotation, false);
+        CombatQTEManager.AddQTESequence(OffenseQTE);
 
         // A failed prompt starts a new one, so the stage can only end on success.
-        QTES.OnQTESequencedFailed += StartOffseniveTutorialQTE;
-        QTES.OnQTESequencedSucceded += OffensiveQTESucceded;
+        OffenseQTE.OnQTESequencedFailed += StartOffseniveTutorialQTE;
+        OffenseQTE.OnQTESequencedSucceded += OffensiveQTESucceded;
     }
 
     void StartDefensiveQTE(bool bForcedQTE = true)
