@@ -46,15 +46,15 @@ public class AudioSnapshotManager : MonoBehaviour
     /// Produces snapshot and weight arrays that share the same index order, as
     /// TransitionToSnapshots expects.
     /// </summary>
-    void FormatSnapshotProfile(SnapshotTransitionProfile[] Profiles, out AudioMixerSnapshot[] FormattedProfiles, out float[] FormattedWeights)
+    void FormatSnapshotProfile(SnapshotTransitionProfile[] Profiles, out AudioMixerSnapshot[] FormattedSnapshots, out float[] FormattedWeights)
     {
-        FormattedProfiles = new AudioMixerSnapshot[Profiles.Length];
+        FormattedSnapshots = new AudioMixerSnapshot[Profiles.Length];
         FormattedWeights = new float[Profiles.Length];
 
         float SumWeights = 0;
         for (int ProfileIndex = 0; ProfileIndex < Profiles.Length; ++ProfileIndex)
         {
-            FormattedProfiles[ProfileIndex] = Profiles[ProfileIndex].Snapshot;
+            FormattedSnapshots[ProfileIndex] = Profiles[ProfileIndex].Snapshot;
             FormattedWeights[ProfileIndex] = Profiles[ProfileIndex].Weight;
 
             // Sum weights for normalization
