@@ -25,7 +25,7 @@ public class GlobalTutorialState
 		// Entry per tutorial name holding its finish count, its limit and its registered prompts.
 		TutorialLog.Log("GlobalTutorialState","Init", InTutorialName);
 		TutorialName = InTutorialName;
-		SetMaxTriggers(InLimit);
+		SetMaxFinishes(InLimit);
 	}
 
 	//called whenever a tutorial starts. at the very least sets the completion condition(it had started or not)
@@ -111,7 +111,7 @@ public class GlobalTutorialState
 
 
 	//set the maximum completions state
-	private void SetMaxTriggers(GlobalTutorialLimit InLimit)
+	private void SetMaxFinishes(GlobalTutorialLimit InLimit)
 	{
 		if (InLimit == null)
 		{
