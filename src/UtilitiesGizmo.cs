@@ -86,11 +86,11 @@ public static class UtilitiesGizmo {
             float unclampedNext = i + 1 < values.Count ? values[i + 1] : unclampedValue;
 
             // InverseLerp clamps to 0..1, so values outside min..max sit on the box edges.
-            float v = Mathf.InverseLerp(min, max, unclampedValue);
-            float n = Mathf.InverseLerp(min, max, unclampedNext);
+            float normalizedValue = Mathf.InverseLerp(min, max, unclampedValue);
+            float normalizedNext = Mathf.InverseLerp(min, max, unclampedNext);
             // Points start at the lower-left corner, location minus half the box, so they fit
             // inside the cube drawn around location.
-            GizmosImmediate.DrawLine(boundingCenter + new Vector3(i * 0.03f, v * (4.0f), 0.0f), boundingCenter + new Vector3((i + 1) * 0.03f, n * (4.0f), 0.0f), string.Empty, inOptions.Duration);
+            GizmosImmediate.DrawLine(boundingCenter + new Vector3(i * 0.03f, normalizedValue * 4.0f, 0.0f), boundingCenter + new Vector3((i + 1) * 0.03f, normalizedNext * 4.0f, 0.0f), string.Empty, inOptions.Duration);
         }
 
         GizmosImmediate.DrawWireCube(location, boundingSize, string.Empty, inOptions.Duration);
