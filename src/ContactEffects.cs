@@ -65,25 +65,25 @@ public class ContactEffects: MonoBehaviour {
 	/// <summary>
 	/// This method checks what type of collision occurs and then setups up the script for it
 	/// </summary>
-	/// <param name="c">The collider object that was hit.</param>
-    private void OnCollisionEnter(Collision c)
+	/// <param name="collision">The collider object that was hit.</param>
+    private void OnCollisionEnter(Collision collision)
     {
 		foreach(ContactSoundGroup csg in soundGroups){
 			if(csg.type == CollisionType.OnCollisionEnter){
 				var playSound = false;
 				// The other body moves: match on tag, or on a material name containing the
 				// configured material's name, since runtime physics materials may carry a suffix.
-				if(c.rigidbody!= null){
-					if(c.collider.tag == csg.incomingTag || csg.incomingTag == string.Empty){
+				if(collision.rigidbody!= null){
+					if(collision.collider.tag == csg.incomingTag || csg.incomingTag == string.Empty){
 						playSound = true;
 					}
-					else if (c.collider.material != null && csg.incomingPhysicMaterial != null && c.collider.material.name.Contains(csg.incomingPhysicMaterial.name))
+					else if (collision.collider.material != null && csg.incomingPhysicMaterial != null && collision.collider.material.name.Contains(csg.incomingPhysicMaterial.name))
 					{
 						playSound = true;
 					}
 				}
 				else if(GetComponent<Rigidbody>() != null){
-					if (c.collider.tag == csg.incomingTag || csg.incomingTag == string.Empty ||( csg.incomingPhysicMaterial != null && c.collider.material.name.Contains(csg.incomingPhysicMaterial.name))){
+					if (collision.collider.tag == csg.incomingTag || csg.incomingTag == string.Empty ||( csg.incomingPhysicMaterial != null && collision.collider.material.name.Contains(csg.incomingPhysicMaterial.name))){
 						float volumeFactor = 1;
 						if(csg.volumeOverride > 0)
 						{
@@ -92,14 +92,14 @@ public class ContactEffects: MonoBehaviour {
 						// With triggerOnce, only the first hit plays until EndDemoListener resets
 						// the flag.
 						if((!triggered && triggerOnce) || !triggerOnce){
-							AudioManager.PlaySound(csg.sound, c.transform, volumeFactor);
+							AudioManager.PlaySound(csg.sound, collision.transform, volumeFactor);
 						}
 						triggered = true;
 					}
 				}
 				if(playSound){
 					if((!triggered && triggerOnce) || !triggerOnce){
-						PlayContactSoundFromCollider(c, csg, c.transform);
+						PlayContactSoundFromCollider(collision, csg, collision.transform);
 					}
 					triggered = true;
 				}
@@ -110,12 +110,12 @@ public class ContactEffects: MonoBehaviour {
 	/// <summary>
 	/// In charge of actually playing the sound from the whole process
 	/// </summary>
-	private void PlayContactSoundFromCollider(Collision c, ContactSoundGroup csg, Transform transform)
+	private void PlayContactSoundFromCollider(Collision collision, ContactSoundGroup csg, Transform contactTransform)
     {
         // Same one-second start-up guard as the trigger path.
         if (Time.time > 1 )
         {
-            AudioManager.PlaySound(csg.sound, transform);
+            AudioManager.PlaySound(csg.sound, contactTransform);
         }
 	}
 
