@@ -46,12 +46,12 @@ public class VOManager : Singleton<VOManager>
 			// is playing.
 			if(InPriority < PlayingPriority)
 			{	
-				string VOLines = " Lines: ";
+				string LineNames = " Lines: ";
 				for(int i = 0; i < NewLines.Count; i++)
 				{
-					VOLines += NewLines[i].LineName + " ";
+					LineNames += NewLines[i].LineName + " ";
 				}
-				Debug.Log("Failed to play VO Lines, current lines are equal or higher priority." + VOLines);
+				Debug.Log("Failed to play VO Lines, current lines are equal or higher priority." + LineNames);
 				return false;
 			}
 			
