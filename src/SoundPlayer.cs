@@ -29,9 +29,9 @@ public class SoundPlayer : MonoBehaviour
         StartCoroutine(PlayRoutine());
     }
 
-    public void PlayAnimEvent(string str)
+    public void PlayAnimEvent(string soundName)
     {
-        AudioManager.PlaySound(str, transform);
+        AudioManager.PlaySound(soundName, transform);
     }
 
     IEnumerator PlayRoutine()
