@@ -179,10 +179,10 @@ public class UserFeedbackEventSystem : MonoBehaviour
         }
         else
         {
-            float DeltaTime = Time.time - LastInputRegisteredTime;
+            float TimeSinceLastInput = Time.time - LastInputRegisteredTime;
             // With InputFrequencyRequired 4, presses up to 0.25 s apart count toward the run; a
             // longer gap resets the run to zero, not one.
-            if (DeltaTime <= 1f / InputFrequencyRequired)
+            if (TimeSinceLastInput <= 1f / InputFrequencyRequired)
             {
                 ++NumValidInputsRegistered;
                 LastInputRegisteredTime = Time.time;
