@@ -93,7 +93,7 @@ public class WhimsyParameters
 				position = InGameObject.transform.position;
 				rotation = InGameObject.transform.rotation;
 			}
-			GameObject go = MonoBehaviour.Instantiate(SpawnObject, position, rotation) as GameObject;
+			GameObject go = MonoBehaviour.Instantiate(SpawnObject, position, rotation);
 			
 			//Setting parents
 			if(SpawnObjectParent != null)
@@ -226,7 +226,7 @@ public class Whimsy : MonoBehaviour
 	/// Only the first matching entry that passes its chance roll fires. Its cooldown then blocks
 	/// every event on this component. An empty name matches any entry.
 	/// </summary>
-	public void TriggerWhimsy(WhimsyEventType WhimsyEventType, string WhimsyName = "")
+	public void TriggerWhimsy(WhimsyEventType InEventType, string WhimsyName = "")
 	{
 		if(!CanWhimsy())
 		{	
@@ -235,7 +235,7 @@ public class Whimsy : MonoBehaviour
 		
 		foreach(WhimsyParameters param in WhimsyParams)
 		{
-			if(param.WhimsyEvent == WhimsyEventType)
+			if(param.WhimsyEvent == InEventType)
 			{
 				if(WhimsyName == string.Empty || param.WhimsyName == WhimsyName)
 				{				
