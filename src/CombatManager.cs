@@ -436,7 +436,7 @@ public class CombatManager : Singleton<CombatManager>
 
 				if(SpotIndex != -1)
 				{
-					NewCombatEnemies.AddUnique((Enemy)Instantiate(FocusEnemyComp.GetBattleOnlyEnemyPrefabs()[i]));
+					NewCombatEnemies.AddUnique(Instantiate(FocusEnemyComp.GetBattleOnlyEnemyPrefabs()[i]));
 					MeleeEnemyComps[SpotIndex] = NewCombatEnemies.Last();
 					NewCombatEnemies.Last().Intialize(null,null,null);
 					NewCombatEnemies.Last().transform.position = CurrentCombatVolumeData.MeleeEnemyPositions[SpotIndex];
@@ -501,12 +501,12 @@ public class CombatManager : Singleton<CombatManager>
 				if(SpotIndex != -1)
 				{
 					//create the requested combat enemies
-					Enemy Temp = (Enemy)FocusEnemyComp.GetLinkedEnemy(i);
+					Enemy LinkedEnemy = (Enemy)FocusEnemyComp.GetLinkedEnemy(i);
 
 					// Knocked out linked enemies get no slot and stay out of the fight.
-					if(!Temp.KnockedOut())
+					if(!LinkedEnemy.KnockedOut())
 					{
-						MeleeEnemyComps[SpotIndex] = Temp;
+						MeleeEnemyComps[SpotIndex] = LinkedEnemy;
 						MeleeEnemyComps[SpotIndex].transform.position = CurrentCombatVolumeData.MeleeEnemyPositions[SpotIndex];
 						
 						//have the new enemy face batman!
@@ -796,18 +796,18 @@ public class CombatManager : Singleton<CombatManager>
 	protected virtual void StartOffensiveQTE()
 	{
 
-		QTESequence Temp = new QTESequence(BatmanAC,
-		                                   FocusEnemyComp,
-		                                   BatmanAC.CharacterQTEEventPrefab,
-		                                   FocusEnemyComp.transform.position,
-		                                   BatmanAC.transform.rotation,
-		                                   false);
+		QTESequence Sequence = new QTESequence(BatmanAC,
+		                                       FocusEnemyComp,
+		                                       BatmanAC.CharacterQTEEventPrefab,
+		                                       FocusEnemyComp.transform.position,
+		                                       BatmanAC.transform.rotation,
+		                                       false);
 
 		//add it
-		CombatQTEManager.AddQTESequence(Temp);
+		CombatQTEManager.AddQTESequence(Sequence);
 
 		// A failed offensive QTE leads straight into a defence QTE.
-		Temp.OnQTESequencedFailed += StartDefenseQTE;
+		Sequence.OnQTESequencedFailed += StartDefenseQTE;
 	}
 
 	void StartDefenseQTE(bool bForcedQTE)
@@ -817,20 +817,20 @@ public class CombatManager : Singleton<CombatManager>
 			BatmanAC.animator.SetTrigger("bForceDefenseQTE");
 		}
 
-		QTESequence Temp = new QTESequence(FocusEnemyComp,
-		                                   BatmanAC,
-		                                   FocusEnemyComp.CharacterQTEEventPrefab,
-		                                   BatmanAC.transform.position,
-		                                   FocusEnemyComp.transform.rotation,
-		                                   true);
+		QTESequence Sequence = new QTESequence(FocusEnemyComp,
+		                                       BatmanAC,
+		                                       FocusEnemyComp.CharacterQTEEventPrefab,
+		                                       BatmanAC.transform.position,
+		                                       FocusEnemyComp.transform.rotation,
+		                                       true);
 
 		//add it
-		CombatQTEManager.AddQTESequence(Temp);
+		CombatQTEManager.AddQTESequence(Sequence);
 
 		BatmanController.SwitchCamera(FocusEnemyComp.BattleCamera, true);
 
-		Temp.OnQTESequencedSucceded += StartDefenseSuccessQTE;
-		Temp.OnQTESequencedFailed += FocusEnemyComp.ReduceRage;
+		Sequence.OnQTESequencedSucceded += StartDefenseSuccessQTE;
+		Sequence.OnQTESequencedFailed += FocusEnemyComp.ReduceRage;
 	}
 
 	//Enemy Based Events
@@ -889,7 +889,7 @@ public class CombatManager : Singleton<CombatManager>
 
 		BatmanController.SwitchCamera(BatmanAC.BattleCamera);
 
-		QTESequence Temp = new QTESequence(BatmanAC,
+		QTESequence Sequence = new QTESequence(BatmanAC,
 		   FocusEnemyComp,
 		   BatmanAC.DefenseSuccessQTE,
 		   FocusEnemyComp.transform.position,
@@ -898,7 +898,7 @@ public class CombatManager : Singleton<CombatManager>
 		   1);
 		
 		//add it
-		CombatQTEManager.AddQTESequence(Temp);
+		CombatQTEManager.AddQTESequence(Sequence);
 	}
 
 	IEnumerator DetermineNextCombatTarget()
