@@ -329,7 +329,7 @@ public abstract class CombatActor : CacheBehaviour
 	
 	public virtual QTEEvent InstianiateCharacterQTEEventPrefab(QTEEvent InCharacterQTEEventPrefab, Vector3 DisplayLocation, Quaternion DisplayRotation)
 	{
-		return Object.Instantiate( InCharacterQTEEventPrefab, DisplayLocation, DisplayRotation ) as QTEEvent;
+		return Object.Instantiate( InCharacterQTEEventPrefab, DisplayLocation, DisplayRotation );
 	}
 
     protected void OnCombatIdleEntered()

@@ -19,7 +19,7 @@ public class EnemySpawnComponent : MonoBehaviour
 	/// </summary>
 	public CombatActor SpawnAI()
 	{
-		CombatActor NewActor = Instantiate(EnemySpawnPrefab, transform.position, transform.rotation) as CombatActor;
+		CombatActor NewActor = Instantiate(EnemySpawnPrefab, transform.position, transform.rotation);
 		if (NewActor is Enemy){
 			Enemy NewEnemy = (Enemy)NewActor;
 			SpawnedActor = NewEnemy;
