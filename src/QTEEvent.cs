@@ -13,7 +13,7 @@ public class QTEEvent : MonoBehaviour
   public float EventMultiplier; // Base multipler applied to damage in the event
   public bool bUseDirection = true;
 
-  protected QTEUIElement UIElementGO; // Instantiated Popup QTE UI
+  protected QTEUIElement UIElement; // Instantiated Popup QTE UI
   private EWaggleDirection SuccessDirection; // Waggle Direction for this event
   protected QTESequence SequenceOwner; // QTE Sequence which owns this Evet
 
@@ -34,7 +34,7 @@ public class QTEEvent : MonoBehaviour
   //Constructs a QTE Event
   public virtual void ConstructQTEEvent(EWaggleDirection InDirection, QTESequence InOwner)
   {
-    UIElementGO = Instantiate(UIElementPrefab, this.gameObject.transform, false) as QTEUIElement;
+    UIElement = Instantiate(UIElementPrefab, this.gameObject.transform, false);
     SuccessDirection = InDirection;
     SequenceOwner = InOwner;
 
@@ -75,7 +75,7 @@ public class QTEEvent : MonoBehaviour
 
   public IEnumerator StartQTE()
   {
-    float TimeDif = 0.0f;
+    float ElapsedTime = 0.0f;
     if (QTEEventStartedWhismy != null)
     {
       QTEEventStartedWhismy.OnGameplayTrigger();
@@ -83,10 +83,10 @@ public class QTEEvent : MonoBehaviour
 
     // Eases animator speed from 1 to the slowdown value over TransitionToQTETime seconds. With a
     // time of zero the loop is skipped and speed stays as it was.
-    while (TimeDif < TransitionToQTETime)
+    while (ElapsedTime < TransitionToQTETime)
     {
-      TimeDif += Time.deltaTime;
-      float lerpVal = Mathf.Lerp(1.0f, QTESlowdownValue, TimeDif / TransitionToQTETime);
+      ElapsedTime += Time.deltaTime;
+      float lerpVal = Mathf.Lerp(1.0f, QTESlowdownValue, ElapsedTime / TransitionToQTETime);
       SequenceOwner.UpdateAnimatorSpeeds(lerpVal);
       yield return null;
     }
@@ -129,7 +129,7 @@ public class QTEEvent : MonoBehaviour
   public virtual void QTESuccess()
   {
     IsQTESuccess = true;
-    UIElementGO.ShowSuccess();
+    UIElement.ShowSuccess();
     UnSuscribeInput();
   }
 
@@ -137,19 +137,19 @@ public class QTEEvent : MonoBehaviour
   public virtual void QTEFail()
   {
     IsQTESuccess = false;
-    UIElementGO.ShowFail();
+    UIElement.ShowFail();
     UnSuscribeInput();
   }
 
   private void OnDestroy()
   {
-    Destroy(UIElementGO);
+    Destroy(UIElement);
   }
 
   //Shows UI element infront of everything
   public virtual void DisplayUIEElement(EWaggleDirection InDirection, float EventLength)
   {
-    UIElementGO.RotateAndDisplay(InDirection, true, EventLength);
+    UIElement.RotateAndDisplay(InDirection, true, EventLength);
   }
 
   //Called to end this QTE event

@@ -7,7 +7,7 @@ public class QTEEventButtonMash : QTEEvent
   public float DamageMultipler;
   public int FullPowerInputs; //Amount of button presses to get full attack power
 
-  private int TimePressed;
+  private int PressCount;
 
 #pragma warning disable 0414
   [Tooltip("Unity Event that is fired everytime the button is pressed.")]
@@ -40,11 +40,11 @@ public class QTEEventButtonMash : QTEEvent
 
   private void InputPressed()
   {
-    UIElementGO.ShowSuccess();
-    TimePressed++;
+    UIElement.ShowSuccess();
+    PressCount++;
     // Fraction of full power, e.g. 5 of 10 presses gives 0.5. Values above 1 are not clamped, and
     // FullPowerInputs of zero divides by zero.
-    SequenceOwner.IntiatorUpdateMashValue((float)TimePressed / (float)FullPowerInputs);
+    SequenceOwner.IntiatorUpdateMashValue((float)PressCount / FullPowerInputs);
     if (ButtonPressedEvent != null)
     {
       ButtonPressedEvent.Invoke();
@@ -56,7 +56,7 @@ public class QTEEventButtonMash : QTEEvent
     SequenceOwner.UpdateAnimatorSpeeds(1.0f);
     // Damage is the press count times DamageMultipler, truncated, e.g. 7 presses times 2.5 gives
     // 17.
-    SequenceOwner.DefenderTakeDamage((int)(DamageMultipler * TimePressed));
+    SequenceOwner.DefenderTakeDamage((int)(DamageMultipler * PressCount));
 
     base.QTESuccess();
   }
@@ -69,6 +69,6 @@ public class QTEEventButtonMash : QTEEvent
 
   public override void DisplayUIEElement(EWaggleDirection InDirection, float Time)
   {
-    UIElementGO.RotateAndDisplay(InDirection, false, Time);
+    UIElement.RotateAndDisplay(InDirection, false, Time);
   }
 }
