@@ -30,7 +30,7 @@ public class QTECounterSequence : QTESequence
   /// </summary>
   public IEnumerator SequenceSuccededCorotuine(int IntiatorAnimVal)
   {
-    float SequenceSuccessSafe = 0.0f;
+    float TimeSinceSuccess = 0.0f;
 
     DefedantActor.ResetQTETrigger();
     DefedantActor.SetQTEEventTrigger();
@@ -38,9 +38,9 @@ public class QTECounterSequence : QTESequence
     IntiatorActor.SetQTESucceedTrigger();
 
     // Time-based wait, so the delay follows Time.deltaTime and stretches if timeScale is lowered.
-    while (SequenceSuccessSafe < 0.4f)
+    while (TimeSinceSuccess < 0.4f)
     {
-      SequenceSuccessSafe += Time.deltaTime;
+      TimeSinceSuccess += Time.deltaTime;
       yield return null;
     }
 

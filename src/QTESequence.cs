@@ -198,7 +198,7 @@ public class QTESequence
 
         // Offensive damage compounds with the multiplier, e.g. attack power 10 with multiplier
         // 2.25 gives 22.
-        if (!bDefensive) DefenderTakeDamage((int)((float)IntiatorActor.AttackPower * CurrentMultipler));
+        if (!bDefensive) DefenderTakeDamage((int)(IntiatorActor.AttackPower * CurrentMultipler));
         DefedantActor.SetQTEEventTrigger();
         DefedantActor.SetQTEEventAnimVal(Val);
       }
