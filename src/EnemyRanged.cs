@@ -345,10 +345,10 @@ public class EnemyRanged : CombatActor
 	}
 
 	/// <summary>
-	/// "Still targeted" here means the aim has drifted more than 1 degree, which sends the sniper
-	/// back to Targeting.
+	/// The aim has drifted once it is more than 1 degree off, which sends the sniper back to
+	/// Targeting.
 	/// </summary>
-	bool BatmanStillTargeted(float Angle)
+	bool AimHasDrifted(float Angle)
 	{
 		return Angle > 1.0f;
 	}
@@ -383,12 +383,9 @@ public class EnemyRanged : CombatActor
 	/// </summary>
 	float GetFramesPerStrobe(float TotalFiringTime, float CurrentFiringTime)
 	{
-		float MaxFrames = StrobeLengthAtEndFrames;
-		float MinFrames = StrobeLengthAtStartFrames;
+		float FractionTimeLeft = 1.0f - (CurrentFiringTime / TotalFiringTime);
 
-		float PercentTimePassed = 1.0f - (CurrentFiringTime / TotalFiringTime);
-
-		return Mathf.Ceil(Mathf.Lerp(MaxFrames, MinFrames, PercentTimePassed));
+		return Mathf.Ceil(Mathf.Lerp(StrobeLengthAtEndFrames, StrobeLengthAtStartFrames, FractionTimeLeft));
 	}
 
 	public IEnumerator FiringBehavior()
@@ -412,7 +409,7 @@ public class EnemyRanged : CombatActor
 			SpineTargetDir.Normalize();
 
 			float Angle = Vector3.Angle(SpineBone.transform.forward, SpineTargetDir);
-			if (BatmanStillTargeted(Angle)){
+			if (AimHasDrifted(Angle)){
 				SetCurrentState(EEnemyStateRanged.EESR_Targeting);
 			}
 			else if (CurrentFiringTimeStamp < FiringTime){
