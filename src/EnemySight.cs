@@ -49,8 +49,8 @@ public class EnemySight : MonoBehaviour
 
 					// A positive dot product rejects anything behind the sight object before the
 					// angle tests run.
-					float Angle = Vector3.Dot(gameObject.transform.forward, TargetDir);
-					if (Angle > 0.0f)
+					float FacingDot = Vector3.Dot(gameObject.transform.forward, TargetDir);
+					if (FacingDot > 0.0f)
 					{
 						Vector2 ConeForwardXZ = new Vector2(gameObject.transform.forward.x, gameObject.transform.forward.z);
 						Vector2 TargetDirXZ = new Vector2(TargetDir.x, TargetDir.z);
