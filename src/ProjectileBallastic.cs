@@ -14,12 +14,12 @@ public class ProjectileBallastic : Projectile
 
     public Vector3 BallisticVel(Transform Target, float Angle)
     {
-        Vector3 dir = transform.position;
+        Vector3 start = transform.position;
         Vector3 target = Target.position;
         // Flattens the target to this height, so the arc assumes both are at the same level.
-        target.y = dir.y;
+        target.y = start.y;
 
-        float dist = Vector3.Distance(dir, target);
+        float dist = Vector3.Distance(start, target);
 
         transform.LookAt(target);
 
@@ -29,10 +29,9 @@ public class ProjectileBallastic : Projectile
         float vely = vel * Mathf.Sin(Mathf.Deg2Rad * Angle);
         float velz = vel * Mathf.Cos(Mathf.Deg2Rad * Angle);
 
-        Vector3 globalVel = new Vector3( 0f, vely, velz );
-        Vector3 localVel = transform.TransformDirection( globalVel );
+        Vector3 localVel = new Vector3( 0f, vely, velz );
 
-        return localVel;
+        return transform.TransformDirection( localVel );
     }
 
     public override void Initialize(GameObject InTarget)
