@@ -27,17 +27,17 @@ public class SpawnTracker : MonoBehaviour {
     {
         if (!SpawnCleared)
         {
-            bool CheckAllSpawners = true;
-            foreach (EnemySpawnComponent SpawnChecker in EnemySpawners)
+            bool AllSpawnersCleared = true;
+            foreach (EnemySpawnComponent Spawner in EnemySpawners)
             {
-                if (!SpawnChecker.IsSpawnCleared())
+                if (!Spawner.IsSpawnCleared())
                 {
-                    CheckAllSpawners = false;
+                    AllSpawnersCleared = false;
                     break;
                 }
             }
 
-            if(CheckAllSpawners)
+            if(AllSpawnersCleared)
             {
                 SpawnCleared = true;
                 WhimsyTriggeredOnSpawnCleared.OnGameplayTrigger();
