@@ -57,7 +57,7 @@ public class CombatRow
 		//do not destroy here!
 
 		//find all of the non null enemies
-		System.Collections.Generic.List<int>NonNullIndices = new List<int>();
+		List<int>NonNullIndices = new List<int>();
 		for(int i = 0; i < Enemies.Length; ++i)
 		{
 			if(Enemies[i] != null)
@@ -73,13 +73,13 @@ public class CombatRow
 		}
 
 		//if we found more than one living enemy, then we pick a random enemy from the remaining bunch
-		int NullInt =  NonNullIndices[Random.Range(0, NonNullIndices.Count)];
+		int ChosenIndex =  NonNullIndices[Random.Range(0, NonNullIndices.Count)];
 
-		Enemy TempCopy = Enemies[NullInt];
+		Enemy ChosenEnemy = Enemies[ChosenIndex];
 		//NULL the target, since the primes gonna take his spot
-		Enemies[NullInt] = null;
+		Enemies[ChosenIndex] = null;
 
-		return TempCopy;
+		return ChosenEnemy;
 	}
 
 	/// <summary>
