@@ -31,13 +31,13 @@ public class CombatVolume : MonoBehaviour
 	{
 		if( VolumeData.BatmanTransform != null)
 		{
-			Vector3 nextPosition = Quaternion.AngleAxis (CombatAngle, this.transform.up) * VolumeData.BatmanTransform.forward;
+			Vector3 nextDirection = Quaternion.AngleAxis (CombatAngle, this.transform.up) * VolumeData.BatmanTransform.forward;
 
-			Vector3 lastPosition = Quaternion.AngleAxis (-CombatAngle, this.transform.up) * VolumeData.BatmanTransform.forward;
+			Vector3 lastDirection = Quaternion.AngleAxis (-CombatAngle, this.transform.up) * VolumeData.BatmanTransform.forward;
 
 			VolumeData.MeleeEnemyPositions[0] = VolumeData.BatmanTransform.position + (VolumeData.BatmanTransform.forward * CombatDistance);
-			VolumeData.MeleeEnemyPositions[1] = VolumeData.BatmanTransform.position + (nextPosition * CombatDistance);
-			VolumeData.MeleeEnemyPositions[2] = VolumeData.BatmanTransform.position + (lastPosition * CombatDistance);
+			VolumeData.MeleeEnemyPositions[1] = VolumeData.BatmanTransform.position + (nextDirection * CombatDistance);
+			VolumeData.MeleeEnemyPositions[2] = VolumeData.BatmanTransform.position + (lastDirection * CombatDistance);
 		}
 	}
 
