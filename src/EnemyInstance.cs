@@ -166,8 +166,7 @@ public class EnemyInstance : MonoBehaviour {
 	private void SetRandomSpeed(string param)
 	{
 		// Hit reacts play at a random speed between 0.9 and 2.
-		var spd = Random.Range (0.9f, 2f);
-		anim.SetFloat(param, spd);
+		anim.SetFloat(param, Random.Range (0.9f, 2f));
 	}
 	
 	

@@ -48,7 +48,7 @@ public class HealthComponent : MonoBehaviour {
 	/// animation events.
 	/// </summary>
 	public void SetInvulnerable(int InVul) {
-		bInvulernable = InVul == 1 ? true:false;
+		bInvulernable = InVul == 1;
 	}
 
 	public bool IsInvulnerable() {
