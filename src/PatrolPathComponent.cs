@@ -65,11 +65,11 @@ public class PatrolPathComponent : MonoBehaviour
     /// Turns on the horizontal plane only. A target within 45 degrees plays no turn animation and
     /// RotationTime stays 0, so the loop is skipped and the facing is not changed.
     /// </summary>
-    public IEnumerator RotateToNextPoint(Vector3 SearchLocation)
+    public IEnumerator RotateToNextPoint(Vector3 TargetLocation)
     {
 		float RotationTime = 0.0f;
 		
-        Vector3 targetDir = SearchLocation - transform.position;
+        Vector3 targetDir = TargetLocation - transform.position;
         targetDir.y = 0;
         targetDir.Normalize();
 
@@ -81,7 +81,7 @@ public class PatrolPathComponent : MonoBehaviour
         
 		Quaternion FinalRotation = Quaternion.LookRotation(targetDir);
 		bool bToRight = false;
-		Vector3 RelativePosition = transform.InverseTransformPoint(SearchLocation);
+		Vector3 RelativePosition = transform.InverseTransformPoint(TargetLocation);
 		if( RelativePosition.x > 0)
 		{
 			bToRight = true;
