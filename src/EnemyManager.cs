@@ -16,15 +16,15 @@ public class EnemyManager : Singleton<EnemyManager> {
 
     public void DisableNonCombatEnemies()
     {
-        foreach (CombatActor Enemy in EnemyList)
+        foreach (CombatActor Actor in EnemyList)
         {
-            if (Enemy != null)
+            if (Actor != null)
             {
                 // Hides only idle, living enemies. Destroyed entries compare equal to null and are
                 // skipped.
-                if (!Enemy.InCombat() && Enemy.IsAlive())
+                if (!Actor.InCombat() && Actor.IsAlive())
                 {
-                    Enemy.gameObject.SetActive(false);
+                    Actor.gameObject.SetActive(false);
                 }
             }
         }
@@ -34,15 +34,15 @@ public class EnemyManager : Singleton<EnemyManager> {
         // After the mission is complete enemies are left as they are.
         if (!Singleton<MissionManager>.Instance.IsMissionComplete())
         {
-			foreach(CombatActor Enemy in EnemyList)
+			foreach(CombatActor Actor in EnemyList)
 			{
-				if(Enemy != null)
+				if(Actor != null)
 				{
-					if(Enemy.IsAlive())
+					if(Actor.IsAlive())
 					{
 						// When bInMode is true living enemies are hidden; when false they are
 						// shown again.
-						Enemy.gameObject.SetActive(!bInMode);
+						Actor.gameObject.SetActive(!bInMode);
 					}
 				}
 			}
@@ -51,15 +51,15 @@ public class EnemyManager : Singleton<EnemyManager> {
 
     public void EnableNonCombatEnemies()
     {
-        foreach (CombatActor Enemy in EnemyList)
+        foreach (CombatActor Actor in EnemyList)
         {
-            if (Enemy != null)
+            if (Actor != null)
             {
                 // Unlike the disable pass this does not check IsAlive, so dead enemies still
                 // present are shown again.
-                if (!Enemy.InCombat())
+                if (!Actor.InCombat())
                 {
-                    Enemy.gameObject.SetActive(true);
+                    Actor.gameObject.SetActive(true);
                 }
             }
         }
@@ -67,18 +67,18 @@ public class EnemyManager : Singleton<EnemyManager> {
 
     public void ResetAttackTimers()
     {
-        foreach (CombatActor Enemy in EnemyList)
+        foreach (CombatActor Actor in EnemyList)
         {
-            if (Enemy != null)
+            if (Actor != null)
             {
-                if (Enemy.InCombat())
+                if (Actor.InCombat())
                 {
                     // The direct cast throws if an in-combat actor is not an Enemy, so the check
                     // below never sees a wrong type.
-                    Enemy TestEnemy = (Enemy)Enemy;
-                    if (TestEnemy)
+                    Enemy CombatEnemy = (Enemy)Actor;
+                    if (CombatEnemy)
                     {
-                        TestEnemy.ResetAttackTimer();
+                        CombatEnemy.ResetAttackTimer();
                     }
                 }
             }
