@@ -288,8 +288,8 @@ public class EndlessCombatManager : CombatManager
     }
 
     /// <summary>
-    /// Needs at least three BasePrefabs. EndlessEnemiesStats must be a class, because
-    /// UpdateThugStats changes these entries and those changes build up across waves.
+    /// Needs at least three BasePrefabs. EndlessEnemiesStats is a struct, so these are copies:
+    /// UpdateThugStats builds up its changes in them across waves and BasePrefabs keep their values.
     /// </summary>
     void IntializeStats()
     {
