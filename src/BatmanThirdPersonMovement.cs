@@ -237,9 +237,9 @@ public class BatmanThirdPersonMovement : MonoBehaviour
             // player.
             float Dot = Vector3.Dot(Direction, Target.transform.forward);
             if(Dot > 0f)
-                Singleton<CombatManager>.Instance.StartCombat(Target, true, attackComp as BatmanAttackComponent);
+                Singleton<CombatManager>.Instance.StartCombat(Target, true, attackComp);
             else
-                Singleton<CombatManager>.Instance.StartCombat(Target, false, attackComp as BatmanAttackComponent);
+                Singleton<CombatManager>.Instance.StartCombat(Target, false, attackComp);
             // Disabling stops walking and input until something re-enables this component after
             // combat.
             this.enabled = false;

@@ -40,7 +40,7 @@ public class CreditsDisplay : MonoBehaviour {
 		for (int i = 0; i < CreditsData.GetCreditLength (); i++) {
 
 			//Instantiate company header
-			CreditHeader CurrentCompanyObject = Instantiate (CompanyPrefab, gameObject.transform, false) as CreditHeader;
+			CreditHeader CurrentCompanyObject = Instantiate (CompanyPrefab, gameObject.transform, false);
 			// An empty company name removes only the header text object; its children container
 			// stays, so groups still show.
 			CurrentCompanyObject.HeaderName.text = CreditsData.GetCompanyName (i);
@@ -54,7 +54,7 @@ public class CreditsDisplay : MonoBehaviour {
 			for (int j = 0; j < CreditsData.GetGroupsLength(i); j++) 
 			{
 				//Instantiate group header
-				CreditHeader CurrentGroupObject = Instantiate (GroupPrefab, CurrentCompanyObject.ChildrenGameObject.transform, false) as CreditHeader;
+				CreditHeader CurrentGroupObject = Instantiate (GroupPrefab, CurrentCompanyObject.ChildrenGameObject.transform, false);
 				CurrentGroupObject.HeaderName.text = CreditsData.GetGroupName (i, j);
 
 				//Delete game object if there is no group header
@@ -66,7 +66,7 @@ public class CreditsDisplay : MonoBehaviour {
 				for(int k = 0; k < CreditsData.GetEmployeesLength(i, j); k++)
 				{
 					//Instantiate employee
-					GameObject CurrentEmployeeObject = Instantiate (EmployeePrefab, CurrentGroupObject.ChildrenGameObject.transform, false) as GameObject;
+					GameObject CurrentEmployeeObject = Instantiate (EmployeePrefab, CurrentGroupObject.ChildrenGameObject.transform, false);
 					CurrentEmployeeObject.GetComponent<UnityEngine.UI.Text> ().text = CreditsData.GetEmployeeName (i, j, k);
 
 					string EmployeeTitle = CreditsData.GetEmployeeTitle (i, j, k);
