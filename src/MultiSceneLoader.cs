@@ -86,8 +86,7 @@ public class MultiSceneLoader : MonoBehaviour
 
     public SystemLanguage GetCurrentLanguage()
     {
-        SystemLanguage CurLanguage = DebugLanguage ? DebugSystemLanguage : Application.systemLanguage;
-        return CurLanguage;
+        return DebugLanguage ? DebugSystemLanguage : Application.systemLanguage;
     }
 
     void GatherScenesToLoad()
@@ -125,11 +124,11 @@ public class MultiSceneLoader : MonoBehaviour
         }
     }
 
-    void OnSceneLoaded(Scene LoadedSceneName, LoadSceneMode mode)
+    void OnSceneLoaded(Scene LoadedScene, LoadSceneMode mode)
     {
         // Loads run one after another; only the scene at the head of the list moves the queue on.
         // Other loads are ignored.
-        if (AsyncSceneLoadList != null && AsyncSceneLoadList.Count > 0 && LoadedSceneName.name == AsyncSceneLoadList[0])
+        if (AsyncSceneLoadList != null && AsyncSceneLoadList.Count > 0 && LoadedScene.name == AsyncSceneLoadList[0])
         {
             AsyncSceneLoadList.RemoveAt(0);
             LoadNextScene();
@@ -216,6 +215,5 @@ public class MultiSceneLoader : MonoBehaviour
         MultiSceneLog("Start Multi Scene Loader");
 
         StartCoroutine(WaitForOtherSceneLoaders());
-        return;
     }
 }
