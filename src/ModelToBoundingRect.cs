@@ -52,16 +52,16 @@ public class ModelToBoundingRect : MonoBehaviour {
     {
         if (Model != null)
         {
-            Quaternion original_rot = Model.transform.rotation;
+            Quaternion OriginalRotation = Model.transform.rotation;
 
             //get rotation for camera
-            Quaternion rot = Quaternion.FromToRotation(Camera.main.transform.position - Model.transform.position, Model.transform.forward);
+            Quaternion CameraFacingRotation = Quaternion.FromToRotation(Camera.main.transform.position - Model.transform.position, Model.transform.forward);
 
             //the rotation is the same as quaternion multiplication(not vector multiplication)
-            Model.transform.rotation *= rot;
+            Model.transform.rotation *= CameraFacingRotation;
             AggregateAABBs(Model.GetComponentsInChildren<Renderer>());
             GUIRectWithObject(AggregatedAABB);
-            Model.transform.rotation = original_rot;
+            Model.transform.rotation = OriginalRotation;
 
             transform.position = Center;
             // Depth is held at 1; only the x and y extent of the bounds size the frame.
@@ -94,7 +94,7 @@ public class ModelToBoundingRect : MonoBehaviour {
 
         // Converting to Vector2 drops z, so the loop finds the min and max x and y of the corners;
         // for centre (0,0,0) and extents (1,2,3), Min is (-1,-2) and Max is (1,2).
-        Vector2[] vertical = new Vector2[] {
+        Vector2[] Corners = new Vector2[] {
                     new Vector3 (Center.x - extent.x, Center.y - extent.y, Center.z - extent.z),
                     new Vector3 (Center.x + extent.x, Center.y - extent.y, Center.z - extent.z),
                     new Vector3 (Center.x - extent.x, Center.y - extent.y, Center.z + extent.z),
@@ -106,13 +106,13 @@ public class ModelToBoundingRect : MonoBehaviour {
                     new Vector3 (Center.x + extent.x, Center.y + extent.y, Center.z + extent.z)
                 };
 
-        Min = vertical[0];
-        Max = vertical[0];
+        Min = Corners[0];
+        Max = Corners[0];
 
-        for (int i = 0; i < vertical.Length; i++)
+        for (int i = 0; i < Corners.Length; i++)
         {
-            Min = Vector2.Min(Min, vertical[i]);
-            Max = Vector2.Max(Max, vertical[i]);
+            Min = Vector2.Min(Min, Corners[i]);
+            Max = Vector2.Max(Max, Corners[i]);
         }
     }
 
