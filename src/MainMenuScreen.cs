@@ -47,7 +47,7 @@ public class MainMenuScreen : MenuScreen
 
 		// When returning from a listed level, this screen hides and that level's menu opens
 		// instead.
-		int FoundIndex = MenuShortcuts.FindIndex(MainMenuShortuts => MainMenuShortuts.LevelName == LastMenuName);
+		int FoundIndex = MenuShortcuts.FindIndex(Shortcut => Shortcut.LevelName == LastMenuName);
 
 		if( FoundIndex != -1 )
 		{
