@@ -22,7 +22,7 @@ public class FollowTarget : MonoBehaviour
 		Vector3 direction = WadeUtils.SetY(target.position - transform.position, 0).normalized;
 		transform.position += direction * _moveSpeed * Time.deltaTime;
 
-		Vector3 directionToLookAt = WadeUtils.SetY(target.position, transform.position.y);
-		WadeUtils.LerpLookAt(transform, directionToLookAt, Vector3.up, Time.deltaTime * _turnSpeed);
+		Vector3 pointToLookAt = WadeUtils.SetY(target.position, transform.position.y);
+		WadeUtils.LerpLookAt(transform, pointToLookAt, Vector3.up, Time.deltaTime * _turnSpeed);
 	}
 }
