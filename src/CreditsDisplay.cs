@@ -72,10 +72,10 @@ public class CreditsDisplay : MonoBehaviour {
 					string EmployeeTitle = CreditsData.GetEmployeeTitle (i, j, k);
 					if(EmployeeTitle.Length > 0)
 					{
-						UnityEngine.UI.Text txt = CurrentEmployeeObject.GetComponent<UnityEngine.UI.Text> ();
+						UnityEngine.UI.Text EmployeeText = CurrentEmployeeObject.GetComponent<UnityEngine.UI.Text> ();
 						// A non-empty title is appended after a dash, e.g. "Name" and "Lead" give
 						// "Name-Lead".
-						txt.text = txt.text + "-" + CreditsData.GetEmployeeTitle (i, j, k);
+						EmployeeText.text = EmployeeText.text + "-" + CreditsData.GetEmployeeTitle (i, j, k);
 					}
 				}
 			}

@@ -106,10 +106,10 @@ public class SaveManager : Singleton<SaveManager> {
         }
         // FindObjectsOfTypeAll also returns inactive objects, which is why hidden level buttons
         // can be shown here.
-        SelectableUIObject[] objs = (SelectableUIObject[])Resources.FindObjectsOfTypeAll(typeof(SelectableUIObject));
-        for (int i = 0; i < objs.Length; ++i)
+        SelectableUIObject[] SelectableObjects = (SelectableUIObject[])Resources.FindObjectsOfTypeAll(typeof(SelectableUIObject));
+        for (int i = 0; i < SelectableObjects.Length; ++i)
         {
-            objs[i].gameObject.SetActive(true);
+            SelectableObjects[i].gameObject.SetActive(true);
         }
         Load();
     }
