@@ -57,7 +57,7 @@ public class CameraController : MonoBehaviour
 	
 	public bool IsNewCamera( GameObject InCamera )
 	{
-		return ( InCamera != CurrentThirdPersonCamera && CurrentThirdPersonCamera != null ) ? true : false;	
+		return InCamera != CurrentThirdPersonCamera && CurrentThirdPersonCamera != null;	
 	}
 	
 	public void AdjustThirdPersonRotation( Quaternion Rotation )

@@ -82,7 +82,7 @@ public class PhosphorDetailManager
 	/// </summary>
 	static GameDetailMode GetDetailMode()
 	{
-		return PhosphorDetailManager.GetAndroidDetailMode ();;
+		return PhosphorDetailManager.GetAndroidDetailMode ();
 	}
 	
 	/// <summary>
