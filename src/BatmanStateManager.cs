@@ -167,7 +167,7 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
             // Resume waits for the camera switch to finish and only then calls InvokePauseGame,
             // which unpauses audio and time.
             ChangeGameStateTo(LastGameState);
-            BMController.SwitchCamera(PreviousCameraGO, false, true, false, null, new CameraSwitchDelegate(InvokePauseGame));
+            BMController.SwitchCamera(PreviousCameraGO, false, true, false, null, InvokePauseGame);
         }
     }
 
@@ -180,14 +180,14 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
         Singleton<SaveManager>.Instance.Load();
         if (MultiSceneLoader.DoesExist())
         {
-            MultiSceneLoader.Instance.SuscribeToOnLevelStarted(new OnLevelStartedDelegate(StartCurrentLevel));
+            MultiSceneLoader.Instance.SuscribeToOnLevelStarted(StartCurrentLevel);
         }
         SetCurrentLevelName();
         // Pausing swaps the input control schemes through this listener.
-        OnGameWasPaused += new GameWasPaused(InputEvents.ToggleControlSchemes);
-        Singleton<ToyBLE>.Instance.OnControllerDisconnected += new ToyBLE.OnControllerErrorDelegate(ShowDisconnectMenu);
-        Singleton<ToyBLE>.Instance.OnControllerBatteryIsDying += new ToyBLE.OnControllerBatteryIsDyingDelegate(ShowBatteryMenu);
-        Singleton<ToyBLE>.Instance.OnMagnetometerSaturated += new ToyBLE.OnControllerErrorDelegate(ShowRecalibrationMenu);
+        OnGameWasPaused += InputEvents.ToggleControlSchemes;
+        Singleton<ToyBLE>.Instance.OnControllerDisconnected += ShowDisconnectMenu;
+        Singleton<ToyBLE>.Instance.OnControllerBatteryIsDying += ShowBatteryMenu;
+        Singleton<ToyBLE>.Instance.OnMagnetometerSaturated += ShowRecalibrationMenu;
     }
 
     /// <summary>
@@ -196,7 +196,7 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
     /// </summary>
     public void ShowRecalibrationMenu()
     {
-        Singleton<ToyBLE>.Instance.OnMagnetometerSaturated -= new ToyBLE.OnControllerErrorDelegate(ShowRecalibrationMenu);
+        Singleton<ToyBLE>.Instance.OnMagnetometerSaturated -= ShowRecalibrationMenu;
         GCRef.HideAllMenus(false);
         // An existing pause is only swapped to the recalibration menu, but calibration still loads
         // afterwards either way.
@@ -219,7 +219,7 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
 
     public void EnableMagnetometerCalibrationCheck()
     {
-        Singleton<ToyBLE>.Instance.OnMagnetometerSaturated += new ToyBLE.OnControllerErrorDelegate(ShowRecalibrationMenu);
+        Singleton<ToyBLE>.Instance.OnMagnetometerSaturated += ShowRecalibrationMenu;
     }
 
     /// <summary>
@@ -256,7 +256,7 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
     /// </summary>
     private void ShowDisconnectMenu()
     {
-        Singleton<ToyBLE>.Instance.OnControllerCanBeCalibrated += new ToyBLE.OnControllerConnectedDelegate(GoToPreviousMenu);
+        Singleton<ToyBLE>.Instance.OnControllerCanBeCalibrated += GoToPreviousMenu;
         GCRef.HideAllMenus(false);
         if (!IsGamePaused())
         {
@@ -299,7 +299,7 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
 
     private void GoToPreviousMenu()
     {
-        Singleton<ToyBLE>.Instance.OnControllerCanBeCalibrated -= new ToyBLE.OnControllerConnectedDelegate(GoToPreviousMenu);
+        Singleton<ToyBLE>.Instance.OnControllerCanBeCalibrated -= GoToPreviousMenu;
         GCRef.ShowLastMenu();
     }
 
@@ -350,7 +350,7 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
             LoadLevelData("Main_Menu");
         }
         Singleton<AudioManager>.Instance.SetPlaylists(LevelData.ExplorationPlaylist, LevelData.CombatPlaylist, null, null);
-        InputEvents.SuscribeButtonInput(true, Buttons.B_Home, true, new ButtonInteractDelegate(OnHomeButtonPressed));
+        InputEvents.SuscribeButtonInput(true, Buttons.B_Home, true, OnHomeButtonPressed);
         ToysAnalytics.SendEnterLevelEvent(Singleton<MissionManager>.Instance.GetMissionIdentifier());
         Singleton<GameController>.Instance.blackFader.DisableLoadText();
         ChangeGameStateTo(GameState.GS_Gameplay_Exploration);
@@ -445,7 +445,7 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
     /// </summary>
     public void FinishedLevel()
     {
-        Singleton<GameController>.Instance.SetLastLevelString(SceneManager.GetActiveScene().name.Split(new char[] { '_' })[0]);
+        Singleton<GameController>.Instance.SetLastLevelString(SceneManager.GetActiveScene().name.Split('_')[0]);
         string levelBaseName = Singleton<BatmanStateManager>.Instance.GetLevelBaseName();
         BatmanAnalytics.SendMissionCompleteEvent(levelBaseName, !Singleton<PeristantManager>.Instance.CheckIfItemIsUnlocked(levelBaseName));
         Singleton<PeristantManager>.Instance.LevelFinished(levelBaseName);
@@ -472,7 +472,7 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
 
     public string GetCurrentSceneName()
     {
-        return SceneManager.GetActiveScene().name.Split(new char[] { '_' })[0];
+        return SceneManager.GetActiveScene().name.Split('_')[0];
     }
 
     /// <summary>
@@ -481,11 +481,11 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
     /// </summary>
     public void OnDestroy()
     {
-        InputEvents.UnSuscribeButtonInput(true, Buttons.B_Home, true, new ButtonInteractDelegate(OnHomeButtonPressed));
-        Singleton<ToyBLE>.Instance.OnControllerDisconnected -= new ToyBLE.OnControllerErrorDelegate(ShowDisconnectMenu);
-        Singleton<ToyBLE>.Instance.OnControllerBatteryIsDying -= new ToyBLE.OnControllerBatteryIsDyingDelegate(ShowBatteryMenu);
-        Singleton<ToyBLE>.Instance.OnMagnetometerSaturated -= new ToyBLE.OnControllerErrorDelegate(ShowRecalibrationMenu);
-        Singleton<ToyBLE>.Instance.OnControllerCanBeCalibrated -= new ToyBLE.OnControllerConnectedDelegate(GoToPreviousMenu);
+        InputEvents.UnSuscribeButtonInput(true, Buttons.B_Home, true, OnHomeButtonPressed);
+        Singleton<ToyBLE>.Instance.OnControllerDisconnected -= ShowDisconnectMenu;
+        Singleton<ToyBLE>.Instance.OnControllerBatteryIsDying -= ShowBatteryMenu;
+        Singleton<ToyBLE>.Instance.OnMagnetometerSaturated -= ShowRecalibrationMenu;
+        Singleton<ToyBLE>.Instance.OnControllerCanBeCalibrated -= GoToPreviousMenu;
     }
 
     public void SetInCinematicMode(bool bInCinematic)
@@ -501,7 +501,7 @@ public class BatmanStateManager : Singleton<BatmanStateManager>
 
     public void UnSuscribeHomeButton()
     {
-        InputEvents.UnSuscribeButtonInput(true, Buttons.B_Home, true, new ButtonInteractDelegate(OnHomeButtonPressed));
+        InputEvents.UnSuscribeButtonInput(true, Buttons.B_Home, true, OnHomeButtonPressed);
     }
 
     /// <summary>
