@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class CreditsMenu : InGameMenu 
 {
-	private MainMenu MainMenuGameObject;
+	private MainMenu CurrentMainMenu;
 	public CreditsDisplay Display;
 
 	protected override void Awake()
@@ -18,7 +18,7 @@ public class CreditsMenu : InGameMenu
 	public override void OnEnable()
 	{
 		// Looked up on every enable because the menu survives scene loads while MainMenu does not.
-		MainMenuGameObject = FindObjectOfType<MainMenu> ();
+		CurrentMainMenu = FindObjectOfType<MainMenu> ();
 		InputEvents.SuscribeButtonInput(true, Buttons.B_Primary, true, CloseCredits);
 	}
 
@@ -29,6 +29,6 @@ public class CreditsMenu : InGameMenu
 
 	void CloseCredits()
 	{
-		MainMenuGameObject.ShowMainMenu ();
+		CurrentMainMenu.ShowMainMenu ();
 	}
 }
