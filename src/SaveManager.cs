@@ -13,7 +13,7 @@ public class SaveManager : Singleton<SaveManager> {
 	/// The runtime type used to create, serialise and deserialise the save object; SaveData is
 	/// always an instance of it or null.
 	/// </summary>
-	private static System.Type Type = typeof( BatmanSaveData );
+	private static System.Type SaveDataType = typeof( BatmanSaveData );
 	private static string SaveDataFileName = "BM_SaveData";
     #endregion
 
@@ -66,7 +66,7 @@ public class SaveManager : Singleton<SaveManager> {
 	/// </summary>
 	public void Save(bool Overwrite = false) {
         if (SaveData == null || Overwrite) {
-            SaveData = System.Activator.CreateInstance( Type );
+            SaveData = System.Activator.CreateInstance( SaveDataType );
         }
 
         string SerString = JsonUtility.ToJson( SaveData );
@@ -79,7 +79,7 @@ public class SaveManager : Singleton<SaveManager> {
 			string DeserString = File.ReadAllText( SaveDataFilePath );
 			// Fields missing from the file keep their type defaults, so older save files still
 			// load.
-			SaveData = JsonUtility.FromJson( DeserString, Type );
+			SaveData = JsonUtility.FromJson( DeserString, SaveDataType );
 			Singleton<PeristantManager>.Instance.SetSaveData( SaveData );
 		}
 		else {
