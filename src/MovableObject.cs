@@ -35,9 +35,9 @@ public class MovableEvent : MonoBehaviour
     public float WaitAtStart;
     public float WaitAtEnd;
 
-    public IEnumerator Wait(float Time)
+    public IEnumerator Wait(float Seconds)
     {
-        yield return new WaitForSeconds( Time );
+        yield return new WaitForSeconds( Seconds );
     }
 
     /// <summary>
@@ -179,14 +179,14 @@ public class MovableObject : MonoBehaviour
         yield return null;
     }
 
-    public GameObject CreateAnchorPoint(Transform transform)
+    public GameObject CreateAnchorPoint(Transform Point)
     {
         GameObject Anchor = new GameObject
         {
             transform =
         {
-            position = transform.position,
-            rotation = transform.rotation
+            position = Point.position,
+            rotation = Point.rotation
         }
         };
         return Anchor;
