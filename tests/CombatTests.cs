@@ -230,6 +230,7 @@ public class CombatTests
             world.Run(() =>
             {
                 Host.Start();
+                Random.InitState(4);
                 Play.Input(Play.ToLevel);
                 Play.Input(ToPatrol);
                 Host.Input("wait 8");
